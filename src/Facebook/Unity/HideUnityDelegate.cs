@@ -1,0 +1,7 @@
+/*
+ * Callback told, through one boolean, whether Unity is shown.
+ */
+namespace Facebook.Unity
+{
+    public delegate void HideUnityDelegate(bool isUnityShown);
+}

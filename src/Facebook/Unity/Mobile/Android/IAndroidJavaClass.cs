@@ -1,0 +1,11 @@
+/*
+ * Wraps static Java calls: one returns a T, one passes arguments.
+ */
+namespace Facebook.Unity.Mobile.Android {
+
+internal interface IAndroidJavaClass {
+  T CallStatic<T>(string methodName);
+  void CallStatic(string methodName, params object[] args);
+}
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class FilterButton : ButtonBase 
+{
+	private Filter filter;
+	
+	void Awake () 
+	{
+		clickHandler = onFilterButtonClick;
+	}
+	
+	public void bindFilter(Filter filter)
+	{
+		this.filter = filter ;
+	}
+	
+	void onFilterButtonClick()
+	{
+		filter.show();
+	}
+}

@@ -1,0 +1,9 @@
+using Agents;
+using UnityEngine;
+ 
+
+public class GameReward
+{
+    public int item;
+    public int amount;
+}

@@ -1,0 +1,5 @@
+public class GameServerInfo
+{
+    public int id;
+    public string name;
+}

@@ -1,0 +1,342 @@
+using UnityEngine;
+using System;
+using System.Net;
+using System.Threading;
+using System.IO;
+using System.Net.Security;
+public class HttpDownloadHelper : MonoBehaviour
+{
+    public enum DOWNLOAD_STATUS
+    {
+        NULL = 0,
+        DOWNLOADING,
+        ERROR,
+        FINISHED,
+    }
+
+    public delegate void DownloadCallback(DOWNLOAD_STATUS status/*下载状态*/,long lFileSize/*总大小*/,long lDownSize/*下载大小*/,float fPro/*百分比*/);
+
+  
+
+    protected static int g_iIndex = 0;
+
+    HttpWebRequest m_httpRequest;
+
+    protected object m_objLock = new object();
+
+    /// <summary>
+    /// 本地文件路径
+    /// </summary>
+    protected string m_strPath;
+    /// <summary>
+    /// 下载大小
+    /// </summary>
+    protected long m_iDownLoadSize;
+
+    /// <summary>
+    /// 文件大小
+    /// </summary>
+    protected long m_iTotalSize;
+
+    /// <summary>
+    /// 连接成功
+    /// </summary>
+    protected bool m_bConnect;
+    /// <summary>
+    /// 回调函数
+    /// </summary>
+    protected DownloadCallback m_pDownCallback;
+
+    /// <summary>
+    /// 下载状态
+    /// </summary>
+    protected DOWNLOAD_STATUS m_eStatus;
+
+    public static HttpDownloadHelper createHelper()
+    {
+        GameObject obj = new GameObject("HttpDownloadHelper_"+g_iIndex++);
+        HttpDownloadHelper temp = obj.AddComponent<HttpDownloadHelper>();
+        ServicePointManager.ServerCertificateValidationCallback +=
+            (o, certificate, chain, errors) => errors == SslPolicyErrors.None;
+        return temp;
+    }
+
+    void Awake()
+    {
+        this.InvokeRepeating("checkCallback", 0.1f, 0.1f);
+    }
+
+    public static string sizeHumanReadable(long iSize)
+    {
+        if(iSize>1024*1024*1024)
+        {
+            return ((float)iSize/1024f/1024f/1024f).ToString("F2")+"GB";
+        }
+        else if (iSize > 1024 * 1024)
+        {
+            return ((float)iSize / 1024f / 1024f).ToString("F2") + "MB";
+        }
+        else if (iSize > 1024)
+        {
+            return ((float)iSize / 1024f).ToString("F2") + "KB";
+        }
+        else
+            return ((float)iSize).ToString("F2") + "B";
+    }
+
+    void checkCallback()
+    {
+        if (this.m_eStatus == DOWNLOAD_STATUS.DOWNLOADING && this.m_pDownCallback!=null)
+        {
+            if (this.m_iTotalSize == -1)
+            {
+                this.m_eStatus = DOWNLOAD_STATUS.ERROR;
+                this.m_pDownCallback(this.m_eStatus, 0, 0, 0);
+            }
+            else if (this.m_iTotalSize == this.m_iDownLoadSize && this.m_iTotalSize != 0)
+            {
+                this.m_eStatus = DOWNLOAD_STATUS.FINISHED;
+                this.m_pDownCallback(this.m_eStatus, 0,0, 0);
+            }
+            else if (this.m_iTotalSize != 0)
+            {
+                long lDown = this.getDownloadSize();
+                long lTotal = this.getTotalSize();
+                float fPro=(float)lDown/(float)lTotal;
+                this.m_pDownCallback(this.m_eStatus, lTotal, lDown, fPro);
+            }
+        }
+    }
+
+    public void setCallback(DownloadCallback callback)
+    {
+        this.m_pDownCallback = callback;
+    }
+
+    /// <summary>
+    /// 设置本地文件路径
+    /// </summary>
+    /// <param name="fileName"></param>
+    public void setLocalFilePath(string fileName)
+    {
+        this.m_strPath = fileName;
+    }
+
+    public void AbortDownload()
+    {
+        if (m_httpRequest != null)
+            m_httpRequest.Abort();
+    }
+
+    /// <summary>
+    /// 下载文件
+    /// </summary>
+    /// <param name="url">URL</param>
+    public void asyDownload(string url)
+    {
+        this.m_eStatus = DOWNLOAD_STATUS.DOWNLOADING;
+        Debug.Log(url);
+        try
+        {
+            lock(this.m_objLock)
+            {
+                this.m_bConnect = false;
+            }
+            this.AbortDownload();
+                
+            m_httpRequest = WebRequest.Create(url) as HttpWebRequest;
+            IAsyncResult res = m_httpRequest.BeginGetResponse(new AsyncCallback(responseCallback),
+                m_httpRequest);
+            ThreadPool.RegisterWaitForSingleObject(res.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), 
+                m_httpRequest, 5000,true);
+           
+        }
+        catch (System.Exception e)
+        {
+            Debug.Log("asyDownload: " + e.Message);
+            lock(this.m_objLock)
+            {
+                this.m_iTotalSize = -1;
+            }
+        }
+    }
+
+    private void TimeoutCallback(object obj, bool timeout)
+    {
+        bool bConnect = false;
+        lock(this.m_objLock)
+        {
+            bConnect = this.m_bConnect;
+        }
+        if (timeout && !bConnect)
+        { //如果超时，强行终止此次请求.  
+            HttpWebRequest request = (HttpWebRequest)obj;
+            request.Abort();
+        } 
+    }
+
+    private void responseCallback(IAsyncResult ar)
+    {
+        try
+        {
+            HttpWebRequest request = ar.AsyncState as HttpWebRequest;
+            if (request == null)
+            {
+                lock (this.m_objLock)
+                {
+                    this.m_iTotalSize = -1;
+                }
+                return;
+            }
+
+            HttpWebResponse response = request.EndGetResponse(ar) as HttpWebResponse;
+            if ((int)response.StatusCode != 200)
+            {
+                response.Close();
+                lock (this.m_objLock)
+                {
+                    m_iTotalSize = -1;
+                }
+                return;
+            }
+
+            lock (this.m_objLock)
+            {
+                this.m_bConnect = true;
+            }
+            Debug.Log(this.m_strPath+" status: " + response.StatusCode);
+            WebReqState rs1 = new WebReqState(m_strPath);
+            rs1.WebResponse = response;
+
+            lock (this.m_objLock)
+            {
+                this.m_iTotalSize = response.ContentLength;//获得文件总大小
+                this.m_iDownLoadSize = 0;
+            }
+            
+            Debug.Log("file_size:" + response.ContentLength);
+            Stream receiveStream = response.GetResponseStream();  //得到回应流  
+            rs1.m_sOrginalStream = receiveStream;
+            readDataCallback(rs1);
+        }
+        catch(System.Exception e)
+        {
+            Debug.Log("responseCallback: "+e.Message);
+            lock (this.m_objLock)
+            {
+                this.m_iTotalSize = -1;
+            }
+        }
+    }
+
+    private void readDataCallback(WebReqState rs1)
+    {
+        try
+        {
+            int iReadCount = 0;
+            do
+            {
+                iReadCount=rs1.m_sOrginalStream.Read(rs1.m_pBuffer, 0, WebReqState.BufferSize);
+                if (iReadCount > 0)
+                {
+                    rs1.m_sFileStream.Write(rs1.m_pBuffer, 0, iReadCount);
+                    rs1.m_sFileStream.Flush();
+                    lock (m_objLock)
+                    {
+                        m_iDownLoadSize += iReadCount;
+                    }
+                }
+            } while (iReadCount > 0);
+            rs1.m_sFileStream.Close();
+            rs1.m_sOrginalStream.Close();
+            rs1.WebResponse.Close();
+
+            Debug.Log(m_strPath + ":::: success");
+        }
+        catch (System.Exception e)
+        {
+            Debug.Log("readDataCallback: "+e.Message);
+            lock (this.m_objLock)
+            {
+                this.m_iTotalSize = -1;
+            }
+        }
+    }
+
+    private void readDataCallback(IAsyncResult ar)
+    {
+        try
+        {
+
+            WebReqState rs = ar.AsyncState as WebReqState;
+            int iReadCount = rs.m_sOrginalStream.EndRead(ar);
+            if (iReadCount > 0)
+            {
+                lock (m_objLock)
+                {
+                    m_iDownLoadSize += iReadCount;
+                }
+
+                //写入本地文件
+                rs.m_sFileStream.Write(rs.m_pBuffer, 0, iReadCount);
+                rs.m_sFileStream.Flush();
+
+                rs.m_sOrginalStream.BeginRead(rs.m_pBuffer, 0, WebReqState.BufferSize, new AsyncCallback(readDataCallback), rs);
+            }
+            else
+            {
+                rs.m_sFileStream.Close();
+                rs.m_sOrginalStream.Close();
+                rs.WebResponse.Close();
+                Debug.Log(m_strPath + ":::: success");
+            }
+        }
+        catch (System.Exception e)
+        {
+            Debug.Log("readDataCallback: " + e.Message);
+            lock (this.m_objLock)
+            {
+                this.m_iTotalSize = -1;
+            }
+        }
+    }
+
+    public long getTotalSize()
+    {
+        long lSize = -1;
+        lock(this.m_objLock)
+        {
+            lSize = this.m_iTotalSize;
+        }
+        return lSize;
+    }
+
+    public long getDownloadSize()
+    {
+        long lSize = -1;
+        lock (this.m_objLock)
+        {
+            lSize = this.m_iDownLoadSize;
+        }
+        return lSize;
+    }
+
+    public DOWNLOAD_STATUS GetCurStatus()
+    {
+        return m_eStatus;
+    }
+}
+
+internal class WebReqState
+{
+    public byte[] m_pBuffer;
+    public FileStream m_sFileStream;
+    public const int BufferSize = 1024;
+    public Stream m_sOrginalStream;
+    public HttpWebResponse WebResponse;
+    public WebReqState(string path)
+    {
+        m_pBuffer = new byte[BufferSize];
+        m_sFileStream=new FileStream(path, FileMode.Create);
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+public class LanguageFilter
+{
+	public Transform optionRoot;
+	private Dictionary<byte, string> dataSet;
+	private LanguageFilterOption currentOption;
+	private Text optionText;
+	public GameObject uiPrefab;
+	public RectTransform restartAPP;
+	public GameObject optionPrefab;
+	private bool isCreate = false;
+	
+	public event Action<byte> notifyOptionChanged;
+	
+	public void setup(Transform root, Text optionText, Dictionary<byte, string> dataSet)
+	{
+		this.dataSet = dataSet;
+		this.optionText = optionText;
+
+		for(byte index = 0; index < dataSet.Count; index++)
+		{
+			if(index == Preferences.language)
+			{
+				optionText.text = dataSet[index];
+			}
+		}
+	}
+	
+	private void createUI()
+	{
+		loadAndInstantiate();
+	}
+
+	private void loadAndInstantiate()
+	{
+		bool first = true;
+		LanguageFilterOption uiButtonBase = null;
+		foreach(KeyValuePair<byte,string> data in dataSet)
+		{
+			LanguageFilterOption b = createOption(optionPrefab, data.Key, data.Value);
+			if(first)
+			{
+				first = false;
+				uiButtonBase = b;
+			}
+			if(data.Key == Preferences.language)
+			{
+				currentOption = b;
+				currentOption.CheckMark.SetActive(true);
+			}
+			else
+			{
+				b.CheckMark.SetActive(false);
+			}
+		}
+		if(null == currentOption)
+		{
+			currentOption = uiButtonBase;
+			currentOption.CheckMark.SetActive(true);
+		}
+		
+		isCreate = true;
+	}
+	
+	private LanguageFilterOption createOption(GameObject prefab, byte option, string name)
+	{
+		GameObject ins = GameObject.Instantiate(prefab) as GameObject;
+		ins.transform.SetParent(optionRoot, false);
+		LanguageFilterOption optionButton = ins.GetComponent<LanguageFilterOption>();
+		optionButton.option = option;
+		optionButton.optionName = name;
+		optionButton.clickHandler = () => {onOptionSelected(optionButton);};
+		return optionButton;
+	}
+	
+	private void onOptionSelected(LanguageFilterOption optionButton)
+	{
+		if(currentOption.option != optionButton.option)
+		{
+			currentOption.CheckMark.SetActive(false);
+			currentOption = optionButton;
+			currentOption.CheckMark.SetActive(true);
+			optionText.text = currentOption.optionName;
+			Preferences.language = currentOption.option;
+			LanguageService.Instance.setupLanguageData().forget ();
+			restartAPP.gameObject.SetActive(true);
+			hide();
+		}
+		else
+		{
+			hide();
+		}
+	}
+	
+	private void hide()
+	{
+		if (null != uiPrefab)
+		{
+			uiPrefab.SetActive(false);
+		}
+	}
+
+	public void show()
+	{
+		if (false == isCreate)
+		{
+			createUI();
+		}
+		uiPrefab.SetActive(true);
+	}
+}

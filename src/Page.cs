@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class Page : MonoBehaviour {
+
+	private RectTransform rectTrans;
+	private float target;
+	private float duration;
+	private float beginPos;
+	private float beginTime;
+
+	void Awake () {
+		rectTrans = GetComponent<RectTransform>();
+	}
+
+	public void setupMovement(float target,float duration){
+		this.target = target;
+		this.duration = duration;
+		this.beginPos = rectTrans.localPosition.x;
+		this.beginTime = Time.time;
+	}
+
+	public void moveStep(){
+		float passTime = Time.time - beginTime;
+		float radio = passTime/(float)duration;
+		Mathf.Lerp(beginPos,target,radio);
+		rectTrans.localPosition = new Vector3(Mathf.Lerp(rectTrans.localPosition.x,target,radio),0,0);
+	}
+
+
+	public void correction(){
+		rectTrans.localPosition = new Vector3(target,0,0);
+	}
+}

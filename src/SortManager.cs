@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SortManager {
+	private Dictionary<byte, byte> groupValue = new Dictionary<byte, byte> ();
+
+	public event Action<Dictionary<byte, byte> > notifyFilterChanged;
+
+	public void addGroup(byte groupKind, Sort filter)
+	{
+		if (groupValue.ContainsKey(groupKind))
+		{
+			Debug.LogError("SortManager addGroup failed");
+			return;
+		}
+		
+		groupValue.Add(groupKind, 0);
+
+		filter.notifyOptionChanged += (byte option) =>
+		{
+			groupValue[groupKind] = option;
+			if (null != notifyFilterChanged)
+			{
+				notifyFilterChanged(groupValue);
+			}
+		};
+	}
+}

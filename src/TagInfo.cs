@@ -1,0 +1,9 @@
+using MessagePack;
+
+[MessagePackObject(true)]
+public class TagInfo
+{
+    public string _id;
+    public int priority;
+    public string name;
+}
