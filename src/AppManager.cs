@@ -5,7 +5,6 @@ using UnityEngine;
 using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 using UniRx;
-using ZenveNex.NetMessage;
 
 public class AppManager : MonoBehaviour {
 	public GameObject roomButtonPrefab;

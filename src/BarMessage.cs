@@ -203,7 +203,7 @@ public class BarMessage : MonoBehaviour
 	public void expireWarningScreenOpen(){
 		StopAllCoroutines();
 		SysInfoManager.Instance.showMsgBox(
-			LanguageService.Instance.getFromFile("VERTICAL_BAR_OVERTIME_WARNING", "您的购物车中,有商品即将过期\n超过保存时间,将以商品价值的100%\n自动折换成抓抓币返还\n是否要立即寄送?"),10, 
+			LanguageService.Instance.getFromFile("VERTICAL_BAR_OVERTIME_WARNING", "您的购物车中,有商品即将过期\n超过保存时间,将以商品价值的100%\n自动折换成抓抓币返还\n是否要立即寄送?"),10, null,
 			() => {
 				RoomClowManager.Instance.onShopClick();
 			}, () => {

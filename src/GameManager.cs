@@ -1,7 +1,4 @@
 using UnityEngine;
-using UGAT;
-using ZenveNex.AppData;
-using ZenveNex.NetMessage;
 
 
 

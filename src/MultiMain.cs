@@ -2,7 +2,6 @@
  * Carries a player's match outcome: SelfResult holds their own stars, rank, combo and result, and
  * TeamFinishResult adds the top ten and team standings.
  */
-using DragonBones;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -13,7 +13,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System;
 using System.Linq;
-using UnityProtobuf;
 
 /// <summary>
 /// Display record for one package; getStoreStuffInfo fills title from the package name, money from

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mobcast.Coffee.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -64,7 +64,7 @@ public class UrlImage : MonoBehaviour
 
         if (fromCdn)
         {
-            url = Agents.DataStore.cdn + url;
+            url = DataStore.cdn + url;
         }
 
 

@@ -195,12 +195,6 @@ public enum SWOP_VALUE
     FIVEHUNDRED,
     ONETHOUSAND
 }
-public enum SPIN_ITEM_KIND
-{
-    COIN,
-    TICKET,
-    GIFT
-}
 public enum FILTER_ARCADE_MODEL{
 		ALL,
 		WWG,
@@ -213,14 +207,3 @@ public enum FILTER_ARCADE_MODEL{
 		DEVICE,
 		DAILY
 	}
-public enum FINGER_TEXT_STYLE
-{
-    GREY,
-    WHITE,
-    BROWN,
-    BLUE,
-    WHITE_NAME,
-    DARK_BLUE,
-    GREEN,
-    YELLOW
-}

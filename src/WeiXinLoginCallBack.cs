@@ -34,7 +34,7 @@ public class WeiXinLoginCallBack : MonoBehaviour
 
             //回到登入頁面
             await SysInfoManager.Instance.showMsgBox(LanguageService.Instance.getFromFile("USER_MENU_BIND_SUCCESS", "绑定成功") + " , " + LanguageService.Instance.getFromFile("SYSINFO_BACK_TO_LOGIN", "返回登入页"),
-            -1, () => {
+            -1, null, () => {
 
                 //bypass遊客邏輯 不然切換場景會重設token
                 var temp = Preferences.token;
