@@ -140,11 +140,11 @@ public class Activity : MonoBehaviour
 		}
 		else
 		{
-			for(int i = 0; i < RoomClowManager.Instance.roominfo.Count; i++)
+			for(int i = 0; i < RoomClowManager.roominfo.Count; i++)
 			{
-				if(RoomClowManager.Instance.roominfo[i]._id == info.address)
+				if(RoomClowManager.roominfo[i]._id == info.address)
 				{
-					DataStore.currentRoomInfo = RoomClowManager.Instance.roominfo[i];
+					DataStore.currentRoomInfo = RoomClowManager.roominfo[i];
 					break;
 				}
 			}

@@ -45,7 +45,6 @@ public class ActivityUI : MonoBehaviour
 			for(int i = 0; i < activityInfo.Count; i++)
 			{
 				snapElement.elements[i] = Util.createGameObjWithPrefab(activitySpawnPrefab, snapElement.scrollPanel).GetComponent<RectTransform>();
-				snapElement.elements[i].GetComponent<ActivityPrefab>().activityUI = this;
 				snapElement.elements[i].GetComponent<ActivityPrefab>().info = activityInfo[i];
 				snapElement.elements[i].GetComponent<ActivityPrefab>().setInfo();
 				snapElement.elements[i].localPosition = new Vector3(550 * i, 0, 0);
@@ -258,11 +257,11 @@ public class ActivityUI : MonoBehaviour
 		}
 		else
 		{
-			for(int i = 0; i < RoomClowManager.Instance.roominfo.Count; i++)
+			for(int i = 0; i < RoomClowManager.roominfo.Count; i++)
 			{
-				if(RoomClowManager.Instance.roominfo[i]._id == activityInfo[snapElement.minElenNum].address)
+				if(RoomClowManager.roominfo[i]._id == activityInfo[snapElement.minElenNum].address)
 				{
-					DataStore.currentRoomInfo = RoomClowManager.Instance.roominfo[i];
+					DataStore.currentRoomInfo = RoomClowManager.roominfo[i];
 					break;
 				}
 			}

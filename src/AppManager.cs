@@ -69,6 +69,7 @@ public class AppManager : MonoBehaviour {
 
     void Start() {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
+        changeScene(GameDefine.SCENE_LOGIN).forget();
     }
 
     public void init() {      

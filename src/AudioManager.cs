@@ -81,4 +81,12 @@ public class AudioManager : MonoBehaviour {
             loopAudio.Stop();
         }
     }
+
+    public void onVolumeChanged(float sound, float bgm) {
+        Preferences.soundVolume = sound;
+        Preferences.bgmVolume = bgm;
+        soundAudio.volume = sound;
+        loopAudio.volume = sound;
+        bgmAudio.volume = bgm;
+    }
 }

@@ -57,6 +57,7 @@ public class EditSendInfoUI : MonoBehaviour
     private void setDropdownData(SendInfo sendInfo)
     {
         //リストの作成
+        if (ProvinceManager.provinceList.Count == 0) ProvinceManager.read();
         List<Province> provinces = ProvinceManager.getAllHeadProvince();
         dropDownCity[0].addProvinceOptions(provinces);
         if (null == sendInfo)

@@ -16,6 +16,6 @@ public class FilterButton : ButtonBase
 	
 	void onFilterButtonClick()
 	{
-		filter.show();
+		filter.filterBar.gameObject.SetActive(true);
 	}
 }

@@ -116,7 +116,19 @@ public class Preferences {
         /// Gift
         { giftShowIndexKey, new IntPrefItem(giftShowIndexKey, 0) },
         { giftPosition_X_Key, new FloatPrefItem(giftPosition_X_Key, 400) },
-        { giftPosition_Y_Key, new FloatPrefItem(giftPosition_Y_Key, 400) }
+        { giftPosition_Y_Key, new FloatPrefItem(giftPosition_Y_Key, 400) },
+
+        /// Settings
+        { headUrlKey, new StringPrefItem(headUrlKey, string.Empty) },
+        { soundVolumeKey, new FloatPrefItem(soundVolumeKey, 1f) },
+        { bgmVolumeKey, new FloatPrefItem(bgmVolumeKey, 1f) },
+        { screenQualityKey, new BoolPrefItem(screenQualityKey, true) },
+        { activityNotifyKey, new BoolPrefItem(activityNotifyKey, true) },
+        { newProductNotifyKey, new BoolPrefItem(newProductNotifyKey, true) },
+        { occupiedNotifyKey, new BoolPrefItem(occupiedNotifyKey, true) },
+        { productOverNotifyKey, new BoolPrefItem(productOverNotifyKey, true) },
+        { lastLoginTimeKey, new IntPrefItem(lastLoginTimeKey, 0) },
+        { languageKey, new IntPrefItem(languageKey, 1) }
     };
 
     /// Server
@@ -150,6 +162,11 @@ public class Preferences {
     public static string twBindId {
         get { return StringPrefItem.get(prefItems[twBindIdKey]); }
         set { StringPrefItem.set(prefItems[twBindIdKey], value); }
+    }
+    /// The older callers' name of twBindId: the same stored item.
+    public static string bindId {
+        get { return twBindId; }
+        set { twBindId = value; }
     }
 
     public static bool changeName {
@@ -215,6 +232,59 @@ public class Preferences {
         set { StringPrefItem.set(prefItems[weixinOpenIdKey], value); }
     }
     
+    /// Settings
+    private const string headUrlKey = "headUrl";
+    private const string soundVolumeKey = "soundVolume";
+    private const string bgmVolumeKey = "bgmVolume";
+    private const string screenQualityKey = "screenQuality";
+    private const string activityNotifyKey = "activityNotify";
+    private const string newProductNotifyKey = "newProductNotify";
+    private const string occupiedNotifyKey = "occupiedNotify";
+    private const string productOverNotifyKey = "productOverNotify";
+    private const string lastLoginTimeKey = "lastLoginTime";
+    private const string languageKey = "language";
+
+    public static string headUrl {
+        get { return StringPrefItem.get(prefItems[headUrlKey]); }
+        set { StringPrefItem.set(prefItems[headUrlKey], value); }
+    }
+    public static float soundVolume {
+        get { return FloatPrefItem.get(prefItems[soundVolumeKey]); }
+        set { FloatPrefItem.set(prefItems[soundVolumeKey], value); }
+    }
+    public static float bgmVolume {
+        get { return FloatPrefItem.get(prefItems[bgmVolumeKey]); }
+        set { FloatPrefItem.set(prefItems[bgmVolumeKey], value); }
+    }
+    public static bool screenQuality {
+        get { return BoolPrefItem.get(prefItems[screenQualityKey]); }
+        set { BoolPrefItem.set(prefItems[screenQualityKey], value); }
+    }
+    public static bool activityNotify {
+        get { return BoolPrefItem.get(prefItems[activityNotifyKey]); }
+        set { BoolPrefItem.set(prefItems[activityNotifyKey], value); }
+    }
+    public static bool newProductNotify {
+        get { return BoolPrefItem.get(prefItems[newProductNotifyKey]); }
+        set { BoolPrefItem.set(prefItems[newProductNotifyKey], value); }
+    }
+    public static bool occupiedNotify {
+        get { return BoolPrefItem.get(prefItems[occupiedNotifyKey]); }
+        set { BoolPrefItem.set(prefItems[occupiedNotifyKey], value); }
+    }
+    public static bool productOverNotify {
+        get { return BoolPrefItem.get(prefItems[productOverNotifyKey]); }
+        set { BoolPrefItem.set(prefItems[productOverNotifyKey], value); }
+    }
+    public static int lastLoginTime {
+        get { return IntPrefItem.get(prefItems[lastLoginTimeKey]); }
+        set { IntPrefItem.set(prefItems[lastLoginTimeKey], value); }
+    }
+    public static byte language {
+        get { return (byte)IntPrefItem.get(prefItems[languageKey]); }
+        set { IntPrefItem.set(prefItems[languageKey], value); }
+    }
+
     /// Methods
 
     public static void clearAll() {

@@ -11,8 +11,7 @@ public class ProvinceManager : MonoBehaviour
 
 	public static void read()
 	{
-		var path = Application.temporaryCachePath + "/province.txt";
-		var file = File.OpenText(path);
+		var file = new StringReader((Resources.Load("province") as TextAsset).text);
 		string line;
 		while ((line = file.ReadLine()) != null) {
 			var portion = line.Split('\t');

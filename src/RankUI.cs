@@ -76,7 +76,8 @@ public class RankUI : MonoBehaviour
         // Must run before any row is clicked, since RankObj places NumLev relative to this value.
         numLevY = NumLev.GetComponent<RectTransform>().offsetMax.y;
 
-        CreateRank(20);
+        rankList.setNewItemData = setRankInfo;
+        requestRankList();
         changeRankContent();
         rankBg[0].SetActive(true);
         // Same highlight the day tab handler applies: white images and a light blue label.
@@ -135,6 +136,11 @@ public class RankUI : MonoBehaviour
 
     void setRankInfo(GameObject obj, int idx)
     {
+        RankObj row = obj.GetComponent<RankObj>();
+        row.SetRankInfo(idx);
+        row.rankUI = this;
+        row.RankPlayerNameText.text = rankInfo[idx].name;
+        row.RankScoreText.text = string.Format("{0:N0}", rankInfo[idx].score);
     }
     public void onCloseRankButtonClick()
     {
@@ -148,6 +154,7 @@ public class RankUI : MonoBehaviour
         {
 			changeRankContent();
 			rankBg[0].SetActive(true);
+			requestRankList();
 			foreach(Image img in DayRankButton.GetComponentsInChildren<Image>()){
 				img.color = Color.white;
 			}
@@ -161,6 +168,7 @@ public class RankUI : MonoBehaviour
         {
 			changeRankContent();
 			rankBg[1].SetActive(true);
+			requestWeekRankList();
 			foreach(Image img in WeekRankButton.GetComponentsInChildren<Image>()){
 				img.color = Color.white;
 			}
@@ -174,6 +182,7 @@ public class RankUI : MonoBehaviour
         {
 			changeRankContent();
 			rankBg[2].SetActive(true);
+			requestTotalRankList();
 			foreach(Image img in TotalRankButton.GetComponentsInChildren<Image>()){
 				img.color = Color.white;
 			}

@@ -206,4 +206,11 @@ public class RoomClowManager : MonoBehaviour
 		RoomButton btn = obj.GetComponent<RoomButton>();
 		btn.SetButtonInfo(filteredRoom[idx], idx);
 	}
+
+	// The older screens' ways to the store, bag, exchange, mail and menu: each opens the current place.
+	public void onStoreClick() { SelectPaymentUI.CheckToOpen(); }
+	public void onShopClick() { PageManager.Instance.nextPage(PageName.bag).forget(); }
+	public void onSwopClick() { PageManager.Instance.nextPage(PageName.exchange).forget(); }
+	public void onMailClick() { PageManager.Instance.nextPage(PageName.mail).forget(); }
+	public void onUserSettingClick() { PageManager.Instance.nextPage(PageName.menu).forget(); }
 }

@@ -272,8 +272,7 @@ public class StoreUI : MonoBehaviour
     void setStoreStuffInfo(GameObject obj, int idx)
     {
         StoreStuffUI script = obj.GetComponent<StoreStuffUI>();
-        script.SetStuffInfo(stuffInfoList[idx], this);
-        script.payinfo = payinfos[idx];
+        script.SetStuffInfo(stuffInfoList[idx], null);
     }
 
     List<VIPPowerInfo> getVipPowerInfoList()

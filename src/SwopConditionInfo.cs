@@ -10,6 +10,7 @@ public class SwopConditionInfo
 	public int price = 0;
 	public int num = 0;
 	public int type;
+	[IgnoreMember]
 	public List<ShopProduct> conditionChoose = new List<ShopProduct>();
 	public int have = 0;
 	public bool conditionIsFinished = false;

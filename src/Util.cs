@@ -51,7 +51,7 @@ public static class Util
         return amount.ToString("#,0.##");
     }
 
-    public static T[] toArray<T>(IEnumerable<T> source)
+    public static T[] toArray<T>(this IEnumerable<T> source)
     {
         return source.ToArray();
     }

@@ -131,10 +131,11 @@ public class WebSocketManager : MonoBehaviour
         if (async)
         {
             SysInfoManager.Instance.showConnectingBox(true);
-            webSocket.ConnectAsync(() =>
+            webSocket.OnOpen += (sender, e) =>
             {
                 OutAuthenticated(DataStore.player.accountId);
-            });
+            };
+            webSocket.ConnectAsync();
         }
         else
         {
@@ -204,7 +205,7 @@ public class WebSocketManager : MonoBehaviour
     {
         while (doPing)
         {
-            pingAlert = webSocket.Ping(WebSocketSharp.WebSocketFrame.CreatePingFrame(true).ToArray(), TimeSpan.FromSeconds(0.5));
+            pingAlert = webSocket.Ping();
 
             Thread.Sleep(4000);
         }
@@ -212,7 +213,7 @@ public class WebSocketManager : MonoBehaviour
 
     void OnDestroy()
     {
-        if (webSocket != null && webSocket.IsConnected)
+        if (webSocket != null && webSocket.ReadyState == WebSocketState.Open)
         {
 			webSocket.Close();
         }

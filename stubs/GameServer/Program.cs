@@ -60,6 +60,11 @@ public static class Server
         var app = builder.Build();
         app.UseWebSockets();
         Accounts.map(app);
+        Cart.map(app);
+        Mail.map(app);
+        Store.map(app);
+        Notice.map(app);
+        Players.map(app);
         LobbySocket.map(app);
         app.Lifetime.ApplicationStarted.Register(() => log("GameServer listening on 127.0.0.1:" + port));
         app.Run();

@@ -286,8 +286,8 @@ namespace UnityEngine
         public void StopCoroutine(System.Collections.IEnumerator routine) { foreach (var c in coroutines) if (c.root == routine) c.stopped = true; }
         public void StopCoroutine(string methodName) { foreach (var c in coroutines) if (c.methodName == methodName) c.stopped = true; }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.stopped = true; }
-        public void Invoke(string methodName, float time) { StartCoroutine(invokeLater(methodName, time, -1)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { StartCoroutine(invokeLater(methodName, time, repeatRate)); }
+        public void Invoke(string methodName, float time) { StartCoroutine(invokeLater(methodName, time, -1)).methodName = "<invoke>"; }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { StartCoroutine(invokeLater(methodName, time, repeatRate)).methodName = "<invoke>"; }
         public void CancelInvoke() { foreach (var c in coroutines) if (c.methodName == "<invoke>") c.stopped = true; }
         public void CancelInvoke(string methodName) { CancelInvoke(); }
         public bool IsInvoking(string methodName) { return coroutines.Any(c => c.methodName == "<invoke>" && !c.done); }

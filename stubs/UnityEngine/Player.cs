@@ -56,6 +56,17 @@ namespace UnityEngine
             SynchronizationContext.SetSynchronizationContext(context);
         }
 
+        /// <summary>Ends the running app: every object is destroyed, kept ones too, and the saved files are read
+        /// again at the next use, so that the next scene load is a new start of the app.</summary>
+        public static void reset()
+        {
+            foreach (var go in rootObjects()) destroyNow(go);
+            objects.Clear(); toStart.Clear(); pendingDestroy.Clear(); prefabCache.Clear();
+            PlayerPrefs.reload();
+            SystemInfo.device = null;
+            Application.persistent = Application.temporary = null;
+        }
+
         // ---------------- lifecycle ----------------
         internal static void componentAdded(Component c)
         {

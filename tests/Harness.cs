@@ -1,0 +1,95 @@
+// Test helpers: the game-server stand-in started once for the run, and the app started as the start program starts it.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class GameServer
+{
+    public static readonly string repo = findRepo();
+    static readonly List<string> lines = new List<string>();
+    static Process process;
+    static string address;
+
+    static string findRepo()
+    {
+        for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+            if (File.Exists(Path.Combine(d.FullName, "stubs/GameServer/GameServer.csproj"))) return d.FullName;
+        throw new InvalidOperationException("repository not found");
+    }
+
+    public static int freePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    /// <summary>The server stand-in's address (127.0.0.1:PORT), started at the first use.</summary>
+    public static string Address
+    {
+        get
+        {
+            if (address != null) return address;
+            int port = freePort();
+            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(repo, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll") + "\" --port " + port)
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true,
+            };
+            info.EnvironmentVariables["OPENSSL_CONF"] = Path.Combine(repo, "stubs/GameServer/openssl.cnf");
+            process = Process.Start(info);
+            var ready = new System.Threading.ManualResetEventSlim();
+            process.OutputDataReceived += (s, e) => { if (e.Data == null) return; lock (lines) lines.Add(e.Data); if (e.Data.StartsWith("GameServer listening")) ready.Set(); };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add("stderr: " + e.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { process.Kill(); } catch { } };
+            if (!ready.Wait(TimeSpan.FromSeconds(60))) throw new InvalidOperationException("server stand-in did not start: " + string.Join("\n", log));
+            return address = "127.0.0.1:" + port;
+        }
+    }
+
+    public static string[] log { get { lock (lines) return lines.ToArray(); } }
+
+    /// <summary>A line typed to the server stand-in (its own commands, such as maintenance).</summary>
+    public static void command(string line) { process.StandardInput.WriteLine(line); process.StandardInput.Flush(); }
+}
+
+/// <summary>The app on one phone: its own saved files; a start is a new start of the app.</summary>
+public class App
+{
+    public readonly string home = Path.Combine(Path.GetTempPath(), "claw-test-" + Guid.NewGuid().ToString("N"));
+
+    public void start(string server = null)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYER_HOME", home);
+        Environment.SetEnvironmentVariable("UNITY_RESOURCES", Path.Combine(GameServer.repo, "Resources"));
+        Player.reset();
+        Program.start(server ?? GameServer.Address);
+        until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == GameDefine.SCENE_LOGIN && Finger.find("FastLogin") != null, "the Login screen");
+    }
+
+    public void until(Func<bool> condition, string what, float seconds = 20)
+    {
+        Assert.True(Player.runUntil(condition, seconds), "waited for " + what + "; screen:\n" + Finger.show());
+    }
+
+    public string scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+    public bool shows(string text) { return Finger.show().Contains(text); }
+
+    /// <summary>Logs in as a guest from the Login screen and waits for the lobby.</summary>
+    public void guestLogin()
+    {
+        Finger.click("FastLogin");
+        until(() => scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+    }
+}

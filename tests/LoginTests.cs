@@ -1,0 +1,62 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LoginTests
+{
+    [Fact]
+    public void GuestLoginReachesTheLobbyWithAnAuthenticatedSocket()
+    {
+        var app = new App();
+        app.start();
+        app.guestLogin();
+
+        Assert.False(string.IsNullOrEmpty(DataStore.player.accountId));
+        Assert.False(string.IsNullOrEmpty(Preferences.token));
+        var id = DataStore.player.accountId;
+        app.until(() => GameServer.log.Contains("ws auth " + id), "the websocket auth");
+    }
+
+    [Fact]
+    public void ASecondStartLogsInWithTheSavedTokenWithoutRegistering()
+    {
+        var app = new App();
+        app.start();
+        app.guestLogin();
+        var id = DataStore.player.accountId;
+        int registers = GameServer.log.Count(l => l.StartsWith("register"));
+
+        app.start();
+        app.guestLogin();
+
+        Assert.Equal(id, DataStore.player.accountId);
+        Assert.Equal(registers, GameServer.log.Count(l => l.StartsWith("register")));
+    }
+
+    [Fact]
+    public void ClearAccountConfirmedForgetsTheToken()
+    {
+        var app = new App();
+        app.start();
+        app.guestLogin();
+        app.start();
+
+        Finger.click("ClearAccount");
+        app.until(() => Finger.find("okButton") != null, "the confirm box");
+        Finger.click("okButton");
+        app.until(() => Preferences.token == string.Empty, "the token cleared");
+    }
+
+    [Fact]
+    public void LoginFailsWithAMessageWhenNoServerAnswers()
+    {
+        var app = new App();
+        app.start();
+        app.guestLogin();
+
+        app.start("127.0.0.1:" + GameServer.freePort());
+        Finger.click("FastLogin");
+        app.until(() => app.shows("猫儿登录出错啦"), "the login-failed message");
+        Assert.Equal(GameDefine.SCENE_LOGIN, app.scene);
+    }
+}
