@@ -498,7 +498,7 @@ public class WebSocketManager : MonoBehaviour
             string.Format("{0} : {1}", accountId, LanguageService.Instance.getFromFile("GAME_CLOW_PLAY","上机了"))
         );
 
-        GameClowLogic.Instance.setPlayerUI(accountId, nickname);
+        GameClowLogic.Instance.setPlayerUI(nickname, string.Empty);
     }
     #endregion
 

@@ -86,10 +86,18 @@ public class App
     public string scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
     public bool shows(string text) { return Finger.show().Contains(text); }
 
+    /// <summary>A finger's click: it comes later than the buttons' 0.2 s debounce after the last one.</summary>
+    public void click(string name)
+    {
+        Player.run(0.25f);
+        Finger.click(name);
+    }
+
     /// <summary>Logs in as a guest from the Login screen and waits for the lobby.</summary>
     public void guestLogin()
     {
-        Finger.click("FastLogin");
+        click("FastLogin");
         until(() => scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+        Player.run(0.5f); // the login's last steps, after the scene load
     }
 }

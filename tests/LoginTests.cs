@@ -41,9 +41,9 @@ public class LoginTests
         app.guestLogin();
         app.start();
 
-        Finger.click("ClearAccount");
+        app.click("ClearAccount");
         app.until(() => Finger.find("okButton") != null, "the confirm box");
-        Finger.click("okButton");
+        app.click("okButton");
         app.until(() => Preferences.token == string.Empty, "the token cleared");
     }
 
@@ -55,7 +55,7 @@ public class LoginTests
         app.guestLogin();
 
         app.start("127.0.0.1:" + GameServer.freePort());
-        Finger.click("FastLogin");
+        app.click("FastLogin");
         app.until(() => app.shows("猫儿登录出错啦"), "the login-failed message");
         Assert.Equal(GameDefine.SCENE_LOGIN, app.scene);
     }

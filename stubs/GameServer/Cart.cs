@@ -91,14 +91,22 @@ public static class Cart
 
     static readonly List<Offer> offers = new List<Offer> {
         new Offer { id = "X1", productId = "P000003", name = "Blue Bear", changeType = 1, tag = true, priority = 1,
-            need = new[] { new Need { product = "0", num = 100, name = "coin" }, new Need { product = "P000002", num = 1, name = "Yellow Duck" } } },
+            need = three(new Need { product = "0", num = 100, name = "coin" }, new Need { product = "P000002", num = 1, name = "Yellow Duck" }) },
         new Offer { id = "X2", productId = "0", name = "500 coins", changeType = 4, quantity = 500,
-            need = new[] { new Need { product = null, num = 2, price = 50, name = "prizes worth 50" } } },
+            need = three(new Need { product = null, num = 2, price = 50, name = "prizes worth 50" }) },
         new Offer { id = "X3", productId = "1", name = "300 points", changeType = 4, quantity = 300,
-            need = new[] { new Need { product = "0", num = 150, name = "coin" } } },
+            need = three(new Need { product = "0", num = 150, name = "coin" }) },
         new Offer { id = "X4", productId = "C000001", name = "Phone card 10", changeType = 2, over = 20,
-            need = new[] { new Need { product = "1", num = 100, name = "point" } } },
+            need = three(new Need { product = "1", num = 100, name = "point" }) },
     };
+
+    // An offer shows three condition slots; the unused ones need nothing (num 0).
+    static Need[] three(params Need[] needs)
+    {
+        var all = new List<Need>(needs);
+        while (all.Count < 3) all.Add(new Need { product = "" });
+        return all.ToArray();
+    }
 
     // Puts a prize of the given kind into the player's cart; the claw room's wins and mail rewards come this way.
     public static CartItem give(Player p, string productId, string name = null, string icon = null)
@@ -251,7 +259,7 @@ public static class Cart
         if (picked == null) return Server.fail(Result.ERR_INVALID_REQUEST);
         int coins = 0, points = 0;
         var take = new List<CartItem>(picked);
-        foreach (var n in offer.need)
+        foreach (var n in offer.need.Where(x => x.num > 0))
         {
             if (n.product == "0") coins += n.num;
             else if (n.product == "1") points += n.num;

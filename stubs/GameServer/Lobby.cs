@@ -122,6 +122,9 @@ public static class Lobby
         app.api("/lobby/list/{type}", machineList);
         app.api("/arcade/enter/{id}", enter);
         app.api("/arcade/leave/{id}", leave);
+        // The pictures of rooms, prizes and banners under the cdn address: one 1x1 PNG.
+        app.MapGet("/cdn/{**path}", () => Microsoft.AspNetCore.Http.Results.Bytes(Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg=="), "image/png"));
         app.api("/announce/new", c => {
             var answer = Server.ok();
             answer["list"] = activities;

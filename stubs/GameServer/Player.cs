@@ -216,20 +216,23 @@ public static class WeiXin
     }
 }
 
-// The download host of the APK update: plain HTTP on the port after the game server's (the client's
-// downloader accepts no self-signed certificate), serving /apk/wwg.apk; any other path is not found.
+// The download host of the APK update: plain HTTP (the client's downloader accepts no self-signed
+// certificate) on GAME_DOWNLOAD_PORT or a free port, logged at start; /apk/wwg.apk, any other path is not found.
 public static class Download
 {
     public static readonly byte[] apk = System.Text.Encoding.ASCII.GetBytes("PK\u0003\u0004 update package stand-in " + new string('x', 64 * 1024));
 
     public static void start()
     {
-        int port = Server.port + 1;
         var env = Environment.GetEnvironmentVariable("GAME_DOWNLOAD_PORT");
-        if (env != null) port = int.Parse(env);
+        var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = env != null ? int.Parse(env) : ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
+        Server.log("download host http://127.0.0.1:" + port + "/apk/wwg.apk");
         var thread = new Thread(() => {
             while (true)
             {

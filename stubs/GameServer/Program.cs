@@ -60,6 +60,8 @@ public static class Server
         var app = builder.Build();
         app.UseWebSockets();
         Accounts.map(app);
+        Lobby.map(app);
+        Arcade.map(app);
         Cart.map(app);
         Mail.map(app);
         Store.map(app);

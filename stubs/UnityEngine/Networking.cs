@@ -18,7 +18,7 @@ namespace UnityEngine
             {
                 if (client != null) return client;
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
-                var handler = new HttpClientHandler { UseCookies = false };
+                var handler = new HttpClientHandler { UseCookies = false, ServerCertificateCustomValidationCallback = (m, c, ch, e) => true };
                 return client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(60) };
             }
         }
