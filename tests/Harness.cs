@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -52,7 +53,9 @@ public static class GameServer
             process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add("stderr: " + e.Data); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { process.Kill(); } catch { } };
+            EventHandler stop = (s, e) => { try { process.Kill(); } catch { } };
+            AppDomain.CurrentDomain.ProcessExit += stop;
+            AppDomain.CurrentDomain.DomainUnload += stop;
             if (!ready.Wait(TimeSpan.FromSeconds(60))) throw new InvalidOperationException("server stand-in did not start: " + string.Join("\n", log));
             return address = "127.0.0.1:" + port;
         }
@@ -74,13 +77,26 @@ public class App
         Environment.SetEnvironmentVariable("UNITY_PLAYER_HOME", home);
         Environment.SetEnvironmentVariable("UNITY_RESOURCES", Path.Combine(GameServer.repo, "Resources"));
         Player.reset();
+        freshStatics();
         Program.start(server ?? GameServer.Address);
         until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == GameDefine.SCENE_LOGIN && Finger.find("FastLogin") != null, "the Login screen");
     }
 
+    /// <summary>The scripts' static fields as a new process has them (one test process starts the app many times).</summary>
+    static void freshStatics()
+    {
+        // What the compiler and MessagePack generate into the same assembly (data blobs, serializer caches) stays.
+        var types = typeof(AppManager).Assembly.GetTypes()
+            .Where(t => !t.ContainsGenericParameters && !t.FullName.Contains("<") && !t.FullName.StartsWith("MessagePack")).ToArray();
+        foreach (var t in types)
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        foreach (var t in types) if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+    }
+
     public void until(Func<bool> condition, string what, float seconds = 20)
     {
-        Assert.True(Player.runUntil(condition, seconds), "waited for " + what + "; screen:\n" + Finger.show());
+        Assert.True(Player.runUntil(condition, seconds), "waited for " + what + "; screen:\n" + Finger.show() + "server:\n" + string.Join("\n", GameServer.log.Skip(Math.Max(0, GameServer.log.Length - 8))));
     }
 
     public string scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }

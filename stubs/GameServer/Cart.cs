@@ -75,7 +75,7 @@ public class SendInfoData
 
 public partial class Player
 {
-    public List<CartItem> cart = new List<CartItem>();
+    public List<CartItem> cart = Cart.seed();
     public SendInfoData sendInfo = new SendInfoData();
 }
 
@@ -108,8 +108,16 @@ public static class Cart
         return all.ToArray();
     }
 
-    // Puts a prize of the given kind into the player's cart; the claw room's wins and mail rewards come this way.
-    public static CartItem give(Player p, string productId, string name = null, string icon = null)
+    // A new player's cart: a few prizes, one of them a gift.
+    public static List<CartItem> seed()
+    {
+        var gift = make("P000004", null, null);
+        gift.type = 1;
+        return new List<CartItem> { make("P000001", null, null), make("P000002", null, null), gift };
+    }
+
+    // A prize of the given kind, valued as the known prizes are.
+    static CartItem make(string productId, string name, string icon)
     {
         Tuple<string, int, int> prize;
         prizes.TryGetValue(productId.Length >= 7 ? productId.Substring(0, 7) : productId, out prize);
@@ -121,8 +129,22 @@ public static class Cart
             integral = prize != null ? prize.Item3 : 25,
         };
         item.price = item.coinCost / 2;
+        return item;
+    }
+
+    // Puts a prize of the given kind into the player's cart; mail rewards and exchanges come this way.
+    public static CartItem give(Player p, string productId, string name = null, string icon = null)
+    {
+        var item = make(productId, name, icon);
         p.cart.Add(item);
         return item;
+    }
+
+    // The operator's "expire ACCOUNT": that player's prizes reach their end now.
+    public static void expire(string accountId)
+    {
+        Player p;
+        if (Accounts.players.TryGetValue(accountId, out p)) foreach (var i in p.cart) i.expireTime = Server.nowTick;
     }
 
     public static Dictionary<string, object> currency(Player p)
@@ -179,14 +201,14 @@ public static class Cart
         return items.Count == 0 || items.Any(i => i == null || i.expireTime <= Server.nowTick) ? null : items;
     }
 
-    // Shipping: 20 coins a box plus 10 a prize; a box holds 4 prizes (more: reason bit 0), prizes
+    // Shipping: 60 coins a box plus 20 a prize; a box holds 4 prizes (more: reason bit 0), prizes
     // from different places need another way (bit 2); 8 prizes or more ship free.
     static int[] price(List<CartItem> items)
     {
         int boxes = (items.Count + 3) / 4;
         int reason = (boxes > 1 ? 1 : 0) | (items.Select(i => i.address).Distinct().Count() > 1 ? 4 : 0);
         bool free = items.Count >= 8;
-        return new[] { free ? 0 : 20 * boxes + 10 * items.Count, reason, free ? 1 : 0 };
+        return new[] { free ? 0 : 60 * boxes + 20 * items.Count, reason, free ? 1 : 0 };
     }
 
     static Dictionary<string, object> count(Call c)

@@ -91,6 +91,14 @@ public static class LobbySocket
         return true;
     }
 
+    // Cuts the account's socket, as a network cut would (the operator's command "drop ACCOUNT").
+    public static void drop(string accountId)
+    {
+        WebSocket ws;
+        lock (sockets) sockets.TryGetValue(accountId, out ws);
+        if (ws != null) ws.Abort();
+    }
+
     public static void Broadcast(byte type, byte[] payload)
     {
         List<WebSocket> all;

@@ -66,7 +66,7 @@ public static class Notice
         reader.Start();
     }
 
-    // maintenance TEXT | marquee TEXT | version X | missions on|off
+    // maintenance TEXT | marquee TEXT | version X (none: no check) | missions on|off | drop ACCOUNT | expire ACCOUNT
     public static void command(string line)
     {
         var parts = (line ?? "").Trim().Split(new[] { ' ' }, 2);
@@ -80,8 +80,14 @@ public static class Notice
                 LobbySocket.Broadcast((byte)SC2TYPE.MARQUEE_MESSAGE, marquee(2, arg));
                 break;
             case "version":
-                requiredVersion = arg;
+                requiredVersion = arg == "" ? null : arg;
                 foreach (var p in Accounts.players.Values.Where(p => p.appVersion != null && p.appVersion != arg)) invalidVersion(p);
+                break;
+            case "expire":
+                Cart.expire(arg);
+                break;
+            case "drop":
+                LobbySocket.drop(arg);
                 break;
             case "missions":
                 missionsOn = arg != "off";

@@ -94,6 +94,14 @@ public static class Store
         app.api("/purchase/getGiftPurchase", c => list(gifts));
         app.api("/purchase/order/{payWay}", order);
         app.api("/purchase/redeem/{payWay}", redeem);
+        // A payment provider's notice that an order was paid: if the billing stand-in confirms it, the
+        // player's socket hears that the payment is done (and the client then redeems it).
+        app.api("/purchase/notify/{tId}", c => {
+            Order o;
+            if (!orders.TryGetValue(c.route("tId"), out o) || !Billing.isPaid(o)) return Server.fail(Result.ERR_INVALID_RECEIPT);
+            Notice.paymentDone(o.player, o.payWay, o.tId);
+            return Server.ok();
+        }, false);
         app.api("/card/", c => {
             var answer = Server.ok();
             answer["list"] = cards.GroupBy(k => k.point).Select(g => g.First())

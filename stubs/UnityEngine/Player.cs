@@ -18,6 +18,8 @@ namespace UnityEngine
         public string name;
         public Type[] scripts = new Type[0];
         public string[] inactive = new string[0];
+        /// <summary>The scene's or prefab's own serialized values (strings, numbers), set after linking, before Awake.</summary>
+        public Action<GameObject> values;
         public ObjectSpec(string name, params Type[] scripts) { this.name = name; this.scripts = scripts; }
     }
 
@@ -62,6 +64,7 @@ namespace UnityEngine
         {
             foreach (var go in rootObjects()) destroyNow(go);
             objects.Clear(); toStart.Clear(); pendingDestroy.Clear(); prefabCache.Clear();
+            context.clear();
             PlayerPrefs.reload();
             SystemInfo.device = null;
             Application.persistent = Application.temporary = null;
@@ -283,6 +286,7 @@ namespace UnityEngine
             foreach (var t in spec.scripts) go.AddComponent(t);
             foreach (var c in go.components.ToArray()) link(c, 0, new HashSet<Type>());
             foreach (var name in spec.inactive) foreach (var t in go.GetComponentsInChildren<Transform>(true)) if (t.gameObject.name == name) t.gameObject.activeSelfValue = false;
+            if (spec.values != null) spec.values(go);
             return go;
         }
 
@@ -367,6 +371,7 @@ namespace UnityEngine
                 else { var done = new ManualResetEventSlim(); Post(s => { d(s); done.Set(); }, state); done.Wait(); }
             }
             public override SynchronizationContext CreateCopy() { return this; }
+            public void clear() { KeyValuePair<SendOrPostCallback, object> item; while (queue.TryDequeue(out item)) { } }
             public void runPending()
             {
                 int n = queue.Count;

@@ -1,0 +1,121 @@
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class ClawRoomTests
+{
+    // Enters the lobby's room at that place of the list (0 Blue Bear, bonus wheel; 1 Pink Rabbit, 8 coins; 2 Lazy Cat, 20 coins).
+    static App room(int index)
+    {
+        RoomClowManager.roominfo.Clear();   // the lobby's rooms of an earlier start stay in its static lists
+        RoomClowManager.filteredRoom.Clear();
+        var app = new App();
+        app.start();
+        app.guestLogin();
+        app.until(() => app.shows("Blue Bear"), "the lobby's rooms");
+        app.click("obj_roombutton#" + index);
+        app.until(() => app.shows("catch it and it is yours"), "the room's page");
+        return app;
+    }
+
+    static string account { get { return DataStore.player.accountId; } }
+    static int machine { get { return DataStore.player.currentArcadeId; } }
+
+    // Books the machine and waits until the round runs: the call, the TCP link, the first frame, the paid continue.
+    static void play(App app)
+    {
+        app.click("gameStateButton");
+        app.until(() => GameClowLogic.Instance.enableCommand, "the round to start");
+    }
+
+    // The server's rule: the prize lies at (2 + id % 3, 1 + id % 2); the claw starts at (0, 0).
+    static void catchThePrize(App app)
+    {
+        for (int i = 0; i < 2 + machine % 3; i++) app.click("buttonDirRight");
+        for (int i = 0; i < 1 + machine % 2; i++) app.click("buttonDirUp");
+        app.click("buttonCatch");
+    }
+
+    [Fact]
+    public void AWonRoundCostsTheRoomsCoinsAndPutsThePrizeInTheBag()
+    {
+        var app = room(1);
+        Assert.True(app.shows("Guest"), "the viewers");
+        play(app);
+        Assert.Contains("arcade " + machine + " round: account " + account + " paid 8 -> coin " + DataStore.player.coin + "; claw (0,0), prize at (" + (2 + machine % 3) + "," + (1 + machine % 2) + ")", GameServer.log);
+
+        catchThePrize(app);
+        app.until(() => GameServer.log.Any(l => l.StartsWith("arcade " + machine + " catch at") && l.EndsWith("won Pink Rabbit")), "the catch");
+        app.until(() => app.shows("cachaEffect/productName"), "the share box");
+
+        var bag = ServerProxy.getShipperList(CancellationToken.None);
+        app.until(() => bag.IsCompleted, "the bag");
+        Assert.Contains(bag.Result, p => p.name == "Pink Rabbit");
+    }
+
+    [Fact]
+    public void ACatchInABonusRoomSpinsTheWheel()
+    {
+        var app = room(0);
+        play(app);
+        catchThePrize(app);
+        app.until(() => GameServer.log.Any(l => l.StartsWith("bonus account " + account + " slot")), "the wheel's slot");
+        app.until(() => app.shows("bonusGameUI/spinButton"), "the wheel");
+    }
+
+    [Fact]
+    public void AMissWaitsToContinueAndTheTimeoutEndsTheTurn()
+    {
+        var app = room(2);
+        play(app);
+        int coin = DataStore.player.coin;
+        Assert.Contains(GameServer.log, l => l.StartsWith("arcade " + machine + " round: account " + account + " paid 20 -> coin " + coin + ";"));
+        app.click("buttonCatch");   // the claw still in its corner
+        app.until(() => GameServer.log.Contains("arcade " + machine + " catch at (0,0): missed"), "the miss");
+        app.until(() => app.shows("continueTimeCount"), "the continue count");
+
+        Player.skipTime(11);
+        app.until(() => GameServer.log.Contains("arcade " + machine + ": account " + account + " timed out"), "the timeout");
+        app.until(() => !TCPSocketManager.Instance.isConnected, "the machine's link closed");
+        Assert.Equal(coin, DataStore.player.coin);
+    }
+
+    [Fact]
+    public void TooFewCoinsOpenTheNoMoneyPopupWhoseCloseSendsTheLog()
+    {
+        var app = room(2);
+        DataStore.player.coin = 5;   // as after spending: less than the room's 20
+        app.click("gameStateButton");
+        app.until(() => Finger.find("pop_nomoney(Clone)") != null, "the no-money popup");
+        app.click("closeBtn");
+        app.until(() => GameServer.log.Any(l => l.StartsWith("nomoneylog account " + account)), "the no-money log");
+        Assert.DoesNotContain(GameServer.log, l => l.StartsWith("preorder arcade " + machine + " account " + account));
+    }
+
+    [Fact]
+    public void ARoomAboveThePlayersLevelRefusesTheBooking()
+    {
+        RoomClowManager.roominfo.Clear();
+        RoomClowManager.filteredRoom.Clear();
+        var app = new App();
+        app.start();
+        app.guestLogin();
+        app.click("filterOption(Clone)#2");
+        app.until(() => app.shows("Robot Figure"), "the figure rooms");
+        app.click("obj_roombutton#0");   // Robot Figure: level 3
+        app.until(() => app.shows("catch it and it is yours"), "the room's page");
+        app.click("gameStateButton");
+        app.until(() => app.shows("等级未达"), "the level message");
+        Assert.DoesNotContain(GameServer.log, l => l.StartsWith("preorder arcade " + machine + " account " + account));
+    }
+
+    [Fact]
+    public void AChatLineComesBackAsDanmakuWithItsBannedWordsMasked()
+    {
+        var app = room(1);
+        Finger.type("inputFieldPlayerChatMsg", "hello 傻逼");
+        app.until(() => app.shows("danmakuMessage(Clone)/textContent \"" + DataStore.player.name + " : hello **\""), "the danmaku");
+        Assert.Contains("chat arcade " + machine + " " + DataStore.player.name + ": hello **", GameServer.log);
+    }
+}

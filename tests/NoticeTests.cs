@@ -1,0 +1,143 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NoticeTests
+{
+    static string account { get { return DataStore.player.accountId; } }
+
+    static App lobby(App app = null)
+    {
+        app = app ?? new App();
+        app.start();
+        app.guestLogin();
+        return app;
+    }
+
+    // Closes the activity pop-ups until none is left.
+    static void closeActivities(App app)
+    {
+        app.until(() => Finger.find("pop_Activity(Clone)/buttonClose") != null || Finger.find("LevelUpHintUI(Clone)/buttonConfirm") != null, "an activity pop-up or the level-up");
+        while (Finger.find("pop_Activity(Clone)/buttonClose") != null)
+        {
+            app.click("pop_Activity(Clone)/buttonClose");
+            Player.run(1.5f);
+        }
+    }
+
+    [Fact]
+    public void TheFirstEntryOfTheDayRunsSignInActivityAndLevelUpInTurnAndASecondSkipsTheSignIn()
+    {
+        var app = lobby();
+        app.until(() => app.shows("signinText \"1\"") && app.shows("\"X100\""), "the seven-day sign-in board");
+        Assert.Contains("sign account " + account + " day 1 -> coin 110 integral 0", GameServer.log);
+        Assert.Null(Finger.find("LevelUpHintUI(Clone)"));
+
+        app.click("pop_dailysignin(Clone)/closeButton");
+        closeActivities(app);
+        app.until(() => app.shows("textCurrentLevel \"2\""), "the level-up notice");
+        Assert.Contains("checkLevel account " + account + " level 1 -> 2 coin 130", GameServer.log);
+
+        app.click("LevelUpHintUI(Clone)/buttonConfirm");
+        app.until(() => app.shows("活跃值足够领取新奖励球啦"), "the chest prompt after the level-up");
+        Assert.Null(Finger.find("LevelUpHintUI(Clone)"));
+
+        var id = account;
+        lobby(app);
+        app.until(() => GameServer.log.Contains("sign account " + id + " already today -> res 2"), "the second sign-in refused");
+        closeActivities(app);
+        Assert.Null(Finger.find("pop_dailysignin(Clone)"));
+    }
+
+    [Fact]
+    public void AReadyChestOpensOnceFromTheMissionPage()
+    {
+        var app = lobby();
+        app.click("pop_dailysignin(Clone)/closeButton");
+        closeActivities(app);
+        app.click("LevelUpHintUI(Clone)/buttonConfirm");
+        app.until(() => app.shows("活跃值足够领取新奖励球啦"), "the chest prompt");
+        app.click("okButton");
+        app.until(() => app.shows("\"Sign in today\"") && app.shows("textMissionPoint \"20\""), "the mission page");
+
+        app.click("chests0");
+        app.until(() => app.shows("x 10"), "the chest's coins");
+        Assert.Contains("mission/getChest 0 account " + account + " -> coin 140", GameServer.log);
+        app.click("chests1");   // 50 points needed: the server refuses it
+        app.until(() => GameServer.log.Contains("mission/getChest 1 refused -> res 3"), "the refused chest");
+        Assert.Equal(140, DataStore.player.coin);
+    }
+
+    [Fact]
+    public void AnEmptyMissionListMovesTheNoticesOn()
+    {
+        var app = lobby();
+        GameServer.command("missions off");   // before the notices reach the missions
+        try
+        {
+            app.click("pop_dailysignin(Clone)/closeButton");
+            closeActivities(app);
+            app.click("LevelUpHintUI(Clone)/buttonConfirm");
+            app.until(() => Finger.find("LevelUpHintUI(Clone)") == null, "the level-up closed");
+            Player.run(2f);
+            Assert.False(app.shows("活跃值足够领取新奖励球啦"));
+            Assert.Equal(0, Preferences.missionChest);
+        }
+        finally
+        {
+            GameServer.command("missions on");
+        }
+    }
+
+    [Fact]
+    public void AMarqueeMessageRunsAcrossTheLobby()
+    {
+        var app = lobby();
+        app.until(() => GameServer.log.Contains("ws auth " + account), "the websocket auth");
+        GameServer.command("marquee The claw of the week is here");
+        Player.skipTime(11);
+        app.until(() => app.shows("MarqueeRoot/marqueeMessage(Clone)/textContent \"The claw of the week is here\""), "the marquee line");
+    }
+
+    [Fact]
+    public void AMaintenancePushReturnsToLogin()
+    {
+        var app = lobby();
+        app.until(() => GameServer.log.Contains("ws auth " + account), "the websocket auth");
+        GameServer.command("maintenance Back at ten o'clock");
+        app.until(() => app.shows("Back at ten o'clock"), "the maintenance box");
+        app.click("okButton");
+        app.until(() => app.scene == GameDefine.SCENE_LOGIN, "the Login scene");
+    }
+
+    [Fact]
+    public void AnOutdatedVersionIsToldAndReturnsToLogin()
+    {
+        var app = lobby();
+        app.until(() => GameServer.log.Contains("ws auth " + account), "the websocket auth");
+        GameServer.command("version 99.0");
+        try
+        {
+            app.until(() => Finger.find("msgBox/okButton") != null && app.shows("msgText"), "the invalid-version box");
+            app.click("okButton");
+            app.until(() => app.scene == GameDefine.SCENE_LOGIN, "the Login scene");
+        }
+        finally
+        {
+            GameServer.command("version");
+        }
+    }
+
+    [Fact]
+    public void TheLobbySocketReconnectsAfterTheServerDropsIt()
+    {
+        var app = lobby();
+        var id = account;
+        app.until(() => GameServer.log.Contains("ws auth " + id), "the websocket auth");
+        GameServer.command("drop " + id);
+        app.until(() => GameServer.log.Count(l => l == "ws auth " + id) == 2, "the socket open again", 30);
+        GameServer.command("marquee Back online");   // the new socket hears the pushes
+        Player.skipTime(11);
+        app.until(() => app.shows("\"Back online\""), "a push on the new socket");
+    }
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+// The store: items, orders that stay unpaid, point cards, and, with a payment provider of the test's own, a paid order.
+public class StoreTests
+{
+    static T wait<T>(Func<Task<T>> call)
+    {
+        var task = call();
+        Assert.True(Player.runUntil(() => task.IsCompleted, 20), "the call's answer");
+        return task.Result;
+    }
+
+    [Fact]
+    public void TheStoreListsItsItemsAndAWeChatOrderStaysUnpaid()
+    {
+        var app = BagTests.boundOn("buttonPayment", "page_payment");
+        app.until(() => app.shows("Week card/7天") && app.shows("Month card/30天"), "the store's items");
+        int coins = DataStore.player.coin;
+        app.click("buyButton#1");   // 300 coins
+        app.until(() => app.shows("bonusText \"300+300\""), "the payment choice");
+        app.click("payOption(Clone)#0");   // WeChat
+        app.until(() => Phone.calls.Any(c => c.Contains("payWX(wx")), "WeChat pay on the phone");
+        Assert.Contains(GameServer.log, l => l.StartsWith("order ") && l.EndsWith(" weixin coin300 (unpaid)"));
+        Player.run(1f);
+        Assert.Equal(coins, DataStore.player.coin);
+    }
+
+    [Fact]
+    public void AnUnboundPlayerIsAskedToBindBeforeChoosingAPayment()
+    {
+        var app = new App();
+        app.start();
+        app.guestLogin();
+        int orders = GameServer.log.Count(l => l.StartsWith("order "));
+        app.click("buttonPayment");
+        app.until(() => app.shows("充值需要绑定帐号"), "the bind box");
+        Assert.Null(Finger.find("page_payment(Clone)"));
+        Assert.Equal(orders, GameServer.log.Count(l => l.StartsWith("order ")));
+    }
+
+    [Fact]
+    public void APointCardAddsItsCoinsOnce()
+    {
+        var app = BagTests.boundOn("buttonPayment", "page_payment");
+        app.until(() => app.shows("Week card/7天"), "the store's items");
+        int coins = DataStore.player.coin;
+        app.click("buyButton#5");   // point card
+        app.until(() => app.shows("textCoin \"500\""), "the point card rows");
+        Finger.type("inputPassword", "CARD-5000-0001");
+        app.click("buttonConfirm");
+        app.until(() => app.shows("抓抓币 x 580"), "the card's coins");
+        Assert.Equal(coins + 580, DataStore.player.coin);
+
+        app.click("GetItemUI(Clone)/buttonConfirm");
+        Finger.type("inputPassword", "CARD-5000-0001");
+        app.click("pop_Payment_card(Clone)/buttonConfirm");
+        app.until(() => GameServer.log.Contains("card CARD-5000-0001 used -> res 3"), "the used card refused");
+        Assert.Equal(coins + 580, DataStore.player.coin);
+    }
+
+    // A payment provider of this test's own: it says "paid" for the orders it was paid for.
+    class PaidProvider : IDisposable
+    {
+        public readonly HashSet<string> paid = new HashSet<string>();
+        public readonly string address = "http://127.0.0.1:" + GameServer.freePort();
+        readonly HttpListener listener = new HttpListener();
+
+        public PaidProvider()
+        {
+            listener.Prefixes.Add(address + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext c;
+                    try { c = listener.GetContext(); } catch { return; }
+                    bool yes;
+                    lock (paid) yes = paid.Contains(c.Request.Url.AbsolutePath.Substring("/paid/".Length));
+                    var body = System.Text.Encoding.UTF8.GetBytes(yes ? "paid" : "unpaid");
+                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    c.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose() { listener.Close(); }
+    }
+
+    [Fact]
+    public void AnOrderThePaymentProviderPaidIsRedeemedOnceAndItsCardPaysOnceADay()
+    {
+        using (var provider = new PaidProvider())
+        {
+            int port = GameServer.freePort();
+            var lines = new List<string>();
+            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(GameServer.repo, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll") + "\" --port " + port)
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true,
+            };
+            info.EnvironmentVariables["OPENSSL_CONF"] = Path.Combine(GameServer.repo, "stubs/GameServer/openssl.cnf");
+            info.EnvironmentVariables["BILLING_SERVICE"] = provider.address;
+            var server = Process.Start(info);
+            try
+            {
+                server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
+                server.BeginOutputReadLine();
+                Func<string[]> log = () => { lock (lines) return lines.ToArray(); };
+                Assert.True(SpinWait.SpinUntil(() => log().Any(l => l.StartsWith("GameServer listening")), 60000), "the second server stand-in");
+
+                Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=127.0.0.1:" + port);
+                var app = new App();
+                app.start("127.0.0.1:" + port);
+                app.click("otherLogin");
+                app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+                app.click("buttonPayment");
+                app.until(() => app.shows("Week card/7天"), "the store's items");
+                int coins = DataStore.player.coin;
+                app.click("buyButton#1");
+                app.click("payOption(Clone)#0");
+                app.until(() => log().Any(l => l.EndsWith(" weixin coin300 (unpaid)")), "the order");
+                var tId = log().First(l => l.EndsWith(" weixin coin300 (unpaid)")).Split(' ')[1];
+
+                // the provider is paid and tells the game server, whose push makes the client redeem the order
+                lock (provider.paid) provider.paid.Add(tId);
+                ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+                using (var web = new WebClient()) web.UploadData("https://127.0.0.1:" + port + "/purchase/notify/" + tId, "POST", new byte[0]);
+                app.until(() => log().Any(l => l.StartsWith("redeem " + tId + " -> coin ")), "the order redeemed");
+                int redeemed = int.Parse(log().First(l => l.StartsWith("redeem " + tId + " -> coin ")).Split(' ').Last());
+                Assert.True(redeemed >= coins + 600, "300 coins and the first charge's 300");
+                app.until(() => DataStore.player.coin == redeemed, "the coins shown");
+                Assert.Equal(Result.ERR_INVALID_REQUEST, wait(() => ServerProxy.confirmCharge(tId, "weixin")));
+
+                // a week card, paid the same way, gives its daily coins once a day
+                var week = wait(() => ServerProxy.weixinAskCharge("week"));
+                lock (provider.paid) provider.paid.Add(week.Item2);
+                Assert.Equal(Result.SUCCESS, wait(() => ServerProxy.confirmCharge(week.Item2, "weixin")));
+                Assert.True(DataStore.player.weekCardExpire > DataStore.nowTick);
+                coins = DataStore.player.coin;
+                Assert.Equal(Result.SUCCESS, wait(() => ServerProxy.getCardMoney(2)));
+                Assert.Equal(coins + 60, DataStore.player.coin);
+                Assert.Equal(Result.ERR_HANDLED, wait(() => ServerProxy.getCardMoney(2)));
+                Assert.Equal(coins + 60, DataStore.player.coin);
+            }
+            finally
+            {
+                server.Kill();
+                Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
+            }
+        }
+    }
+}
