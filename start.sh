@@ -15,5 +15,5 @@ if ! listening; then
   trap 'kill $server 2>/dev/null' EXIT
   for _ in $(seq 150); do listening && break; sleep 0.2; done
 fi
-export MONO_IOMAP=all UNITY_RESOURCES=$PWD/Resources
+export MONO_IOMAP=all UNITY_RESOURCES=$PWD/Resources UNITY_HOST_MAP=${UNITY_HOST_MAP:-api.weixin.qq.com=127.0.0.1:$port}
 mono host/bin/Debug/net48/ClawHost.exe --server "127.0.0.1:$port"

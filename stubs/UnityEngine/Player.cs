@@ -326,6 +326,10 @@ namespace UnityEngine
                         for (int i = 0; i < 3; i++) arr.SetValue(blank(c, f.Name + i, et, depth, chain), i);
                         f.SetValue(c, arr);
                     }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(ft)); // Unity's serialized lists start empty
+                    }
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
                         f.SetValue(c, blank(c, f.Name, ft, depth, chain, type.Name + "." + f.Name));

@@ -482,9 +482,9 @@ namespace UnityEngine.UI
             get { return current; }
             set
             {
-                var v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
-                if (current == v) return;
-                current = v;
+                if (value == current || options.Count == 0) return;
+                current = Mathf.Clamp(value, 0, options.Count - 1);
+                var v = current;
                 RefreshShownValue();
                 onValueChanged.Invoke(v);
             }
