@@ -37,7 +37,7 @@ namespace UnityEngine
                     sendToUnity("PluginReceiveManager", "weixinLoginTokenCallback", "code" + Interlocked.Increment(ref codes) + "-" + SystemInfo.deviceUniqueIdentifier);
                     return null;
                 case "com.finger.wwg.wxapi.WeiXinController.WXShare":
-                    sendToUnity("PluginReceiveManager", "WeiXinShareCallBack", "0");
+                    sendToUnity("PluginReceiveManager", "WeiXinShareCallBack", "OK");
                     return null;
                 case "com.finger.wwg.Aliyun.AVMPActivity.GetKey":
                     return new[] { "raw-" + SystemInfo.deviceUniqueIdentifier, "sign-" + SystemInfo.deviceUniqueIdentifier.Length };
