@@ -71,6 +71,14 @@ public static class GameServer
 public class App
 {
     public readonly string home = Path.Combine(Path.GetTempPath(), "claw-test-" + Guid.NewGuid().ToString("N"));
+    static readonly List<string> homes = new List<string>();
+
+    static App()
+    {
+        AppDomain.CurrentDomain.DomainUnload += (s, e) => { foreach (var h in homes) try { Directory.Delete(h, true); } catch { } };
+    }
+
+    public App() { homes.Add(home); }
 
     public void start(string server = null)
     {

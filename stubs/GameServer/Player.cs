@@ -14,6 +14,7 @@ public partial class Player
     public Player()
     {
         inviteShareGet = Players.shareReward;
+        shareCoinGet = Players.shareReward;
     }
 }
 
