@@ -8,12 +8,7 @@ public class ClawRoomTests
     // Enters the lobby's room at that place of the list (0 Blue Bear, bonus wheel; 1 Pink Rabbit, 8 coins; 2 Lazy Cat, 20 coins).
     static App room(int index)
     {
-        RoomClowManager.roominfo.Clear();   // the lobby's rooms of an earlier start stay in its static lists
-        RoomClowManager.filteredRoom.Clear();
-        var app = new App();
-        app.start();
-        app.guestLogin();
-        app.until(() => app.shows("Blue Bear"), "the lobby's rooms");
+        var app = LobbyTests.lobby();
         app.click("obj_roombutton#" + index);
         app.until(() => app.shows("catch it and it is yours"), "the room's page");
         return app;
@@ -96,11 +91,7 @@ public class ClawRoomTests
     [Fact]
     public void ARoomAboveThePlayersLevelRefusesTheBooking()
     {
-        RoomClowManager.roominfo.Clear();
-        RoomClowManager.filteredRoom.Clear();
-        var app = new App();
-        app.start();
-        app.guestLogin();
+        var app = LobbyTests.lobby();
         app.click("filterOption(Clone)#2");
         app.until(() => app.shows("Robot Figure"), "the figure rooms");
         app.click("obj_roombutton#0");   // Robot Figure: level 3

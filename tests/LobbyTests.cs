@@ -4,10 +4,8 @@ using Xunit;
 
 public class LobbyTests
 {
-    static App lobby()
+    internal static App lobby()
     {
-        RoomClowManager.roominfo.Clear();   // the lobby's rooms of an earlier start stay in its static lists
-        RoomClowManager.filteredRoom.Clear();
         var app = new App();
         app.start();
         app.guestLogin();
