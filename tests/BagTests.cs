@@ -47,7 +47,7 @@ public class BagTests
     {
         var app = boundOn("buttonBag", "page_bag");
         app.until(() => app.shows("totalProductText \"3/400\""), "the count");
-        Assert.True(app.shows("Pink Rabbit") && app.shows("Yellow Duck") && app.shows("Key Ring"));
+        app.until(() => app.shows("Pink Rabbit") && app.shows("Yellow Duck") && app.shows("Key Ring"), "the prizes' cells");
 
         app.click("filterOption(Clone)#2");   // value, low to high
         app.until(() => Finger.find("productNameText").GetComponent<UnityEngine.UI.Text>().text == "Key Ring", "the cheapest first");
