@@ -122,10 +122,9 @@ namespace UnityEngine
             {
                 if (destroyed || isPrefab || !activeSelfValue) return false;
                 var p = transformValue.parent;
-                return p == null ? !rootIsPrefab() : p.gameObject.activeInHierarchy;
+                return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        bool rootIsPrefab() { return isPrefab; }
         public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)

@@ -361,7 +361,6 @@ namespace UnityEngine
             return asset;
         }
 
-        internal static bool isBuilding { get { return building > 0; } }
         internal static void beginBuild() { building++; }
         internal static void endBuild() { building--; }
 

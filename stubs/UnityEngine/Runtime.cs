@@ -92,9 +92,6 @@ namespace UnityEngine
         public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL: " + url); }
         public static bool quitRequested { get; private set; }
         public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
-        public static event Action<string, string, LogType> logMessageReceived;
-        public delegate void LowMemoryCallback();
-        public static event LowMemoryCallback lowMemory;
     }
 
     public static partial class Screen
