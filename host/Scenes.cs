@@ -52,7 +52,11 @@ static class Scenes
         Player.scenes[GameDefine.SCENE_ROOM_CLOW] = new[]
         {
             spec("PageManager", none, typeof(PageManager)),
-            spec("TopBarManager", none, typeof(TopBarManager)),
+            new ObjectSpec("TopBarManager", typeof(TopBarManager))
+            {
+                // The bars' coin icons sit at the top of the screen, where won coins fly to.
+                values = go => { foreach (var bar in go.GetComponent<TopBarManager>().subLayBars) bar.currencyIcon.transform.localPosition = new Vector3(-250, 600, 0); },
+            },
         };
 
         // Area A: the lobby (page_lobby with its room list, tags and banners) and the claw room (page_main and what it opens).
@@ -105,7 +109,10 @@ static class Scenes
                 wheel.spinItems = slots;
             },
         };
-        Player.prefabs["NewUIPrefabs/GameClow/shareBox"] = spec("cachaEffect", none, typeof(ShareBoxUI));
+        Player.prefabs["NewUIPrefabs/GameClow/shareBox"] = new ObjectSpec("cachaEffect", typeof(ShareBoxUI))
+        {
+            values = go => child(go.GetComponent<ShareBoxUI>().shareScreen.gameObject, "body"),   // the pop-up's body
+        };
         Player.prefabs["NewUIPrefabs/GameClow/danmakuMessage"] = spec("danmakuMessage", none, typeof(DanmakuMessage));
         Player.prefabs["NewUIPrefabs/GameClow/replayItem"] = spec("replayItem", none, typeof(ReplayInfoItem));
         Player.fieldPrefabs["ReplayInfoManager.replayInfoItemObj"] = "NewUIPrefabs/GameClow/replayItem";
@@ -255,8 +262,9 @@ static class Scenes
         });
         add(GameDefine.SCENE_ROOM_CLOW, spec("SysUIBound", none));
         add(GameDefine.SCENE_ROOM_CLOW, spec("CaptureImg", none, typeof(CaptureImg)));
+        add(GameDefine.SCENE_ROOM_CLOW, spec("CatchImg", none, typeof(CatchImg)));
         add(GameDefine.SCENE_ROOM_CLOW, spec("InitLocalNotify", none, typeof(InitLocalNotify)));
-        add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("RankUI", typeof(ButtonBase), typeof(PopUpEffect), typeof(RankUI))
+        add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("RankUI", typeof(UnityEngine.UI.Image), typeof(ButtonBase), typeof(PopUpEffect), typeof(RankUI))
         {
             inactive = new[] { "RankPlayerInfo" },
             values = go =>
@@ -264,6 +272,7 @@ static class Scenes
                 var rank = go.GetComponent<RankUI>();
                 rank.rankList.prefabName = "NewUIPrefabs/Rank/rankObj";
                 rank.rankList.content = child(rank.rankList.gameObject, "content").GetComponent<RectTransform>();
+                contents(go);
                 foreach (var tab in new[] { rank.DayRankButton, rank.WeekRankButton, rank.TotalRankButton }) child(tab.gameObject, "label").AddComponent<UnityEngine.UI.Text>();
             },
         });
@@ -316,7 +325,7 @@ static class Scenes
         {
             values = go => Object.Instantiate(Resources.Load<GameObject>("NewUIPrefabs/UserMenu/userMenu"), go.transform).name = "UserMenu",
         };
-        Player.prefabs["NewUIPrefabs/UserMenu/userMenu"] = new ObjectSpec("UserMenu", typeof(ButtonBase), typeof(PopUpEffect), typeof(UserMenuUI))
+        Player.prefabs["NewUIPrefabs/UserMenu/userMenu"] = new ObjectSpec("UserMenu", typeof(UnityEngine.UI.Image), typeof(ButtonBase), typeof(PopUpEffect), typeof(UserMenuUI))
         {
             values = go =>
             {
