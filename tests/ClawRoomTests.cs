@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -108,5 +109,87 @@ public class ClawRoomTests
         Finger.type("inputFieldPlayerChatMsg", "hello 傻逼");
         app.until(() => app.shows("danmakuMessage(Clone)/textContent \"" + DataStore.player.name + " : hello **\""), "the danmaku");
         Assert.Contains("chat arcade " + machine + " " + DataStore.player.name + ": hello **", GameServer.log);
+    }
+
+    [Fact]
+    public void ABookedBusyMachineCanBeCancelledAndCallsThePlayerWhenItComesFree()
+    {
+        using (var first = new OtherPhone())
+        using (var second = new OtherPhone())
+        {
+            int taken = first.play("R04");
+            second.play("R04");   // both machines of Sea Otter played
+            var app = room(3);
+            Assert.Equal(taken, machine);
+            string booked = "preorder arcade " + machine + " account " + account + " place 0";
+            app.click("gameStateButton");
+            app.until(() => GameServer.log.Contains(booked), "the booking");
+            app.click("gameStateButton");
+            app.until(() => app.shows("确定取消预约"), "the cancel question");
+            app.click("okButton");
+            app.until(() => GameServer.log.Contains("cancel preorder account " + account + " machine " + machine), "the cancel");
+
+            app.click("gameStateButton");
+            app.until(() => GameServer.log.Count(l => l == booked) == 2, "the second booking");
+            first.send(1, 5);   // CATCH
+            first.send(2, 1);   // no continue: the machine comes free
+            app.until(() => GameClowLogic.Instance.enableCommand, "the round of the called player");
+        }
+    }
+
+    [Fact]
+    public void AMachineOutOfServiceAtContinueSendsThePlayerBackToTheLobby()
+    {
+        var app = room(2);
+        play(app);
+        app.click("buttonCatch");
+        app.until(() => app.shows("continueTimeCount"), "the continue count");
+        GameServer.command("service R03 off");
+        try
+        {
+            app.click("buttonContinue");
+            app.until(() => GameServer.log.Contains("arcade " + machine + ": account " + account + " machine not available"), "the refusal");
+            app.until(() => app.shows("机台维护中"), "the message");
+            app.click("okButton");
+            app.until(() => Finger.find("page_main(Clone)") == null && app.shows("obj_roombutton"), "the lobby");
+        }
+        finally
+        {
+            GameServer.command("service R03 on");
+        }
+    }
+
+    [Fact]
+    public void TheCameraButtonSwapsTheTwoViews()
+    {
+        var app = room(1);
+        play(app);
+        var views = StreamTextureManager.Instance;
+        Assert.Equal(0, views.currentStreamId % 2);   // the front camera
+        app.click("buttonChangeCamera");
+        Assert.Equal(0f, views.socketStreamTexture_side.localPosition.y);
+        Assert.Equal(6000f, views.socketStreamTexture_front.transform.localPosition.y, 0);
+        app.click("buttonChangeCamera");
+        Assert.Equal(6000f, views.socketStreamTexture_side.localPosition.y);
+    }
+
+    [Fact]
+    public void ABoundPlayerSharesACatchAndTheFirstShareOfTheDayIsRewarded()
+    {
+        Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
+        var app = new App();
+        app.start();
+        app.click("otherLogin");   // WeChat: a bound player
+        app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW && Finger.find("obj_roombutton") != null, "the lobby");
+        app.click("obj_roombutton#1");
+        app.until(() => app.shows("catch it and it is yours"), "the room's page");
+        play(app);
+        catchThePrize(app);
+        app.until(() => app.shows("firstShareText \"20\""), "the share box with the day's reward");
+        app.click("shareCatchButton");
+        app.until(() => Finger.find("shareToFriendButton") != null, "the share screen");
+        app.click("shareToFriendButton");
+        app.until(() => GameServer.log.Contains("shareget account " + account + " mailed 20"), "the reward");
+        app.until(() => app.shows("分享成功"), "the message");
     }
 }

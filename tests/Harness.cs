@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -124,4 +125,62 @@ public class App
         until(() => scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
         Player.run(0.5f); // the login's last steps, after the scene load
     }
+}
+
+/// <summary>Another player's phone, talking to the server stand-in directly: it takes a room's machine and plays it over TCP.</summary>
+public class OtherPhone : IDisposable
+{
+    readonly string sid;
+    public readonly string account;
+    TcpClient tcp;
+
+    public OtherPhone()
+    {
+        System.Net.ServicePointManager.ServerCertificateValidationCallback = (s, c, ch, e) => true;
+        var device = Guid.NewGuid().ToString("N");
+        var token = (string)call("/register/Fast", new Dictionary<string, object> { { "device", device } })["token"];
+        sid = (string)call("/login/new/Fast", new Dictionary<string, object> { { "token", token } })["sid"];
+        var registered = "register Fast device=" + device + " -> account ";
+        account = GameServer.log.First(l => l.StartsWith(registered)).Substring(registered.Length);
+    }
+
+    public Dictionary<object, object> call(string path, Dictionary<string, object> body = null)
+    {
+        var request = (HttpWebRequest)WebRequest.Create("https://" + GameServer.Address + path);
+        request.Method = "POST";
+        if (sid != null) request.Headers.Add("Cookie", "sid=" + sid);
+        var data = MessagePack.MessagePackSerializer.Serialize(body ?? new Dictionary<string, object>());
+        using (var s = request.GetRequestStream()) s.Write(data, 0, data.Length);
+        using (var response = request.GetResponse())
+        using (var s = response.GetResponseStream())
+        {
+            var answer = (Dictionary<object, object>)MessagePack.MessagePackSerializer.Deserialize<object>(s);
+            Assert.Equal(0, Convert.ToInt32(answer["res"]));
+            return answer;
+        }
+    }
+
+    /// <summary>Chooses the room, books the machine the server gives, comes to its TCP port and pays a round.</summary>
+    public int play(string roomId)
+    {
+        int machine = Convert.ToInt32(call("/lobby/select", new Dictionary<string, object> { { "category", roomId } })["currentArcadeId"]);
+        call("/arcade/preorder/" + machine);
+        Assert.True(SpinWait.SpinUntil(() => GameServer.log.Contains("arcade " + machine + " free: calling account " + account + " (no socket)"), 5000), "the call");
+        tcp = new TcpClient("127.0.0.1", int.Parse(GameServer.Address.Split(':')[1]) + 2);
+        var identify = new MemoryStream();
+        new BinaryWriter(identify).Write(account);
+        send(0, identify.ToArray());
+        send(2, new byte[] { 0 });
+        Assert.True(SpinWait.SpinUntil(() => GameServer.log.Any(l => l.StartsWith("arcade " + machine + " round: account " + account)), 5000), "the round");
+        return machine;
+    }
+
+    /// <summary>A packet to the machine: protocol 1 a DIRECTION command, 2 a continue request.</summary>
+    public void send(byte protocol, params byte[] data)
+    {
+        var packet = BitConverter.GetBytes(data.Length + 1).Concat(new[] { protocol }).Concat(data).ToArray();
+        tcp.GetStream().Write(packet, 0, packet.Length);
+    }
+
+    public void Dispose() { if (tcp != null) tcp.Close(); }
 }

@@ -100,6 +100,21 @@ public class NoticeTests
     }
 
     [Fact]
+    public void AnotherPlayersCatchShowsItsBadge()
+    {
+        var app = lobby();
+        app.until(() => GameServer.log.Contains("ws auth " + account), "the websocket auth");
+        using (var other = new OtherPhone())
+        {
+            int machine = other.play("R05");   // Red Fox
+            for (int i = 0; i < 2 + machine % 3; i++) other.send(1, 3);   // RIGHT
+            for (int i = 0; i < 1 + machine % 2; i++) other.send(1, 0);   // FORWARD
+            other.send(1, 5);   // CATCH
+            app.until(() => app.shows("catchShareBadge \"Guest" + other.account + " 夾中Red Fox\""), "the catch badge");
+        }
+    }
+
+    [Fact]
     public void AMaintenancePushReturnsToLogin()
     {
         var app = lobby();

@@ -61,6 +61,7 @@ public class StoreTests
         Assert.Equal(coins + 580, DataStore.player.coin);
 
         app.click("GetItemUI(Clone)/buttonConfirm");
+        app.until(() => Finger.find("GetItemUI(Clone)") == null, "the coins flown to the top bar");
         Finger.type("inputPassword", "CARD-5000-0001");
         app.click("pop_Payment_card(Clone)/buttonConfirm");
         app.until(() => GameServer.log.Contains("card CARD-5000-0001 used -> res 3"), "the used card refused");

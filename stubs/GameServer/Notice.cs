@@ -67,6 +67,7 @@ public static class Notice
     }
 
     // maintenance TEXT | marquee TEXT | version X (none: no check) | missions on|off | drop ACCOUNT | expire ACCOUNT
+    // | service ROOM on|off (off: the room's machines out of service)
     public static void command(string line)
     {
         var parts = (line ?? "").Trim().Split(new[] { ' ' }, 2);
@@ -91,6 +92,10 @@ public static class Notice
                 break;
             case "missions":
                 missionsOn = arg != "off";
+                break;
+            case "service":
+                var words = arg.Split(' ');
+                Lobby.rooms.First(r => r._id == words[0]).status = words.Length > 1 && words[1] == "off" ? 3 : 0;
                 break;
             default:
                 Server.log("unknown command: " + line);
