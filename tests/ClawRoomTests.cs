@@ -121,6 +121,7 @@ public class ClawRoomTests
             second.play("R04");   // both machines of Sea Otter played
             var app = room(3);
             Assert.Equal(taken, machine);
+            app.until(() => app.shows("currentPlayerName \"Guest" + first.account + "\""), "the machine's player");
             string booked = "preorder arcade " + machine + " account " + account + " place 0";
             app.click("gameStateButton");
             app.until(() => GameServer.log.Contains(booked), "the booking");
