@@ -76,6 +76,7 @@ public static class Finger
         var data = new PointerEventData(EventSystem.current) { position = go.transform.position, delta = new Vector2(dx, dy), dragging = true };
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.initializePotentialDrag);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
+        data.position += data.delta;
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
     }

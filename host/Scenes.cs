@@ -250,7 +250,15 @@ static class Scenes
             values = go => { go.GetComponent<GiftManager>().storeScrollRect.prefabName = "NewUIPrefabs/Charge/Gift/giftMessage"; contents(go); },
         };
         Player.prefabs["NewUIPrefabs/Charge/Gift/giftMessage"] = spec("giftMessage", none, typeof(GiftMessage));
-        add(GameDefine.SCENE_ROOM_CLOW, spec("GiftRoot", none, typeof(GiftRoot)));
+        add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("GiftRoot", typeof(GiftRoot))
+        {
+            values = go =>
+            {
+                var gift = go.GetComponent<GiftRoot>();
+                gift.m_pRcGridTrans.sizeDelta = new Vector2(720, 1280);   // the icon moves over the screen
+                gift.m_pRcTrans.sizeDelta = new Vector2(120, 120);
+            },
+        });
 
         // Area C: the lobby notices and pushes (sign-in board, activity pop-up, level-up, missions, marquee) and the
         // player's pages (my page, settings with the older menu, rename, invites, ranks, update download, reminder).
@@ -337,12 +345,8 @@ static class Scenes
         Player.prefabs["NewUIPrefabs/Page/page_invitation"] = spec("page_invitation", none, typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI));
         Player.prefabs["NewUIPrefabs/Invitation/pop_invite"] = spec("pop_invite", new[] { "shareScreen" }, typeof(InvitePopUI));
         Player.prefabs["NewUIPrefabs/ApkUpdateUI"] = spec("ApkUpdateUI", none, typeof(ApkUpdateUI));
-        // The level-up notice's coins fly to the top bar (if the store's lines have not described them).
-        if (!Player.prefabs.ContainsKey("NewUIPrefabs/eff_bonus_fly_gold")) Player.prefabs["NewUIPrefabs/eff_bonus_fly_gold"] = spec("eff_bonus_fly_gold", none, typeof(CoinFly));
-        if (!System.Array.Exists(Player.scenes[GameDefine.SCENE_ROOM_CLOW], r => r.name == "UIRoot")) add(GameDefine.SCENE_ROOM_CLOW, spec("UIRoot", none));
-        // A chest's reward and the gift offers' root (if the store's lines have not described them).
-        if (!Player.prefabs.ContainsKey("NewUIPrefabs/GetItemUI")) Player.prefabs["NewUIPrefabs/GetItemUI"] = spec("GetItemUI", none, typeof(GetItemUI));
-        if (!System.Array.Exists(Player.scenes[GameDefine.SCENE_ROOM_CLOW], r => System.Array.IndexOf(r.scripts, typeof(GiftRoot)) >= 0)) add(GameDefine.SCENE_ROOM_CLOW, spec("GiftRoot", none, typeof(GiftRoot)));
+        // The root that the flying coins (CoinFly) are put under.
+        add(GameDefine.SCENE_ROOM_CLOW, spec("UIRoot", none));
     }
 
     // An array of seven from a linked one: its first elements and copies of its first.

@@ -15,7 +15,7 @@ public class NoticeTests
     }
 
     // Closes the activity pop-ups until none is left.
-    static void closeActivities(App app)
+    internal static void closeActivities(App app)
     {
         app.until(() => Finger.find("pop_Activity(Clone)/buttonClose") != null || Finger.find("LevelUpHintUI(Clone)/buttonConfirm") != null, "an activity pop-up or the level-up");
         while (Finger.find("pop_Activity(Clone)/buttonClose") != null)

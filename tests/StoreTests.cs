@@ -68,6 +68,34 @@ public class StoreTests
         Assert.Equal(coins + 580, DataStore.player.coin);
     }
 
+    [Fact]
+    public void TheGiftOfferComesLastInTheNoticesItsIconKeepsWhereItWasDraggedAndItsOrderStaysUnpaid()
+    {
+        Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
+        var app = new App();
+        app.start();
+        app.click("otherLogin");
+        app.until(() => Finger.find("pop_dailysignin(Clone)/closeButton") != null, "the sign-in board");
+        app.click("pop_dailysignin(Clone)/closeButton");
+        NoticeTests.closeActivities(app);
+        app.click("LevelUpHintUI(Clone)/buttonConfirm");
+        app.until(() => app.shows("活跃值足够领取新奖励球啦"), "the chest prompt");
+        app.click("cancelButton");
+        app.until(() => app.shows("giftMessageDetail/moneyText \"¥1/购买\"") && app.shows("GiftRoot/giftCount \"1\""), "the gift offer");
+        app.until(() => System.Text.RegularExpressions.Regex.IsMatch(Finger.show(), "GiftRoot/giftRemainTimeText \"\\d\\d:\\d\\d:\\d\\d\""), "the countdown");
+
+        Finger.drag("GiftRoot", 200, 200);   // let go nearer the right edge: it goes there
+        Assert.Equal(new Vector2(300, 200), Preferences.getGiftPosition());
+        Assert.Equal(new Vector2(300, 200), GiftRoot.instance.m_pRcTrans.anchoredPosition);
+
+        int coins = DataStore.player.coin;
+        app.click("giftMessageDetail/buyBt");
+        app.until(() => Finger.find("payOption(Clone)") != null, "the payment choice");
+        app.click("payOption(Clone)#0");   // WeChat
+        app.until(() => GameServer.log.Any(l => l.StartsWith("order ") && l.EndsWith(" weixin gift1 (unpaid)")), "the gift's order");
+        Assert.Equal(coins, DataStore.player.coin);
+    }
+
     // A payment provider of this test's own: it says "paid" for the orders it was paid for.
     class PaidProvider : IDisposable
     {
