@@ -169,16 +169,21 @@ public class StoreTests
                 app.until(() => DataStore.player.coin == redeemed, "the coins shown");
                 Assert.Equal(Result.ERR_INVALID_REQUEST, wait(() => ServerProxy.confirmCharge(tId, "weixin")));
 
-                // a week card, paid the same way, gives its daily coins once a day
+                // a week card, paid the same way: at the next start, the lobby's notices offer its daily coins, once a day
                 var week = wait(() => ServerProxy.weixinAskCharge("week"));
                 lock (provider.paid) provider.paid.Add(week.Item2);
                 Assert.Equal(Result.SUCCESS, wait(() => ServerProxy.confirmCharge(week.Item2, "weixin")));
-                Assert.True(DataStore.player.weekCardExpire > DataStore.nowTick);
+                app.start("127.0.0.1:" + port);   // signs in with WeChat again by itself
+                NoticeTests.closeActivities(app);
+                app.click("LevelUpHintUI(Clone)/buttonConfirm");   // the level reached at the first start
+                app.until(() => app.shows("活跃值足够领取新奖励球啦"), "the chest prompt");
+                app.click("cancelButton");
+                app.until(() => app.shows("pop_feedback(Clone)/btText \"60\""), "the week card's coins");
                 coins = DataStore.player.coin;
-                Assert.Equal(Result.SUCCESS, wait(() => ServerProxy.getCardMoney(2)));
+                app.click("receiveBt");
+                app.until(() => Finger.find("pop_feedback(Clone)") == null, "the coins flown");
                 Assert.Equal(coins + 60, DataStore.player.coin);
                 Assert.Equal(Result.ERR_HANDLED, wait(() => ServerProxy.getCardMoney(2)));
-                Assert.Equal(coins + 60, DataStore.player.coin);
             }
             finally
             {
