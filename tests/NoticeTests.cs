@@ -100,6 +100,21 @@ public class NoticeTests
     }
 
     [Fact]
+    public void PrizesExpiredSinceTheLastEntryAreListedWithTheCoinsTheyBroughtAtTheNext()
+    {
+        var app = lobby();
+        var id = account;
+        GameServer.command("expire " + id);
+        app.until(() => GameServer.log.Contains("command expire " + id), "the prizes expired");
+        lobby(app);
+        closeActivities(app);
+        app.until(() => app.shows("pop_expire(Clone)/scrollRect/content/NewUIPrefabs/Bag/bagProduct/productNameText \"Key Ring\""), "the expired prizes");
+        Assert.Contains("pop_expire(Clone)/expireChangeNum \"115\"", Finger.show());
+        app.click("pop_expire(Clone)/confirmExpireUI");
+        app.until(() => Finger.find("LevelUpHintUI(Clone)") != null, "the next notice");
+    }
+
+    [Fact]
     public void AnotherPlayersCatchShowsItsBadge()
     {
         var app = lobby();
