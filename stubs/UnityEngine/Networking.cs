@@ -40,7 +40,10 @@ namespace UnityEngine
 
         internal class Result
         {
-            public volatile bool done;
+            // As in the player, a request is never done in the frame that started it.
+            readonly int startFrame = Player.frameCount;
+            public volatile bool finished;
+            public bool done { get { return finished && Player.frameCount > startFrame; } }
             public string error;
             public long code;
             public byte[] body = new byte[0];
@@ -81,7 +84,7 @@ namespace UnityEngine
                     while (inner.InnerException != null) inner = inner.InnerException;
                     result.error = inner.Message;
                 }
-                result.done = true;
+                result.finished = true;
             });
             return result;
         }
