@@ -9,11 +9,8 @@ public class BagTests
     /// <summary>A player signed in with WeChat (bound, as shipping needs), on the page that my page's button opens.</summary>
     internal static App boundOn(string button, string page)
     {
-        Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
         var app = new App();
-        app.start();
-        app.click("otherLogin");
-        app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+        app.weChatLogin();
         open(app, button, page);
         return app;
     }

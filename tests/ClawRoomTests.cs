@@ -177,11 +177,9 @@ public class ClawRoomTests
     [Fact]
     public void ABoundPlayerSharesACatchAndTheFirstShareOfTheDayIsRewarded()
     {
-        Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
         var app = new App();
-        app.start();
-        app.click("otherLogin");   // WeChat: a bound player
-        app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW && Finger.find("obj_roombutton") != null, "the lobby");
+        app.weChatLogin();   // a bound player
+        app.until(() => Finger.find("obj_roombutton") != null, "the lobby's rooms");
         app.click("obj_roombutton#1");
         app.until(() => app.shows("catch it and it is yours"), "the room's page");
         play(app);

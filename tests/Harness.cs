@@ -118,6 +118,15 @@ public class App
         Finger.click(name);
     }
 
+    /// <summary>Starts the app and signs in with WeChat through the phone stand-in (a bound player); waits for the lobby.</summary>
+    public void weChatLogin(string server = null)
+    {
+        Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + (server ?? GameServer.Address));
+        start(server);
+        click("otherLogin");
+        until(() => scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+    }
+
     /// <summary>Logs in as a guest from the Login screen and waits for the lobby.</summary>
     public void guestLogin()
     {

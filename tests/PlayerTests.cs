@@ -111,11 +111,8 @@ public class PlayerTests
     [Fact]
     public void WeChatLoginReachesTheLobbyAsABoundPlayerAndLogoutClearsTheAccount()
     {
-        Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
         var app = new App();
-        app.start();
-        app.click("otherLogin");
-        app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+        app.weChatLogin();
         Assert.StartsWith("uWX", DataStore.player.bindId);
         Assert.Contains(GameServer.log, l => l.StartsWith("register WeiXin bindId=" + DataStore.player.bindId));
 

@@ -71,10 +71,8 @@ public class StoreTests
     [Fact]
     public void TheGiftOfferComesLastInTheNoticesItsIconKeepsWhereItWasDraggedAndItsOrderStaysUnpaid()
     {
-        Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
         var app = new App();
-        app.start();
-        app.click("otherLogin");
+        app.weChatLogin();
         app.until(() => Finger.find("pop_dailysignin(Clone)/closeButton") != null, "the sign-in board");
         app.click("pop_dailysignin(Clone)/closeButton");
         NoticeTests.closeActivities(app);
@@ -146,11 +144,8 @@ public class StoreTests
                 Func<string[]> log = () => { lock (lines) return lines.ToArray(); };
                 Assert.True(SpinWait.SpinUntil(() => log().Any(l => l.StartsWith("GameServer listening")), 60000), "the second server stand-in");
 
-                Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=127.0.0.1:" + port);
                 var app = new App();
-                app.start("127.0.0.1:" + port);
-                app.click("otherLogin");
-                app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+                app.weChatLogin("127.0.0.1:" + port);
                 app.click("buttonPayment");
                 app.until(() => app.shows("Week card/7天"), "the store's items");
                 int coins = DataStore.player.coin;
@@ -188,7 +183,6 @@ public class StoreTests
             finally
             {
                 server.Kill();
-                Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.weixin.qq.com=" + GameServer.Address);
             }
         }
     }
