@@ -43,23 +43,32 @@ public static class GameServer
         {
             if (address != null) return address;
             int port = freePort();
-            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(repo, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll") + "\" --port " + port)
-            {
-                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true,
-            };
-            info.EnvironmentVariables["OPENSSL_CONF"] = Path.Combine(repo, "stubs/GameServer/openssl.cnf");
-            process = Process.Start(info);
-            var ready = new System.Threading.ManualResetEventSlim();
-            process.OutputDataReceived += (s, e) => { if (e.Data == null) return; lock (lines) lines.Add(e.Data); if (e.Data.StartsWith("GameServer listening")) ready.Set(); };
-            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add("stderr: " + e.Data); };
-            process.BeginOutputReadLine();
-            process.BeginErrorReadLine();
+            process = launch(port, lines);
             EventHandler stop = (s, e) => { try { process.Kill(); } catch { } };
             AppDomain.CurrentDomain.ProcessExit += stop;
             AppDomain.CurrentDomain.DomainUnload += stop;
-            if (!ready.Wait(TimeSpan.FromSeconds(60))) throw new InvalidOperationException("server stand-in did not start: " + string.Join("\n", log));
             return address = "127.0.0.1:" + port;
         }
+    }
+
+    /// <summary>Starts a server stand-in on the port, its output going to lines, and waits until it listens.
+    /// Only a test's own payment provider is given as its BILLING_SERVICE.</summary>
+    public static Process launch(int port, List<string> lines, string billingService = null)
+    {
+        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(repo, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll") + "\" --port " + port)
+        {
+            UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true,
+        };
+        info.EnvironmentVariables["OPENSSL_CONF"] = Path.Combine(repo, "stubs/GameServer/openssl.cnf");
+        if (billingService != null) info.EnvironmentVariables["BILLING_SERVICE"] = billingService;
+        var server = Process.Start(info);
+        var ready = new ManualResetEventSlim();
+        server.OutputDataReceived += (s, e) => { if (e.Data == null) return; lock (lines) lines.Add(e.Data); if (e.Data.StartsWith("GameServer listening")) ready.Set(); };
+        server.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add("stderr: " + e.Data); };
+        server.BeginOutputReadLine();
+        server.BeginErrorReadLine();
+        if (!ready.Wait(TimeSpan.FromSeconds(60))) { lock (lines) throw new InvalidOperationException("server stand-in did not start: " + string.Join("\n", lines)); }
+        return server;
     }
 
     public static string[] log { get { lock (lines) return lines.ToArray(); } }

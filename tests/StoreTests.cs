@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -130,19 +128,10 @@ public class StoreTests
         {
             int port = GameServer.freePort();
             var lines = new List<string>();
-            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(GameServer.repo, "stubs/GameServer/bin/Debug/net10.0/GameServer.dll") + "\" --port " + port)
-            {
-                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true, RedirectStandardError = true,
-            };
-            info.EnvironmentVariables["OPENSSL_CONF"] = Path.Combine(GameServer.repo, "stubs/GameServer/openssl.cnf");
-            info.EnvironmentVariables["BILLING_SERVICE"] = provider.address;
-            var server = Process.Start(info);
+            var server = GameServer.launch(port, lines, provider.address);   // a second server stand-in
             try
             {
-                server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
-                server.BeginOutputReadLine();
                 Func<string[]> log = () => { lock (lines) return lines.ToArray(); };
-                Assert.True(SpinWait.SpinUntil(() => log().Any(l => l.StartsWith("GameServer listening")), 60000), "the second server stand-in");
 
                 var app = new App();
                 app.weChatLogin("127.0.0.1:" + port);
