@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 
 /// <summary>
@@ -17,6 +18,7 @@ public static partial class DataStore
         public StoreStuffInfo beforeStoreStuffInfo;
         public string replayUrl;
         public int bagSendLevelLimit;
+        public List<ActivityInfo> activityInfoList = new List<ActivityInfo>();
     }
 
     public static PlayerInfo player = new PlayerInfo();

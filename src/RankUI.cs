@@ -1,9 +1,10 @@
 /*
  * Runs the leaderboard window: day, week and all-time tabs, a list of rows, and a player detail
  * popup. Start wires every close and tab handler and records the popup rank text's resting top
- * offset in numLevY, which RankObj offsets from. It then builds twenty rows and selects the day
- * tab. Each tab handler resets all tab backgrounds and colours through changeRankContent, then
- * shows its own background and highlights its button. The request methods replace rankInfo with
+ * offset in numLevY, which RankObj offsets from. It then asks for the day ranks and selects the day
+ * tab; the scroll list's rows are filled from getRankList's results by setRankInfo. Each tab handler
+ * resets all tab backgrounds and colours through changeRankContent, then shows its own background,
+ * asks for its ranks and highlights its button. The request methods replace rankInfo with
  * server results for list type 0, 1 or 2 and refill the scroll list from its start.
  */
 using UnityEngine;
@@ -219,8 +220,8 @@ public class RankUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Always builds twenty rows indexed 0 to 19 under girdWithRank, each pointed back at this
-    /// window so its click can fill the popup.
+    /// Builds twenty placeholder rows indexed 0 to 19 under girdWithRank, each pointed back at this
+    /// window so its click can fill the popup. Nothing calls it now: the rows come from getRankList.
     /// </summary>
     private void CreateRank(int num)
     {

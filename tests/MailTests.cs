@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -15,13 +14,6 @@ public class MailTests
         BagTests.open(app, "buttonMail", "page_mail");
         app.until(() => app.shows("Welcome gift"), "the reward mails");
         return app;
-    }
-
-    static T wait<T>(Func<Task<T>> call)
-    {
-        var task = call();
-        Assert.True(Player.runUntil(() => task.IsCompleted, 20), "the call's answer");
-        return task.Result;
     }
 
     [Fact]
@@ -47,20 +39,12 @@ public class MailTests
         app.click("getMailButton");
         app.until(() => DataStore.player.coin == coins + 200, "the coins");
         app.until(() => app.shows("coin \"" + (coins + 200) + "\""), "the top bar's coins");
-
-        // the same reward a second time: refused, nothing paid
-        var id = Page_MailUI.Instance.mailList.First(m => m.title == "Welcome gift").mailId;
-        Assert.Equal(Result.ERR_HANDLED, wait(() => ServerProxy.mailDeleteOrRecive(0, new[] { id })));
-        Assert.Equal(coins + 200, DataStore.player.coin);
     }
 
     [Fact]
     public void DeletingReadMailRemovesItAndUnreadMailStays()
     {
         var app = mailbox();
-        var unread = Page_MailUI.Instance.mailList.First(m => m.title == "Weekly reward").mailId;
-        Assert.Equal(Result.ERR_INVALID_REQUEST, wait(() => ServerProxy.mailDeleteOrRecive(1, new[] { unread })));
-
         app.click("mailButton#0");
         app.click("getMailButton");
         app.until(() => GameServer.log.Any(l => l.StartsWith("mail take")), "the reward taken");

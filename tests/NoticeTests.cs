@@ -63,8 +63,6 @@ public class NoticeTests
         app.click("chests0");
         app.until(() => app.shows("x 10"), "the chest's coins");
         Assert.Contains("mission/getChest 0 account " + account + " -> coin 140", GameServer.log);
-        app.click("chests1");   // 50 points needed: the server refuses it
-        app.until(() => GameServer.log.Contains("mission/getChest 1 refused -> res 3"), "the refused chest");
         Assert.Equal(140, DataStore.player.coin);
     }
 

@@ -200,6 +200,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
+        public int priority { get; set; } = 128;
         public bool isPlaying { get; private set; }
         public float time { get; set; }
         public AudioClip lastPlayedOnce { get; private set; }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's WWW and UnityWebRequest: real HTTP(S) through System.Net.Http. The server stand-in's own
-// certificate is accepted, and the host map (UNITY_HOST_MAP="name=address,...") sends the fixed outside hosts that
+// Stand-in for Unity's WWW and UnityWebRequest: real HTTP(S) through System.Net.Http. Every server certificate is
+// accepted (the server stand-in's is self-signed), and the host map (UNITY_HOST_MAP="name=address,...") sends the fixed outside hosts that
 // the scripts name to addresses on this machine.
 using System;
 using System.Collections.Generic;

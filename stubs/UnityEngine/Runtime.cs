@@ -213,6 +213,13 @@ namespace UnityEngine
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        /// <summary>Unity's built-in resources: a blank asset of the asked type and name.</summary>
+        public static T GetBuiltinResource<T>(string path) where T : Object
+        {
+            var asset = (T)Activator.CreateInstance(typeof(T));
+            asset.name = path;
+            return asset;
+        }
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (systemTypeInstance == typeof(GameObject) || Player.prefabs.ContainsKey(path)) return Player.loadPrefab(path);

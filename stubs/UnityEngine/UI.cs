@@ -210,6 +210,9 @@ namespace UnityEngine.UI
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
         protected virtual void OnPopulateMesh(VertexHelper vh) { }
+        // Unity keeps this old mesh hook as an obsolete virtual beside OnPopulateMesh; it is never called.
+        [Obsolete("Use OnPopulateMesh instead.")]
+        protected virtual void OnFillVBO(List<UIVertex> vbo) { }
     }
     public abstract partial class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
 
