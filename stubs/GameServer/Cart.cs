@@ -33,13 +33,10 @@ public class Offer
     public bool tag;
     public int changeType;
     public int isBlack = 1;
-    public double startTime;
     public double expireTime;
     public int quantity = 1;
     public int over = -1;
-    public bool promotion;
     public string showImg = "";
-    public bool visible = true;
     public string memo = "";
     public Need[] need;
 }

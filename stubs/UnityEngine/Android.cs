@@ -60,9 +60,6 @@ namespace UnityEngine
         public T CallStatic<T>(string methodName, params object[] args) { return convert<T>(Phone.call(className, methodName, args)); }
         public T Get<T>(string fieldName) { return default(T); }
         public void Set<T>(string fieldName, T val) { }
-        public T GetStatic<T>(string fieldName) { return default(T); }
-        public void SetStatic<T>(string fieldName, T val) { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
         public void Dispose() { }
         static T convert<T>(object value) { return value is T ? (T)value : default(T); }
     }
@@ -81,6 +78,5 @@ namespace UnityEngine
     public static partial class AndroidJNI
     {
         public static int AttachCurrentThread() { return 0; }
-        public static int DetachCurrentThread() { return 0; }
     }
 }

@@ -95,7 +95,6 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { AddField(fieldName, Convert.ToBase64String(contents)); }
         public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
         public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? "")))); } }
     }
@@ -127,9 +126,7 @@ namespace UnityEngine
         public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) { return GetAudioClip(); }
-        public void LoadImageIntoTexture(Texture2D texture) { texture.LoadImage(bytes); }
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
         public void Dispose() { }
     }
 }
@@ -150,7 +147,6 @@ namespace UnityEngine.Networking
     {
         readonly string path;
         public DownloadHandlerFile(string path) { this.path = path; }
-        public bool removeFileOnAbort { get; set; }
         internal override void receive(byte[] body) { System.IO.File.WriteAllBytes(path, body); base.receive(body); }
     }
     public partial class DownloadHandlerTexture : DownloadHandler
@@ -158,7 +154,6 @@ namespace UnityEngine.Networking
         public DownloadHandlerTexture() { }
         public DownloadHandlerTexture(bool readable) { }
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(received); return t; } }
-        public static Texture2D GetContent(UnityWebRequest www) { return ((DownloadHandlerTexture)www.downloadHandler).texture; }
     }
     public partial class UploadHandler : IDisposable { internal byte[] payload; public byte[] data { get { return payload; } } public string contentType { get; set; } public void Dispose() { } }
     public partial class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { payload = data; } }
@@ -167,7 +162,6 @@ namespace UnityEngine.Networking
 
     public partial class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         Web.Result result;
         public UnityWebRequest() { }
@@ -177,18 +171,12 @@ namespace UnityEngine.Networking
         public string url { get; set; }
         public string method { get; set; } = "GET";
         public int timeout { get; set; }
-        public bool chunkedTransfer { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public bool isDone { get { return result != null && result.done; } }
         public bool isNetworkError { get { return isDone && result.error != null && result.code == 0; } }
         public bool isHttpError { get { return isDone && result.code >= 400; } }
         public string error { get { return isDone ? result.error : null; } }
-        public long responseCode { get { return isDone ? result.code : 0; } }
-        public float downloadProgress { get { return isDone ? 1f : 0f; } }
-        public ulong downloadedBytes { get { return isDone ? (ulong)result.body.Length : 0; } }
-        public void SetRequestHeader(string name, string value) { headers[name] = value; }
-        public string GetResponseHeader(string name) { string v; return isDone && result.headers.TryGetValue(name.ToUpperInvariant(), out v) ? v : null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

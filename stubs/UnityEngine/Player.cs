@@ -67,7 +67,7 @@ namespace UnityEngine
             context.clear();
             PlayerPrefs.reload();
             SystemInfo.device = null;
-            Application.persistent = Application.temporary = null;
+            Application.temporary = null;
         }
 
         // ---------------- lifecycle ----------------

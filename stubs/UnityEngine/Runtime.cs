@@ -14,22 +14,16 @@ namespace UnityEngine
     {
         /// <summary>Where the log goes; the start prints it.</summary>
         public static Action<LogType, string> sink = (type, msg) => Console.WriteLine((type == LogType.Log ? "" : "[" + type + "] ") + msg);
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { sink(LogType.Log, message == null ? "Null" : message.ToString()); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { sink(LogType.Warning, message == null ? "Null" : message.ToString()); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { sink(LogType.Error, message == null ? "Null" : message.ToString()); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { sink(LogType.Exception, e.ToString()); }
         public static void LogException(Exception e, Object context) { LogException(e); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void Break() { }
     }
 
     public static partial class Time
@@ -37,20 +31,15 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup { get { return Player.now; } }
         public static float time { get { return Player.frameStart; } }
-        public static float unscaledTime { get { return Player.frameStart; } }
         public static float timeSinceLevelLoad { get { return Player.frameStart - SceneManagement.SceneManager.loadedAt; } }
         public static float unscaledDeltaTime { get { return Math.Min(Player.frameStart - Player.lastFrameStart, maximumDeltaTime); } }
         public static float deltaTime { get { return unscaledDeltaTime * timeScale; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get { return Player.frameCount; } }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
     public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGB = 45, ETC2_RGBA1 = 46, ETC2_RGBA8 = 47, ASTC_RGB_4x4 = 48, ASTC_RGB_5x5 = 49, ASTC_RGB_6x6 = 50, ASTC_RGBA_4x4 = 54, ASTC_RGBA_5x5 = 55, ASTC_RGBA_6x6 = 56 }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
@@ -59,26 +48,17 @@ namespace UnityEngine
 
     public static partial class Application
     {
-        internal static string persistent, temporary;
+        internal static string temporary;
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "Claw";
-        public static string companyName { get; set; } = "";
         public static string identifier { get; set; } = "com.finger.wwg";
-        public static string unityVersion { get { return "2018.4.0f1"; } }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static bool isPlaying { get { return true; } }
         public static bool isFocused { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string dataPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string persistentDataPath { get { return persistent ?? (persistent = folder("persistent")); } }
         public static string temporaryCachePath { get { return temporary ?? (temporary = folder("cache")); } }
-        /// <summary>The folder that holds this player's saved files (PlayerPrefs, persistent data); UNITY_PLAYER_HOME moves it.</summary>
+        /// <summary>The folder that holds this player's saved files (PlayerPrefs, cached files); UNITY_PLAYER_HOME moves it.</summary>
         public static string home
         {
             get
@@ -98,12 +78,8 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get { return 320; } }
         public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool fullScreen { get; set; } = true;
         public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static partial class SystemInfo
@@ -122,14 +98,10 @@ namespace UnityEngine
         public static string operatingSystem { get { return "Android OS 9 / API-28"; } }
         public static string deviceModel { get { return "Stand-in Phone"; } }
         public static string deviceName { get { return "stand-in"; } }
-        public static DeviceType deviceType { get { return DeviceType.Handheld; } }
         public static string processorType { get { return "ARM64"; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static int systemMemorySize { get { return 4096; } }
         public static string graphicsDeviceName { get { return "none"; } }
         public static string graphicsDeviceVendor { get { return "none"; } }
         public static string graphicsDeviceVersion { get { return "none"; } }
-        public static int graphicsMemorySize { get { return 0; } }
         public static bool SupportsTextureFormat(TextureFormat format) { return true; }
     }
 
@@ -176,7 +148,6 @@ namespace UnityEngine
         }
         public static bool HasKey(string key) { return data.ContainsKey(key); }
         public static void DeleteKey(string key) { if (data.Remove(key)) Save(); }
-        public static void DeleteAll() { data.Clear(); Save(); }
     }
 
     public partial class TextAsset : Object
@@ -235,15 +206,11 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.complete(); return r; }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-        public static AsyncOperation UnloadUnusedAssets() { var a = new AsyncOperation(); a.complete(); return a; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     public partial class YieldInstruction { }
     public sealed partial class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
     public abstract partial class CustomYieldInstruction : System.Collections.IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -275,7 +242,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         Action<AsyncOperation> completedHandlers;
         public event Action<AsyncOperation> completed
@@ -296,11 +262,8 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public partial struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Mouse0 = 323 }
@@ -312,26 +275,16 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return true; } }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static float GetAxis(string axisName) { return 0; }
-        public static bool anyKeyDown { get { return false; } }
     }
 
     public static partial class JsonUtility
     {
         public static T FromJson<T>(string json) { return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json); }
         public static object FromJson(string json, Type type) { return Newtonsoft.Json.JsonConvert.DeserializeObject(json, type); }
-        public static string ToJson(object obj, bool prettyPrint = false) { return Newtonsoft.Json.JsonConvert.SerializeObject(obj, prettyPrint ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None); }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) { Newtonsoft.Json.JsonConvert.PopulateObject(json, objectToOverwrite); }
     }
 
-    public static partial class QualitySettings { public static int vSyncCount { get; set; } public static int GetQualityLevel() { return 0; } public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { } }
-    public static partial class Handheld { public static void Vibrate() { } }
 }

@@ -12,10 +12,7 @@ namespace UnityEngine.SceneManagement
     {
         internal string sceneName;
         public string name { get { return sceneName; } }
-        public int buildIndex { get { return 0; } }
         public bool isLoaded { get { return sceneName != null; } }
-        public bool IsValid() { return sceneName != null; }
-        public GameObject[] GetRootGameObjects() { var n = sceneName; return Player.rootObjects().Where(g => g.scene.name == n).ToArray(); }
     }
 
     public static partial class SceneManager
@@ -24,7 +21,6 @@ namespace UnityEngine.SceneManagement
         internal static float loadedAt;
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-        public static int sceneCount { get { return 1; } }
         public static Scene GetActiveScene() { return active; }
         internal static void setActive(string name) { active = new Scene { sceneName = name }; loadedAt = Time.time; }
 
@@ -61,9 +57,7 @@ namespace UnityEngine.Events
 
     public abstract partial class UnityEventBase
     {
-        public void RemoveAllListeners() { clear(); }
         protected abstract void clear();
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]

@@ -26,7 +26,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { }
         public bool used { get; private set; }
         public void Use() { used = true; }
-        public GameObject selectedObject { get; set; }
     }
 
     public partial struct RaycastResult { public GameObject gameObject { get; set; } public Vector2 screenPosition { get; set; } }
@@ -34,28 +33,14 @@ namespace UnityEngine.EventSystems
     public partial class PointerEventData : BaseEventData
     {
         public enum InputButton { Left, Right, Middle }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public int pointerId { get; set; }
-        public int clickCount { get; set; } = 1;
-        public float clickTime { get; set; }
         public bool dragging { get; set; }
-        public bool useDragThreshold { get; set; } = true;
-        public bool eligibleForClick { get; set; }
         public InputButton button { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public GameObject pointerEnter { get; set; }
         public Camera pressEventCamera { get; set; }
         public Camera enterEventCamera { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0; }
     }
 
     public interface IEventSystemHandler { }
@@ -68,11 +53,7 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
     public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
     public partial class EventSystem : UIBehaviour
     {
@@ -83,8 +64,6 @@ namespace UnityEngine.EventSystems
             set { shared = value; }
         }
         public GameObject currentSelectedGameObject { get; private set; }
-        public bool alreadySelecting { get { return false; } }
-        public int pixelDragThreshold { get; set; } = 10;
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
         public bool IsPointerOverGameObject() { return false; }
@@ -98,14 +77,10 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get { return (h, e) => h.OnPointerClick((PointerEventData)e); } }
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get { return (h, e) => h.OnPointerDown((PointerEventData)e); } }
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get { return (h, e) => h.OnPointerUp((PointerEventData)e); } }
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get { return (h, e) => h.OnPointerEnter((PointerEventData)e); } }
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get { return (h, e) => h.OnPointerExit((PointerEventData)e); } }
         public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get { return (h, e) => h.OnInitializePotentialDrag((PointerEventData)e); } }
         public static EventFunction<IBeginDragHandler> beginDragHandler { get { return (h, e) => h.OnBeginDrag((PointerEventData)e); } }
         public static EventFunction<IDragHandler> dragHandler { get { return (h, e) => h.OnDrag((PointerEventData)e); } }
         public static EventFunction<IEndDragHandler> endDragHandler { get { return (h, e) => h.OnEndDrag((PointerEventData)e); } }
-        public static EventFunction<IDropHandler> dropHandler { get { return (h, e) => h.OnDrop((PointerEventData)e); } }
-        public static EventFunction<IScrollHandler> scrollHandler { get { return (h, e) => h.OnScroll((PointerEventData)e); } }
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
@@ -128,18 +103,6 @@ namespace UnityEngine.EventSystems
         }
         public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler { return go.components.OfType<T>().Any(); }
     }
-
-    public partial class EventTrigger : MonoBehaviour
-    {
-        public List<Entry> triggers = new List<Entry>();
-        public class TriggerEvent : UnityEvent<BaseEventData> { }
-        public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
-    }
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
-
-    public abstract partial class BaseRaycaster : UIBehaviour { }
-    public abstract partial class BaseInputModule : UIBehaviour { }
-    public partial class StandaloneInputModule : BaseInputModule { }
 }
 
 namespace UnityEngine.UI
@@ -150,42 +113,19 @@ namespace UnityEngine.UI
     public interface ILayoutController { }
     public interface ILayoutGroup : ILayoutController { }
 
-    public static partial class CanvasUpdateRegistry
-    {
-        public static void RegisterCanvasElementForLayoutRebuild(ICanvasElement element) { }
-        public static bool TryRegisterCanvasElementForLayoutRebuild(ICanvasElement element) { return true; }
-        public static void UnRegisterCanvasElementForRebuild(ICanvasElement element) { }
-        public static bool IsRebuildingLayout() { return false; }
-    }
-    public static partial class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
-    }
     public static partial class LayoutUtility
     {
         public static float GetPreferredWidth(RectTransform rect) { return rect.sizeDelta.x; }
         public static float GetPreferredHeight(RectTransform rect) { return rect.sizeDelta.y; }
-        public static float GetPreferredSize(RectTransform rect, int axis) { return axis == 0 ? rect.sizeDelta.x : rect.sizeDelta.y; }
-        public static float GetMinSize(RectTransform rect, int axis) { return 0; }
-        public static float GetFlexibleSize(RectTransform rect, int axis) { return 0; }
     }
 
     public partial struct UIVertex
     {
         public Vector3 position; public Vector3 normal; public Color32 color; public Vector2 uv0; public Vector2 uv1; public Vector4 tangent;
-        public static UIVertex simpleVert { get { return new UIVertex { color = new Color32(255, 255, 255, 255) }; } }
     }
     public partial class VertexHelper : IDisposable
     {
         readonly List<UIVertex> verts = new List<UIVertex>();
-        public int currentVertCount { get { return verts.Count; } }
-        public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = verts[i]; }
-        public void SetUIVertex(UIVertex vertex, int i) { verts[i] = vertex; }
-        public void AddVert(UIVertex v) { verts.Add(v); }
-        public void AddUIVertexQuad(UIVertex[] verts) { this.verts.AddRange(verts); }
-        public void AddUIVertexTriangleStream(List<UIVertex> verts) { this.verts.AddRange(verts); }
-        public void GetUIVertexStream(List<UIVertex> stream) { stream.AddRange(verts); }
         public void Clear() { verts.Clear(); }
         public void Dispose() { }
     }
@@ -197,18 +137,12 @@ namespace UnityEngine.UI
         public virtual Texture mainTexture { get { return null; } }
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
-        public virtual void SetAllDirty() { }
         public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
-        public virtual void SetLayoutDirty() { }
         public virtual void SetNativeSize() { }
         public virtual void Rebuild(CanvasUpdate update) { }
         public virtual void LayoutComplete() { }
         public virtual void GraphicUpdateComplete() { }
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
         protected virtual void OnPopulateMesh(VertexHelper vh) { }
         // Unity keeps this old mesh hook as an obsolete virtual beside OnPopulateMesh; it is never called.
         [Obsolete("Use OnPopulateMesh instead.")]
@@ -216,90 +150,37 @@ namespace UnityEngine.UI
     }
     public abstract partial class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
     public partial class Text : MaskableGraphic, ILayoutElement
     {
         string value = "";
         public virtual string text { get { return value; } set { this.value = value ?? ""; } }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; }
-        public int resizeTextMaxSize { get; set; } = 40;
         public float lineSpacing { get; set; } = 1;
-        public bool alignByGeometry { get; set; }
-        public HorizontalWrapMode horizontalOverflow { get; set; }
-        public VerticalWrapMode verticalOverflow { get; set; }
         // A plain measure: every character as wide as half the font size, one line per newline.
         public virtual float preferredWidth { get { return text.Split('\n').Max(l => l.Length) * fontSize * 0.5f; } }
         public virtual float preferredHeight { get { return (text.Count(c => c == '\n') + 1) * fontSize * lineSpacing; } }
-        public TextGenerator cachedTextGenerator { get { return new TextGenerator(this); } }
-        public TextGenerator cachedTextGeneratorForLayout { get { return new TextGenerator(this); } }
     }
-    public partial class TextGenerator
-    {
-        readonly Text owner;
-        public TextGenerator() { }
-        internal TextGenerator(Text owner) { this.owner = owner; }
-        public int lineCount { get { return owner == null ? 0 : owner.text.Count(c => c == '\n') + 1; } }
-        public int characterCount { get { return owner == null ? 0 : owner.text.Length; } }
-        public int characterCountVisible { get { return characterCount; } }
-    }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public partial class Image : MaskableGraphic, ILayoutElement
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
-        public enum Origin360 { Bottom, Right, Top, Left }
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return overrideValue ?? sprite; } set { overrideValue = value; } }
-        Sprite overrideValue;
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
         float fill = 1f;
-        public int fillOrigin { get; set; }
-        public bool fillClockwise { get; set; } = true;
-        public bool fillCenter { get; set; } = true;
-        public bool preserveAspect { get; set; }
-        public float alphaHitTestMinimumThreshold { get; set; }
         public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
         public float preferredWidth { get { return sprite == null ? 0 : sprite.rect.width; } }
         public float preferredHeight { get { return sprite == null ? 0 : sprite.rect.height; } }
     }
-    public partial class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture { get { return texture; } }
-    }
 
-    public partial struct ColorBlock
-    {
-        public Color normalColor { get; set; } public Color highlightedColor { get; set; } public Color pressedColor { get; set; } public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; } public float fadeDuration { get; set; }
-        public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray, colorMultiplier = 1 }; } }
-    }
-    public partial struct SpriteState { public Sprite highlightedSprite { get; set; } public Sprite pressedSprite { get; set; } public Sprite disabledSprite { get; set; } }
     public partial struct Navigation { public enum Mode { None, Horizontal, Vertical, Automatic, Explicit = 4 } public Mode mode { get; set; } }
 
     public partial class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-        public Transition transition { get; set; }
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState { get; set; }
         public Navigation navigation { get; set; }
         public Animator animator { get { return GetComponent<Animator>(); } }
         public virtual bool IsInteractable() { return interactable && (GetComponentInParent<CanvasGroup>() == null || GetComponentInParent<CanvasGroup>().interactable); }
@@ -324,21 +205,14 @@ namespace UnityEngine.UI
         internal void register(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
         internal void unregister(Toggle t) { toggles.Remove(t); }
         internal void notifyOn(Toggle t) { foreach (var o in toggles.ToArray()) if (o != t && o.isOn) o.isOn = false; }
-        public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
         public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
-        public void SetAllTogglesOff(bool sendCallback = true) { foreach (var t in toggles.ToArray()) t.isOn = false; }
-        public void RegisterToggle(Toggle t) { register(t); }
-        public void UnregisterToggle(Toggle t) { unregister(t); }
-        public void NotifyToggleOn(Toggle t, bool sendCallback = true) { notifyOn(t); }
     }
 
     public partial class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None, Fade }
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public Graphic graphic { get; set; }
-        public ToggleTransition toggleTransition { get; set; }
         ToggleGroup groupValue;
         public ToggleGroup group
         {
@@ -351,7 +225,6 @@ namespace UnityEngine.UI
             get { return isOnValue; }
             set { set(value, true); }
         }
-        public void SetIsOnWithoutNotify(bool value) { set(value, false); }
         void set(bool value, bool notify)
         {
             if (isOnValue == value) return;
@@ -373,15 +246,10 @@ namespace UnityEngine.UI
     public partial class InputField : Selectable, IPointerClickHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum InputType { Standard, AutoCorrect, Password }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
         public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public OnValidateInput onValidateInput { get; set; }
         string value = "";
         public string text
         {
@@ -400,17 +268,10 @@ namespace UnityEngine.UI
         public Graphic placeholder { get; set; }
         public int characterLimit { get; set; }
         public ContentType contentType { get; set; }
-        public InputType inputType { get; set; }
-        public LineType lineType { get; set; }
-        public CharacterValidation characterValidation { get; set; }
         public TouchScreenKeyboardType keyboardType { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
-        public bool shouldHideMobileInput { get; set; }
-        public int caretPosition { get; set; }
         public void ActivateInputField() { isFocused = true; }
         public void DeactivateInputField() { isFocused = false; }
-        public void ForceLabelUpdate() { }
         public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
         /// <summary>What a finger typing and then leaving the field does.</summary>
         public void type(string typed)
@@ -431,8 +292,6 @@ namespace UnityEngine.UI
         public float maxValue { get; set; } = 1;
         public bool wholeNumbers { get; set; }
         public Direction direction { get; set; }
-        public RectTransform fillRect { get; set; }
-        public RectTransform handleRect { get; set; }
         float current;
         public float value
         {
@@ -446,19 +305,8 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
         public void SetValueWithoutNotify(float v) { current = Mathf.Clamp(v, minValue, maxValue); }
         public virtual void OnDrag(PointerEventData eventData) { }
-    }
-
-    public partial class Scrollbar : Selectable
-    {
-        public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-        float current;
-        public float value { get { return current; } set { var v = Mathf.Clamp01(value); if (current == v) return; current = v; onValueChanged.Invoke(v); } }
-        public float size { get; set; } = 1;
-        public int numberOfSteps { get; set; }
     }
 
     public partial class Dropdown : Selectable, IPointerClickHandler
@@ -476,8 +324,6 @@ namespace UnityEngine.UI
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public List<OptionData> options { get; set; } = new List<OptionData>();
         public Text captionText { get; set; }
-        public Image captionImage { get; set; }
-        public Text itemText { get; set; }
         public RectTransform template { get; set; }
         int current;
         public int value
@@ -499,28 +345,21 @@ namespace UnityEngine.UI
         public void AddOptions(List<string> add) { options.AddRange(add.Select(s => new OptionData(s))); RefreshShownValue(); }
         public void AddOptions(List<Sprite> add) { options.AddRange(add.Select(s => new OptionData(s))); RefreshShownValue(); }
         public void Show() { }
-        public void Hide() { }
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
     }
 
     public partial class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler, ICanvasElement
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
-        public float elasticity { get; set; } = 0.1f;
         public bool inertia { get; set; } = true;
         public float decelerationRate { get; set; } = 0.135f;
         public float scrollSensitivity { get; set; } = 1f;
-        public Scrollbar horizontalScrollbar { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
-        public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-        public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
         Vector2 normalized = new Vector2(0, 1);
@@ -528,7 +367,6 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition { get { return normalized.x; } set { normalizedPosition = new Vector2(value, normalized.y); } }
         public float verticalNormalizedPosition { get { return normalized.y; } set { normalizedPosition = new Vector2(normalized.x, value); } }
         protected RectTransform viewRect { get { return viewport ?? (RectTransform)transform; } }
-        public void StopMovement() { velocity = Vector2.zero; }
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData)
@@ -549,78 +387,22 @@ namespace UnityEngine.UI
 
     public abstract partial class LayoutGroup : UIBehaviour, ILayoutGroup, ILayoutElement
     {
-        public RectOffset padding { get; set; } = new RectOffset();
-        public TextAnchor childAlignment { get; set; }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
-        public virtual void SetLayoutHorizontal() { }
-        public virtual void SetLayoutVertical() { }
         protected void SetDirty() { }
     }
-    public abstract partial class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-        public bool childControlWidth { get; set; } = true;
-        public bool childControlHeight { get; set; } = true;
-    }
-    public partial class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public partial class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public partial class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
         public enum Axis { Horizontal, Vertical }
         public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
-        public Corner startCorner { get; set; }
-        public Axis startAxis { get; set; }
         public Constraint constraint { get; set; }
         public int constraintCount { get; set; } = 2;
     }
-    public partial class RectOffset
-    {
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int left { get; set; } public int right { get; set; } public int top { get; set; } public int bottom { get; set; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
-    }
-    public partial class LayoutElement : UIBehaviour, ILayoutElement
-    {
-        public bool ignoreLayout { get; set; }
-        public float minWidth { get; set; } = -1; public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1; public float preferredHeight { get; set; } = -1;
-        public float flexibleWidth { get; set; } = -1; public float flexibleHeight { get; set; } = -1;
-    }
-    public partial class ContentSizeFitter : UIBehaviour, ILayoutController
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
-        public void SetLayoutHorizontal() { }
-        public void SetLayoutVertical() { }
-    }
-    public partial class AspectRatioFitter : UIBehaviour
-    {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-        public AspectMode aspectMode { get; set; }
-        public float aspectRatio { get; set; } = 1;
-    }
     public partial class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public ScaleMode uiScaleMode { get; set; }
-        public ScreenMatchMode screenMatchMode { get; set; }
-        public Vector2 referenceResolution { get; set; } = new Vector2(720, 1280);
         public float matchWidthOrHeight { get; set; }
         public float scaleFactor { get; set; } = 1;
     }
-    public partial class GraphicRaycaster : BaseRaycaster { }
-    public partial class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public partial class RectMask2D : UIBehaviour { }
     public abstract partial class BaseMeshEffect : UIBehaviour
     {
         protected Graphic graphic { get { return GetComponent<Graphic>(); } }
@@ -634,24 +416,17 @@ namespace UnityEngine.UI
         public override void ModifyMesh(VertexHelper vh) { }
     }
     public partial class Outline : Shadow { }
-    public partial class PositionAsUV1 : BaseMeshEffect { public override void ModifyMesh(VertexHelper vh) { } }
 }
 
 namespace UnityEngine
 {
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-    public partial class TouchScreenKeyboard { public static bool hideInput { get; set; } public static bool isSupported { get { return false; } } }
 
     public static partial class RectTransformUtility
     {
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
             localPoint = screenPoint - (Vector2)rect.position;
-            return true;
-        }
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = screenPoint;
             return true;
         }
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return rect.rect.Contains(screenPoint - (Vector2)rect.position); }
