@@ -120,7 +120,10 @@ static class Scenes
         Player.prefabs["NewUIPrefabs/GameClow/menu_changeroom"] = new ObjectSpec("menu_changeroom", typeof(ChangeArcadeUI)) { values = contents };
         Player.prefabs["obj_room"] = spec("obj_room", none, typeof(ArcadeIconButton));
         Player.prefabs["NewUIPrefabs/pop_nomoney"] = spec("pop_nomoney", none, typeof(NoMoneyUI));
-        if (!Player.prefabs.ContainsKey("NewUIPrefabs/pop_linked")) Player.prefabs["NewUIPrefabs/pop_linked"] = spec("pop_linked", none, typeof(BindBoxUI));
+        if (!Player.prefabs.ContainsKey("NewUIPrefabs/pop_linked")) Player.prefabs["NewUIPrefabs/pop_linked"] = new ObjectSpec("pop_linked", typeof(BindBoxUI))
+        {
+            values = go => { var bind = go.GetComponent<BindBoxUI>(); Object.DestroyImmediate(bind.menuAccountBinding.gameObject); bind.menuAccountBinding = (RectTransform)go.transform; },   // the prompt itself
+        };
         // The chat's banned words: the word file shipped in Resources, on a manager that lives from the start on.
         add("AppStarter", new ObjectSpec("SensitiveManager", typeof(SensitiveManager)) { values = go => go.GetComponent<SensitiveManager>().defaultSensitiveFile = Resources.Load<TextAsset>("sensitive_string") });
         if (!System.Array.Exists(Player.scenes[GameDefine.SCENE_ROOM_CLOW], r => r.name == "UIBound")) add(GameDefine.SCENE_ROOM_CLOW, spec("UIBound", none));
