@@ -259,6 +259,10 @@ static class Scenes
             {
                 var gift = go.GetComponent<GiftRoot>();
                 gift.m_pRcGridTrans.sizeDelta = new Vector2(720, 1280);   // the icon moves over the screen
+                gift.m_pRcCanvas.SetParent(null, false);   // the icon is GiftRoot's own object, on the screen's canvas
+                go.transform.SetParent(gift.m_pRcCanvas, false);
+                Object.DestroyImmediate(gift.m_pRcTrans.gameObject);
+                gift.m_pRcTrans = (RectTransform)go.transform;
                 gift.m_pRcTrans.sizeDelta = new Vector2(120, 120);
             },
         });

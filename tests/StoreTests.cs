@@ -81,8 +81,8 @@ public class StoreTests
         app.until(() => System.Text.RegularExpressions.Regex.IsMatch(Finger.show(), "GiftRoot/giftRemainTimeText \"\\d\\d:\\d\\d:\\d\\d\""), "the countdown");
 
         Finger.drag("GiftRoot", 200, 200);   // let go nearer the right edge: it goes there
-        Assert.Equal(new Vector2(300, 200), Preferences.getGiftPosition());
-        Assert.Equal(new Vector2(300, 200), GiftRoot.instance.m_pRcTrans.anchoredPosition);
+        Assert.Equal(new Vector2(300, 580), Preferences.getGiftPosition());
+        Assert.Equal(new Vector2(300, 580), GiftRoot.instance.m_pRcTrans.anchoredPosition);
 
         int coins = DataStore.player.coin;
         app.click("giftMessageDetail/buyBt");
