@@ -204,8 +204,10 @@ static class Scenes
         {
             values = go =>
             {
-                foreach (var choose in go.GetComponent<ExchangeProductInfoUI>().exchangeChooseButtons)   // coin, point, product, value
+                var info = go.GetComponent<ExchangeProductInfoUI>();
+                foreach (var choose in info.exchangeChooseButtons)   // coin, point, product, value
                     choose.conditionLittleSprite = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+                info.exchangeButtonReasonText.transform.SetParent(info.exchangeButtonImg.transform, false);   // the reason on the button's cover
             },
         };
         Player.fieldPrefabs["ExchangeProduct.productInfoUI"] = "NewUIPrefabs/Exchange/exchangeProductInfo";
@@ -221,7 +223,13 @@ static class Scenes
         Player.fieldPrefabs["LobbyMessage.expireUIPrefab"] = "NewUIPrefabs/Bag/pop_expire";
         Player.prefabs["NewUIPrefabs/Page/page_mail"] = new ObjectSpec("page_mail", typeof(Page), typeof(Page_MailUI))
         {
-            values = go => { go.GetComponent<Page_MailUI>().mailScroll.prefabName = "NewUIPrefabs/Mail/mailObject"; contents(go); },
+            values = go =>
+            {
+                var mail = go.GetComponent<Page_MailUI>();
+                mail.mailScroll.prefabName = "NewUIPrefabs/Mail/mailObject";
+                contents(go);
+                foreach (var button in new[] { mail.getAllButton, mail.generalDeleteAllButton, mail.specialDeleteAllButton }) button.transform.SetParent(mail.bottomContent.transform, false);
+            },
         };
         Player.prefabs["NewUIPrefabs/Mail/mailObject"] = new ObjectSpec("mailObject", typeof(MailObject))
         {
