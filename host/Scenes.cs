@@ -73,7 +73,17 @@ static class Scenes
                 banner.bannerPoints = new BannerPoint[0];
             },
         };
-        Player.prefabs["obj_roombutton"] = spec("obj_roombutton", none, typeof(RoomButton));
+        Player.prefabs["obj_roombutton"] = new ObjectSpec("obj_roombutton", typeof(RoomButton))
+        {
+            values = go =>
+            {
+                var cell = go.GetComponent<RoomButton>();   // the texts sit in the groups that show and hide them
+                cell.textLevelLimit.transform.SetParent(cell.levelGroup.transform, false);
+                cell.coinText.transform.SetParent(cell.normalCostGroup.transform, false);
+                cell.originCostText.transform.SetParent(cell.discountCostGroup.transform, false);
+                cell.discountCostText.transform.SetParent(cell.discountCostGroup.transform, false);
+            },
+        };
         Player.prefabs["NewUIPrefabs/Lobby/filterOption"] = spec("filterOption", none, typeof(FilterOption));
         Player.fieldPrefabs["FilterBar.filterButtonPrefab"] = "NewUIPrefabs/Lobby/filterOption";
         Player.prefabs["NewUIPrefabs/Lobby/activity"] = spec("activity", none, typeof(ActivityPrefab));
@@ -358,7 +368,15 @@ static class Scenes
             },
         };
         Player.prefabs["NewUIPrefabs/Page/page_invitation"] = spec("page_invitation", none, typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI));
-        Player.prefabs["NewUIPrefabs/Invitation/pop_invite"] = spec("pop_invite", new[] { "shareScreen" }, typeof(InvitePopUI));
+        Player.prefabs["NewUIPrefabs/Invitation/pop_invite"] = new ObjectSpec("pop_invite", typeof(InvitePopUI))
+        {
+            inactive = new[] { "shareScreen" },
+            values = go =>
+            {
+                var pop = go.GetComponent<InvitePopUI>();   // the share buttons sit on the share screen
+                foreach (var button in new[] { pop.shareToFriendButton, pop.shareToMyAreaButton, pop.cancelShareButton }) button.transform.SetParent(pop.shareScreen.transform, false);
+            },
+        };
         Player.prefabs["NewUIPrefabs/ApkUpdateUI"] = spec("ApkUpdateUI", none, typeof(ApkUpdateUI));
         // The root that the flying coins (CoinFly) are put under.
         add(GameDefine.SCENE_ROOM_CLOW, spec("UIRoot", none));
