@@ -294,7 +294,10 @@ static class Scenes
             values = go => { go.tag = "MarqueeRoot"; ((RectTransform)go.transform).sizeDelta = new Vector2(720, 40); },   // the banner across the screen
         });
         add(GameDefine.SCENE_ROOM_CLOW, spec("SysUIBound", none));
-        add(GameDefine.SCENE_ROOM_CLOW, spec("CaptureImg", none, typeof(CaptureImg)));
+        add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("CaptureImg", typeof(CaptureImg))
+        {
+            values = go => { var capture = go.GetComponent<CaptureImg>(); capture.inviteCodeTextArray = inviteCode(capture.inviteCodeTextArray); },
+        });
         add(GameDefine.SCENE_ROOM_CLOW, spec("CatchImg", none, typeof(CatchImg)));
         add(GameDefine.SCENE_ROOM_CLOW, spec("InitLocalNotify", none, typeof(InitLocalNotify)));
         add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("RankUI", typeof(UnityEngine.UI.Image), typeof(ButtonBase), typeof(PopUpEffect), typeof(RankUI))
@@ -367,7 +370,10 @@ static class Scenes
                 rename.GetComponent<ChangeNameButton>().userMenu = go.GetComponent<UserMenuUI>();
             },
         };
-        Player.prefabs["NewUIPrefabs/Page/page_invitation"] = spec("page_invitation", none, typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI));
+        Player.prefabs["NewUIPrefabs/Page/page_invitation"] = new ObjectSpec("page_invitation", typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI))
+        {
+            values = go => { var screen = go.GetComponent<MyInviteScreenUI>(); screen.textMyInviteCode = inviteCode(screen.textMyInviteCode); },
+        };
         Player.prefabs["NewUIPrefabs/Invitation/pop_invite"] = new ObjectSpec("pop_invite", typeof(InvitePopUI))
         {
             inactive = new[] { "shareScreen" },
@@ -380,6 +386,14 @@ static class Scenes
         Player.prefabs["NewUIPrefabs/ApkUpdateUI"] = spec("ApkUpdateUI", none, typeof(ApkUpdateUI));
         // The root that the flying coins (CoinFly) are put under.
         add(GameDefine.SCENE_ROOM_CLOW, spec("UIRoot", none));
+    }
+
+    // One text for each character of an invite code ("IV" and a four-digit account), from a linked array.
+    static UnityEngine.UI.Text[] inviteCode(UnityEngine.UI.Text[] from)
+    {
+        var all = new UnityEngine.UI.Text[6];
+        for (int i = 0; i < all.Length; i++) all[i] = i < from.Length ? from[i] : Object.Instantiate(from[0], from[0].transform.parent);
+        return all;
     }
 
     // An array of seven from a linked one: its first elements and copies of its first.
