@@ -105,6 +105,7 @@ static class Scenes
                 Object.DestroyImmediate(streams.httpUrlTexture.gameObject);
                 // The player's camera sits in its own view, which the stream manager shows and hides.
                 ui.socketStreamTexture_front.transform.SetParent(child(go, "socketStreamView").transform, false);
+                ((RectTransform)go.transform).sizeDelta = new Vector2(720, 1280);   // the page fills the screen
                 ui.bonusGameUI = part(go, "NewUIPrefabs/GameClow/bonusGame");
                 ui.cachaEffect = part(go, "NewUIPrefabs/GameClow/shareBox");
             },
