@@ -103,8 +103,11 @@ static class Scenes
                 Object.DestroyImmediate(streams.socketStreamTexture_front.gameObject);
                 Object.DestroyImmediate(streams.socketStreamTexture_side.gameObject);
                 Object.DestroyImmediate(streams.httpUrlTexture.gameObject);
-                // The player's camera sits in its own view, which the stream manager shows and hides.
-                ui.socketStreamTexture_front.transform.SetParent(child(go, "socketStreamView").transform, false);
+                // The player's cameras sit in their own view, which the stream manager shows and hides: the side one decodes channel 1.
+                var view = child(go, "socketStreamView").transform;
+                ui.socketStreamTexture_front.transform.SetParent(view, false);
+                ui.socketStreamTexture_side.SetParent(view, false);
+                ui.socketStreamTexture_side.gameObject.AddComponent<WebStreamTexture>().streamIdx = 1;
                 ((RectTransform)go.transform).sizeDelta = new Vector2(720, 1280);   // the page fills the screen
                 ui.bonusGameUI = part(go, "NewUIPrefabs/GameClow/bonusGame");
                 ui.cachaEffect = part(go, "NewUIPrefabs/GameClow/shareBox");
