@@ -288,6 +288,8 @@ static class Scenes
                 gift.m_pRcTrans.sizeDelta = new Vector2(120, 120);
             },
         });
+        // The web pages' (depositURL) background, shown while a page is open.
+        add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("WebViewBg", typeof(UnityEngine.UI.Image)) { values = go => go.GetComponent<UnityEngine.UI.Image>().enabled = false });
 
         // Area C: the lobby notices and pushes (sign-in board, activity pop-up, level-up, missions, marquee) and the
         // player's pages (my page, settings with the older menu, rename, invites, ranks, update download, reminder).
