@@ -374,8 +374,11 @@ static class Scenes
                 var rename = Object.Instantiate(Resources.Load<GameObject>("NewUIPrefabs/UserMenu/changeName"), go.transform);
                 rename.name = "ChangeNameButton";
                 rename.GetComponent<ChangeNameButton>().userMenu = go.GetComponent<UserMenuUI>();
+                foreach (var toggle in go.GetComponentsInChildren<UnityEngine.UI.Toggle>(true)) toggle.graphic = child(toggle.gameObject, "Checkmark").AddComponent<UnityEngine.UI.Image>();
             },
         };
+        Player.prefabs["NewUIPrefabs/UserMenu/languageOption"] = spec("languageOption", none, typeof(LanguageFilterOption));
+        Player.fieldPrefabs["UserMenuUI.LanguageoptionPrefab"] = "NewUIPrefabs/UserMenu/languageOption";
         Player.prefabs["NewUIPrefabs/Page/page_invitation"] = new ObjectSpec("page_invitation", typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI))
         {
             values = go => { var screen = go.GetComponent<MyInviteScreenUI>(); screen.textMyInviteCode = inviteCode(screen.textMyInviteCode); },

@@ -445,7 +445,16 @@ namespace UnityEngine.UI
         }
         public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
         public void SetValueWithoutNotify(float v) { current = Mathf.Clamp(v, minValue, maxValue); }
-        public virtual void OnDrag(PointerEventData eventData) { }
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            // The value follows the finger's place along the slider, as Unity's does where the finger is off the handle.
+            var rect = (RectTransform)transform;
+            Vector2 at;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, eventData.position, null, out at);
+            int axis = direction == Direction.LeftToRight || direction == Direction.RightToLeft ? 0 : 1;
+            float along = Mathf.Clamp01((at - rect.rect.min)[axis] / rect.rect.size[axis]);
+            normalizedValue = direction == Direction.RightToLeft || direction == Direction.TopToBottom ? 1 - along : along;
+        }
     }
 
     public partial class Scrollbar : Selectable
