@@ -69,16 +69,28 @@ public static class Finger
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
     }
 
-    /// <summary>A finger moved over an object by (dx, dy): begin drag, drag, end drag.</summary>
+    /// <summary>A finger moved over an object by (dx, dy): begin drag, drag, end drag; the finger is on the screen
+    /// (Input's touch) for a frame each as it goes down, moves and lifts.</summary>
     public static void drag(string name, float dx, float dy)
     {
         var go = must(name);
         var data = new PointerEventData(EventSystem.current) { position = go.transform.position, delta = new Vector2(dx, dy), dragging = true };
+        touch(TouchPhase.Began, data.position, Vector2.zero);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.initializePotentialDrag);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
         data.position += data.delta;
+        touch(TouchPhase.Moved, data.position, data.delta);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
+        touch(TouchPhase.Ended, data.position, Vector2.zero);
+        Input.touches.Clear();
+    }
+
+    static void touch(TouchPhase phase, Vector2 position, Vector2 delta)
+    {
+        Input.touches.Clear();
+        Input.touches.Add(new Touch { phase = phase, position = position, deltaPosition = delta });
+        Player.frame();
     }
 
     public static void type(string name, string text)
