@@ -10,7 +10,8 @@ namespace UnityEngine.UI
     /// scroll position counts rows from the first one; at most windowSize cells are out at once, taken from
     /// ResourceManager's pool named prefabName, parented under content and filled by setNewItemData. Dragging,
     /// the normalized position, the content's position or the velocity move the window. A pull past the start
-    /// or the end by more than threshold reports onReachTopThreshold / onReachBottomThreshold when it is let go,
+    /// or the end by more than threshold reports onReachTopThreshold / onReachBottomThreshold when it is let go
+    /// (a list inside a pull-down refresh, parentScrollRect, hands a pull past the start on to it instead),
     /// and scrolling forward to the last item reports reachTailNotify once for each totalCount.
     /// </summary>
     public abstract class LoopScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -267,7 +268,8 @@ namespace UnityEngine.UI
             float pulled = position < 0 ? -position : position > max ? position - max : 0;
             if (pulled == 0) return;
             bool atStart = position < 0;
-            if (pulled * rowSize() > threshold)
+            if (atStart && parentScrollRect != null) pullParent(pulled * rowSize());
+            else if (pulled * rowSize() > threshold)
             {
                 Action reached = atStart ? onReachTopThreshold : onReachBottomThreshold;
                 if (reached != null) reached();
@@ -276,6 +278,15 @@ namespace UnityEngine.UI
             position = Mathf.Clamp(position, 0, maxPosition());
             velocity = Vector2.zero;
             updateWindow();
+        }
+
+        /// <summary>The parent's content pulled down as far and let go (the parent decides on its refresh), then back.</summary>
+        void pullParent(float pixels)
+        {
+            var at = parentScrollRect.content.localPosition;
+            parentScrollRect.content.localPosition = at - new Vector3(0, pixels, 0);
+            parentScrollRect.OnEndDrag(new PointerEventData(EventSystem.current));
+            parentScrollRect.content.localPosition = at;
         }
 
         /// <summary>Makes the cells that are out match the window at the scroll position.</summary>
