@@ -60,7 +60,7 @@ public static class Program
                         case "type": Finger.type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
                         case "drag": var d = parts[2].Split(' '); Finger.drag(parts[1], float.Parse(d[0]), float.Parse(d[1])); break;
                         case "wait": waitUntil = Time.realtimeSinceStartup + float.Parse(parts[1]); break;
-                        case "quit": return 0;
+                        case "quit": Player.reset(); return 0;
                         default: Console.WriteLine("? show | click NAME | type NAME TEXT | drag NAME DX DY | wait SECONDS | quit"); break;
                     }
                 }
@@ -68,6 +68,7 @@ public static class Program
             }
             Thread.Sleep(15);
         }
+        Player.reset();   // the player's teardown when it quits: every object destroyed, OnDisable and OnDestroy run
         return 0;
     }
 }
