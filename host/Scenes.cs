@@ -59,7 +59,7 @@ static class Scenes
             },
         };
 
-        // Area A: the lobby (page_lobby with its room list, tags and banners) and the claw room (page_main and what it opens).
+        // The lobby (page_lobby with its room list, tags and banners) and the claw room (page_main and what it opens).
         Player.prefabs["NewUIPrefabs/Page/page_lobby"] = new ObjectSpec("page_lobby", typeof(Page), typeof(RoomClowManager), typeof(RoomActivityBanner))
         {
             values = go =>
@@ -142,7 +142,7 @@ static class Scenes
         add("AppStarter", new ObjectSpec("SensitiveManager", typeof(SensitiveManager)) { values = go => go.GetComponent<SensitiveManager>().defaultSensitiveFile = Resources.Load<TextAsset>("sensitive_string") });
         if (!System.Array.Exists(Player.scenes[GameDefine.SCENE_ROOM_CLOW], r => r.name == "UIBound")) add(GameDefine.SCENE_ROOM_CLOW, spec("UIBound", none));
 
-        // Area B: the bag, shipping and the address (page_bag and its pop-ups), the exchange (page_exchange), the mail
+        // The bag, shipping and the address (page_bag and its pop-ups), the exchange (page_exchange), the mail
         // (page_mail and its three readers), the store and payment (page_payment, the payment choice, point cards, gifts).
         Player.prefabs["NewUIPrefabs/Page/page_bag"] = new ObjectSpec("page_bag", typeof(Page), typeof(Page_BagUI))
         {
@@ -291,7 +291,7 @@ static class Scenes
         // The web pages' (depositURL) background, shown while a page is open.
         add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("WebViewBg", typeof(UnityEngine.UI.Image)) { values = go => go.GetComponent<UnityEngine.UI.Image>().enabled = false });
 
-        // Area C: the lobby notices and pushes (sign-in board, activity pop-up, level-up, missions, marquee) and the
+        // The lobby notices and pushes (sign-in board, activity pop-up, level-up, missions, marquee) and the
         // player's pages (my page, settings with the older menu, rename, invites, ranks, update download, reminder).
         var lobbyPage = Player.prefabs["NewUIPrefabs/Page/page_lobby"];
         lobbyPage.scripts = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(lobbyPage.scripts, new[] { typeof(LobbyMessage), typeof(JumperActivityManager) }));
