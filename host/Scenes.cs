@@ -59,7 +59,7 @@ static class Scenes
             },
         };
 
-        // Area A: the lobby (page_lobby with its room list, tags and banners) and the claw room (page_main and what it opens).
+        // The lobby (page_lobby with its room list, tags and banners) and the claw room (page_main and what it opens).
         Player.prefabs["NewUIPrefabs/Page/page_lobby"] = new ObjectSpec("page_lobby", typeof(Page), typeof(RoomClowManager), typeof(RoomActivityBanner))
         {
             values = go =>
@@ -73,7 +73,17 @@ static class Scenes
                 banner.bannerPoints = new BannerPoint[0];
             },
         };
-        Player.prefabs["obj_roombutton"] = spec("obj_roombutton", none, typeof(RoomButton));
+        Player.prefabs["obj_roombutton"] = new ObjectSpec("obj_roombutton", typeof(RoomButton))
+        {
+            values = go =>
+            {
+                var cell = go.GetComponent<RoomButton>();   // the texts sit in the groups that show and hide them
+                cell.textLevelLimit.transform.SetParent(cell.levelGroup.transform, false);
+                cell.coinText.transform.SetParent(cell.normalCostGroup.transform, false);
+                cell.originCostText.transform.SetParent(cell.discountCostGroup.transform, false);
+                cell.discountCostText.transform.SetParent(cell.discountCostGroup.transform, false);
+            },
+        };
         Player.prefabs["NewUIPrefabs/Lobby/filterOption"] = spec("filterOption", none, typeof(FilterOption));
         Player.fieldPrefabs["FilterBar.filterButtonPrefab"] = "NewUIPrefabs/Lobby/filterOption";
         Player.prefabs["NewUIPrefabs/Lobby/activity"] = spec("activity", none, typeof(ActivityPrefab));
@@ -93,8 +103,12 @@ static class Scenes
                 Object.DestroyImmediate(streams.socketStreamTexture_front.gameObject);
                 Object.DestroyImmediate(streams.socketStreamTexture_side.gameObject);
                 Object.DestroyImmediate(streams.httpUrlTexture.gameObject);
-                // The player's camera sits in its own view, which the stream manager shows and hides.
-                ui.socketStreamTexture_front.transform.SetParent(child(go, "socketStreamView").transform, false);
+                // The player's cameras sit in their own view, which the stream manager shows and hides: the side one decodes channel 1.
+                var view = child(go, "socketStreamView").transform;
+                ui.socketStreamTexture_front.transform.SetParent(view, false);
+                ui.socketStreamTexture_side.SetParent(view, false);
+                ui.socketStreamTexture_side.gameObject.AddComponent<WebStreamTexture>().streamIdx = 1;
+                ((RectTransform)go.transform).sizeDelta = new Vector2(720, 1280);   // the page fills the screen
                 ui.bonusGameUI = part(go, "NewUIPrefabs/GameClow/bonusGame");
                 ui.cachaEffect = part(go, "NewUIPrefabs/GameClow/shareBox");
             },
@@ -120,12 +134,15 @@ static class Scenes
         Player.prefabs["NewUIPrefabs/GameClow/menu_changeroom"] = new ObjectSpec("menu_changeroom", typeof(ChangeArcadeUI)) { values = contents };
         Player.prefabs["obj_room"] = spec("obj_room", none, typeof(ArcadeIconButton));
         Player.prefabs["NewUIPrefabs/pop_nomoney"] = spec("pop_nomoney", none, typeof(NoMoneyUI));
-        if (!Player.prefabs.ContainsKey("NewUIPrefabs/pop_linked")) Player.prefabs["NewUIPrefabs/pop_linked"] = spec("pop_linked", none, typeof(BindBoxUI));
+        if (!Player.prefabs.ContainsKey("NewUIPrefabs/pop_linked")) Player.prefabs["NewUIPrefabs/pop_linked"] = new ObjectSpec("pop_linked", typeof(BindBoxUI))
+        {
+            values = go => { var bind = go.GetComponent<BindBoxUI>(); Object.DestroyImmediate(bind.menuAccountBinding.gameObject); bind.menuAccountBinding = (RectTransform)go.transform; },   // the prompt itself
+        };
         // The chat's banned words: the word file shipped in Resources, on a manager that lives from the start on.
         add("AppStarter", new ObjectSpec("SensitiveManager", typeof(SensitiveManager)) { values = go => go.GetComponent<SensitiveManager>().defaultSensitiveFile = Resources.Load<TextAsset>("sensitive_string") });
         if (!System.Array.Exists(Player.scenes[GameDefine.SCENE_ROOM_CLOW], r => r.name == "UIBound")) add(GameDefine.SCENE_ROOM_CLOW, spec("UIBound", none));
 
-        // Area B: the bag, shipping and the address (page_bag and its pop-ups), the exchange (page_exchange), the mail
+        // The bag, shipping and the address (page_bag and its pop-ups), the exchange (page_exchange), the mail
         // (page_mail and its three readers), the store and payment (page_payment, the payment choice, point cards, gifts).
         Player.prefabs["NewUIPrefabs/Page/page_bag"] = new ObjectSpec("page_bag", typeof(Page), typeof(Page_BagUI))
         {
@@ -201,8 +218,10 @@ static class Scenes
         {
             values = go =>
             {
-                foreach (var choose in go.GetComponent<ExchangeProductInfoUI>().exchangeChooseButtons)   // coin, point, product, value
+                var info = go.GetComponent<ExchangeProductInfoUI>();
+                foreach (var choose in info.exchangeChooseButtons)   // coin, point, product, value
                     choose.conditionLittleSprite = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+                info.exchangeButtonReasonText.transform.SetParent(info.exchangeButtonImg.transform, false);   // the reason on the button's cover
             },
         };
         Player.fieldPrefabs["ExchangeProduct.productInfoUI"] = "NewUIPrefabs/Exchange/exchangeProductInfo";
@@ -218,7 +237,13 @@ static class Scenes
         Player.fieldPrefabs["LobbyMessage.expireUIPrefab"] = "NewUIPrefabs/Bag/pop_expire";
         Player.prefabs["NewUIPrefabs/Page/page_mail"] = new ObjectSpec("page_mail", typeof(Page), typeof(Page_MailUI))
         {
-            values = go => { go.GetComponent<Page_MailUI>().mailScroll.prefabName = "NewUIPrefabs/Mail/mailObject"; contents(go); },
+            values = go =>
+            {
+                var mail = go.GetComponent<Page_MailUI>();
+                mail.mailScroll.prefabName = "NewUIPrefabs/Mail/mailObject";
+                contents(go);
+                foreach (var button in new[] { mail.getAllButton, mail.generalDeleteAllButton, mail.specialDeleteAllButton }) button.transform.SetParent(mail.bottomContent.transform, false);
+            },
         };
         Player.prefabs["NewUIPrefabs/Mail/mailObject"] = new ObjectSpec("mailObject", typeof(MailObject))
         {
@@ -256,11 +281,17 @@ static class Scenes
             {
                 var gift = go.GetComponent<GiftRoot>();
                 gift.m_pRcGridTrans.sizeDelta = new Vector2(720, 1280);   // the icon moves over the screen
+                gift.m_pRcCanvas.SetParent(null, false);   // the icon is GiftRoot's own object, on the screen's canvas
+                go.transform.SetParent(gift.m_pRcCanvas, false);
+                Object.DestroyImmediate(gift.m_pRcTrans.gameObject);
+                gift.m_pRcTrans = (RectTransform)go.transform;
                 gift.m_pRcTrans.sizeDelta = new Vector2(120, 120);
             },
         });
+        // The web pages' (depositURL) background, shown while a page is open.
+        add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("WebViewBg", typeof(UnityEngine.UI.Image)) { values = go => go.GetComponent<UnityEngine.UI.Image>().enabled = false });
 
-        // Area C: the lobby notices and pushes (sign-in board, activity pop-up, level-up, missions, marquee) and the
+        // The lobby notices and pushes (sign-in board, activity pop-up, level-up, missions, marquee) and the
         // player's pages (my page, settings with the older menu, rename, invites, ranks, update download, reminder).
         var lobbyPage = Player.prefabs["NewUIPrefabs/Page/page_lobby"];
         lobbyPage.scripts = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(lobbyPage.scripts, new[] { typeof(LobbyMessage), typeof(JumperActivityManager) }));
@@ -269,7 +300,10 @@ static class Scenes
             values = go => { go.tag = "MarqueeRoot"; ((RectTransform)go.transform).sizeDelta = new Vector2(720, 40); },   // the banner across the screen
         });
         add(GameDefine.SCENE_ROOM_CLOW, spec("SysUIBound", none));
-        add(GameDefine.SCENE_ROOM_CLOW, spec("CaptureImg", none, typeof(CaptureImg)));
+        add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("CaptureImg", typeof(CaptureImg))
+        {
+            values = go => { var capture = go.GetComponent<CaptureImg>(); capture.inviteCodeTextArray = inviteCode(capture.inviteCodeTextArray); },
+        });
         add(GameDefine.SCENE_ROOM_CLOW, spec("CatchImg", none, typeof(CatchImg)));
         add(GameDefine.SCENE_ROOM_CLOW, spec("InitLocalNotify", none, typeof(InitLocalNotify)));
         add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("RankUI", typeof(UnityEngine.UI.Image), typeof(ButtonBase), typeof(PopUpEffect), typeof(RankUI))
@@ -340,13 +374,35 @@ static class Scenes
                 var rename = Object.Instantiate(Resources.Load<GameObject>("NewUIPrefabs/UserMenu/changeName"), go.transform);
                 rename.name = "ChangeNameButton";
                 rename.GetComponent<ChangeNameButton>().userMenu = go.GetComponent<UserMenuUI>();
+                foreach (var toggle in go.GetComponentsInChildren<UnityEngine.UI.Toggle>(true)) toggle.graphic = child(toggle.gameObject, "Checkmark").AddComponent<UnityEngine.UI.Image>();
             },
         };
-        Player.prefabs["NewUIPrefabs/Page/page_invitation"] = spec("page_invitation", none, typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI));
-        Player.prefabs["NewUIPrefabs/Invitation/pop_invite"] = spec("pop_invite", new[] { "shareScreen" }, typeof(InvitePopUI));
+        Player.prefabs["NewUIPrefabs/UserMenu/languageOption"] = spec("languageOption", none, typeof(LanguageFilterOption));
+        Player.fieldPrefabs["UserMenuUI.LanguageoptionPrefab"] = "NewUIPrefabs/UserMenu/languageOption";
+        Player.prefabs["NewUIPrefabs/Page/page_invitation"] = new ObjectSpec("page_invitation", typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI))
+        {
+            values = go => { var screen = go.GetComponent<MyInviteScreenUI>(); screen.textMyInviteCode = inviteCode(screen.textMyInviteCode); },
+        };
+        Player.prefabs["NewUIPrefabs/Invitation/pop_invite"] = new ObjectSpec("pop_invite", typeof(InvitePopUI))
+        {
+            inactive = new[] { "shareScreen" },
+            values = go =>
+            {
+                var pop = go.GetComponent<InvitePopUI>();   // the share buttons sit on the share screen
+                foreach (var button in new[] { pop.shareToFriendButton, pop.shareToMyAreaButton, pop.cancelShareButton }) button.transform.SetParent(pop.shareScreen.transform, false);
+            },
+        };
         Player.prefabs["NewUIPrefabs/ApkUpdateUI"] = spec("ApkUpdateUI", none, typeof(ApkUpdateUI));
         // The root that the flying coins (CoinFly) are put under.
         add(GameDefine.SCENE_ROOM_CLOW, spec("UIRoot", none));
+    }
+
+    // One text for each character of an invite code ("IV" and a four-digit account), from a linked array.
+    static UnityEngine.UI.Text[] inviteCode(UnityEngine.UI.Text[] from)
+    {
+        var all = new UnityEngine.UI.Text[6];
+        for (int i = 0; i < all.Length; i++) all[i] = i < from.Length ? from[i] : Object.Instantiate(from[0], from[0].transform.parent);
+        return all;
     }
 
     // An array of seven from a linked one: its first elements and copies of its first.
