@@ -75,21 +75,21 @@ public static class Finger
     {
         var go = must(name);
         var data = new PointerEventData(EventSystem.current) { position = go.transform.position, delta = new Vector2(dx, dy), dragging = true };
-        touch(TouchPhase.Began, data.position, Vector2.zero);
+        touch(TouchPhase.Began, data.position);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.initializePotentialDrag);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
         data.position += data.delta;
-        touch(TouchPhase.Moved, data.position, data.delta);
+        touch(TouchPhase.Moved, data.position);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
         ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
-        touch(TouchPhase.Ended, data.position, Vector2.zero);
+        touch(TouchPhase.Ended, data.position);
         Input.touches.Clear();
     }
 
-    static void touch(TouchPhase phase, Vector2 position, Vector2 delta)
+    static void touch(TouchPhase phase, Vector2 position)
     {
         Input.touches.Clear();
-        Input.touches.Add(new Touch { phase = phase, position = position, deltaPosition = delta });
+        Input.touches.Add(new Touch { phase = phase, position = position });
         Player.frame();
     }
 

@@ -314,7 +314,7 @@ namespace UnityEngine.UI
             RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, eventData.position, null, out at);
             int axis = direction == Direction.LeftToRight || direction == Direction.RightToLeft ? 0 : 1;
             float along = Mathf.Clamp01((at - rect.rect.min)[axis] / rect.rect.size[axis]);
-            normalizedValue = direction == Direction.RightToLeft || direction == Direction.TopToBottom ? 1 - along : along;
+            value = Mathf.Lerp(minValue, maxValue, direction == Direction.RightToLeft || direction == Direction.TopToBottom ? 1 - along : along);
         }
     }
 
