@@ -147,6 +147,7 @@ public static class Accounts
         }
         if (!string.IsNullOrEmpty(name)) p.name = name;
         headFrom(c, p);
+        Store.refreshCardDay(p);
         bool newKey = !p.loggedIn;
         p.loggedIn = true;
         p.lastLoginTime = Server.nowTick;
@@ -179,7 +180,7 @@ public static class Accounts
     static void headFrom(Call c, Player p)
     {
         var info = c.strs("playerInfo");
-        if (info.Length > 4) p.weiXinHeadUrl = info[4];
+        if (info.Length > 4) p.weiXinHeadUrl = p.headUrl = info[4];
     }
 
     static Dictionary<string, object> bind(Call c)

@@ -191,7 +191,7 @@ public static class Store
     static long today { get { return Server.nowTick / (24 * 3600 * 1000L); } }
 
     // weekGet/monthGet: 1 when today's coins were collected.
-    static void refreshCardDay(Player p)
+    public static void refreshCardDay(Player p)
     {
         p.weekGet = p.weekGetDay == today ? 1 : 0;
         p.monthGet = p.monthGetDay == today ? 1 : 0;
