@@ -195,7 +195,13 @@ static class Scenes
         Player.prefabs["NewUIPrefabs/Exchange/exchangeRow"] = spec("exchangeRow", none, typeof(UnityEngine.UI.GridLayoutGroup));
         Player.prefabs["NewUIPrefabs/Exchange/exchangeProduct"] = new ObjectSpec("exchangeProduct", typeof(ExchangeProduct))
         {
-            values = go => { var cell = go.GetComponent<ExchangeProduct>(); Object.DestroyImmediate(cell.pageUI.gameObject); cell.pageUI = null; },
+            values = go =>
+            {
+                var cell = go.GetComponent<ExchangeProduct>();
+                Object.DestroyImmediate(cell.pageUI.gameObject);
+                cell.pageUI = null;
+                cell.conditionLittleSprite = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };   // coin, point, product, value
+            },
         };
         Player.prefabs["NewUIPrefabs/Exchange/exchangeProductInfo"] = new ObjectSpec("exchangeProductInfo", typeof(ExchangeProductInfoUI))
         {

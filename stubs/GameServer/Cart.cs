@@ -92,9 +92,9 @@ public static class Cart
     static readonly List<Offer> offers = new List<Offer> {
         new Offer { id = "X1", productId = "P000003", name = "Blue Bear", changeType = 1, tag = true, priority = 1,
             need = three(new Need { product = "0", num = 100, name = "coin" }, new Need { product = "P000002", num = 1, name = "Yellow Duck" }) },
-        new Offer { id = "X2", productId = "0", name = "500 coins", changeType = 4, quantity = 500,
+        new Offer { id = "X2", productId = "0", name = "500 coins", changeType = 4, quantity = 500, tag = true,
             need = three(new Need { product = null, num = 2, price = 50, name = "prizes worth 50" }) },
-        new Offer { id = "X3", productId = "1", name = "300 points", changeType = 4, quantity = 300,
+        new Offer { id = "X3", productId = "1", name = "300 points", changeType = 4, quantity = 300, tag = true,
             need = three(new Need { product = "0", num = 150, name = "coin" }) },
         new Offer { id = "X4", productId = "C000001", name = "Phone card 10", changeType = 2, over = 20,
             need = three(new Need { product = "1", num = 100, name = "point" }) },
