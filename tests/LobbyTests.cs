@@ -72,8 +72,8 @@ public class LobbyTests
     {
         var app = lobby();
         RoomActivityBanner.Instance.requestActivityInfo().forget();   // as the lobby's notice queue asks
-        app.until(() => Finger.find("activity(Clone)#2") != null, "three banners");
-        Assert.Equal(4, DataStore.cache.activityInfoList.Count);
+        app.until(() => Finger.find("activity(Clone)#5") != null, "six banners");
+        Assert.Equal(7, DataStore.cache.activityInfoList.Count);
 
         app.click("openGoToButton#1");   // the second banner leads to room R01
         app.until(() => app.shows("Blue Bear: catch it and it is yours"), "the banner's room");

@@ -52,6 +52,9 @@ public static class Lobby
         activity("A002", 1, 5, "R01", "banner/room.png"),
         activity("A003", 1, 6, "/web/event", "banner/event.png"),
         activity("A004", 0, 2, "", "notice/bag.png"),
+        activity("A005", 1, 2, "", "banner/bag.png"),
+        activity("A006", 1, 3, "", "banner/exchange.png"),
+        activity("A007", 1, 7, "", "banner/invite.png"),
     };
 
     static Dictionary<string, object> tag(int priority, string name)
