@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -73,7 +74,10 @@ public static class LobbySocket
         {
             if (account != null)
             {
-                lock (sockets) if (sockets.TryGetValue(account, out var cur) && cur == ws) sockets.Remove(account);
+                bool gone = false;
+                lock (sockets) if (sockets.TryGetValue(account, out var cur) && cur == ws) gone = sockets.Remove(account);
+                // a closed phone watches no machine any more
+                if (gone) lock (Server.gate) foreach (var m in Lobby.rooms.SelectMany(r => r.machines)) m.viewers.RemoveAll(v => v.accountId == account);
                 Server.log("ws closed " + account);
             }
         }

@@ -82,7 +82,7 @@ public static class Notice
                 break;
             case "version":
                 requiredVersion = arg == "" ? null : arg;
-                foreach (var p in Accounts.players.Values.Where(p => p.appVersion != null && p.appVersion != arg)) invalidVersion(p);
+                foreach (var p in Accounts.players.Values.Where(p => arg != "" && p.appVersion != null && p.appVersion != arg)) invalidVersion(p);
                 break;
             case "expire":
                 Cart.expire(arg);
