@@ -101,6 +101,7 @@ public static partial class ServerProxy
             return null;
         }
         setCurrency(response.coin, response.integral);
+        TopBarManager.Instance.updateCurrency();
         return new ExpireList(response.list, response.currency, response.isCoin);
     }
 
@@ -205,6 +206,7 @@ public static partial class ServerProxy
         if (response.res == Result.SUCCESS)
         {
             setCurrency(response.coin, response.integral);
+            TopBarManager.Instance.updateCurrency();
         }
         return response.res;
     }

@@ -95,6 +95,7 @@ public static partial class ServerProxy
         DataStore.cdn = response.cdn;
         DataStore.streamHost = response.streamHost;
         DataStore.webPage = response.webPage;
+        Preferences.twBindId = DataStore.player.bindId;
     }
 
     public static async Task<Result> bind(LoginType type, string token, string unionId, string name, string[] playerInfo)
@@ -103,6 +104,7 @@ public static partial class ServerProxy
         if (response.res == Result.SUCCESS)
         {
             DataStore.player.bindId = unionId;
+            Preferences.twBindId = unionId;
         }
         return response.res;
     }
