@@ -118,9 +118,7 @@ static class Scenes
             values = go =>
             {
                 var wheel = go.GetComponent<BonusSpinGame>();
-                var slots = new BonusSpinItem[10];   // the wheel's ten slots
-                for (int i = 0; i < slots.Length; i++) slots[i] = i < wheel.spinItems.Length ? wheel.spinItems[i] : Object.Instantiate(wheel.spinItems[0], wheel.spinItems[0].transform.parent);
-                wheel.spinItems = slots;
+                wheel.spinItems = elements(wheel.spinItems, 10);   // the wheel's ten slots
             },
         };
         Player.prefabs["NewUIPrefabs/GameClow/shareBox"] = new ObjectSpec("cachaEffect", typeof(ShareBoxUI))
@@ -308,7 +306,7 @@ static class Scenes
         add(GameDefine.SCENE_ROOM_CLOW, spec("SysUIBound", none));
         add(GameDefine.SCENE_ROOM_CLOW, new ObjectSpec("CaptureImg", typeof(CaptureImg))
         {
-            values = go => { var capture = go.GetComponent<CaptureImg>(); capture.inviteCodeTextArray = inviteCode(capture.inviteCodeTextArray); },
+            values = go => { var capture = go.GetComponent<CaptureImg>(); capture.inviteCodeTextArray = elements(capture.inviteCodeTextArray, inviteCodeLength); },
         });
         add(GameDefine.SCENE_ROOM_CLOW, spec("CatchImg", none, typeof(CatchImg)));
         add(GameDefine.SCENE_ROOM_CLOW, spec("InitLocalNotify", none, typeof(InitLocalNotify)));
@@ -340,10 +338,10 @@ static class Scenes
             values = go =>
             {
                 var board = go.GetComponent<DailySpinGame>().signinManager;   // seven days
-                board.daysAnimator = seven(board.daysAnimator);
-                board.daysText = seven(board.daysText);
-                board.daysImage = seven(board.daysImage);
-                board.productImage = seven(board.productImage);
+                board.daysAnimator = elements(board.daysAnimator, 7);
+                board.daysText = elements(board.daysText, 7);
+                board.daysImage = elements(board.daysImage, 7);
+                board.productImage = elements(board.productImage, 7);
             },
         };
         Player.prefabs["NewUIPrefabs/Activity/pop_Activity"] = spec("pop_Activity", none, typeof(PopActivityUI));
@@ -387,7 +385,7 @@ static class Scenes
         Player.fieldPrefabs["UserMenuUI.LanguageoptionPrefab"] = "NewUIPrefabs/UserMenu/languageOption";
         Player.prefabs["NewUIPrefabs/Page/page_invitation"] = new ObjectSpec("page_invitation", typeof(Page), typeof(InputInviteUI), typeof(MyInviteScreenUI))
         {
-            values = go => { var screen = go.GetComponent<MyInviteScreenUI>(); screen.textMyInviteCode = inviteCode(screen.textMyInviteCode); },
+            values = go => { var screen = go.GetComponent<MyInviteScreenUI>(); screen.textMyInviteCode = elements(screen.textMyInviteCode, inviteCodeLength); },
         };
         Player.prefabs["NewUIPrefabs/Invitation/pop_invite"] = new ObjectSpec("pop_invite", typeof(InvitePopUI))
         {
@@ -403,18 +401,13 @@ static class Scenes
         add(GameDefine.SCENE_ROOM_CLOW, spec("UIRoot", none));
     }
 
-    // One text for each character of an invite code ("IV" and a four-digit account), from a linked array.
-    static UnityEngine.UI.Text[] inviteCode(UnityEngine.UI.Text[] from)
-    {
-        var all = new UnityEngine.UI.Text[6];
-        for (int i = 0; i < all.Length; i++) all[i] = i < from.Length ? from[i] : Object.Instantiate(from[0], from[0].transform.parent);
-        return all;
-    }
+    // One text for each character of an invite code: "IV" and a four-digit account.
+    const int inviteCodeLength = 6;
 
-    // An array of seven from a linked one: its first elements and copies of its first.
-    static T[] seven<T>(T[] from) where T : Component
+    // An array of count from a linked one: its first elements and copies of its first.
+    static T[] elements<T>(T[] from, int count) where T : Component
     {
-        var all = new T[7];
+        var all = new T[count];
         for (int i = 0; i < all.Length; i++) all[i] = i < from.Length ? from[i] : Object.Instantiate(from[0], from[0].transform.parent);
         return all;
     }

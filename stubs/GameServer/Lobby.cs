@@ -181,7 +181,7 @@ public static class Lobby
             c.note = "enter arcade " + c.route("id") + " refused";
             return Server.fail(Result.ERR_INVALID_ARCADE);
         }
-        foreach (var other in rooms.SelectMany(r => r.machines)) other.viewers.Remove(c.player);
+        stopWatching(c.player);
         m.viewers.Add(c.player);
         c.player.currentArcadeId = m.id;
         c.player.currentRoomId = m.room._id;
@@ -190,6 +190,12 @@ public static class Lobby
         answer["currentArcadeId"] = m.id;
         answer["preorderArcadeId"] = Arcade.booked(c.player) == null ? -1 : Arcade.booked(c.player).id;
         return answer;
+    }
+
+    // A player watches one machine at most: entering another, or closing the phone, ends the watch.
+    public static void stopWatching(Player p)
+    {
+        foreach (var m in rooms.SelectMany(r => r.machines)) m.viewers.Remove(p);
     }
 
     // Leaving a machine's room also gives up a booking of it.

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -76,8 +75,7 @@ public static class LobbySocket
             {
                 bool gone = false;
                 lock (sockets) if (sockets.TryGetValue(account, out var cur) && cur == ws) gone = sockets.Remove(account);
-                // a closed phone watches no machine any more
-                if (gone) lock (Server.gate) foreach (var m in Lobby.rooms.SelectMany(r => r.machines)) m.viewers.RemoveAll(v => v.accountId == account);
+                if (gone) lock (Server.gate) if (Accounts.players.TryGetValue(account, out var player)) Lobby.stopWatching(player);
                 Server.log("ws closed " + account);
             }
         }
