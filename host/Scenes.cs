@@ -108,6 +108,8 @@ static class Scenes
                 ui.socketStreamTexture_front.transform.SetParent(view, false);
                 ui.socketStreamTexture_side.SetParent(view, false);
                 ui.socketStreamTexture_side.gameObject.AddComponent<WebStreamTexture>().streamIdx = 1;
+                // The waiting count sits on the state button's waiting face (buttonGroup 1), shown only while booked.
+                ui.gameStateButton.textWaitingCount.transform.SetParent(ui.gameStateButton.buttonGroup[1].transform, false);
                 ((RectTransform)go.transform).sizeDelta = new Vector2(720, 1280);   // the page fills the screen
                 ui.bonusGameUI = part(go, "NewUIPrefabs/GameClow/bonusGame");
                 ui.cachaEffect = part(go, "NewUIPrefabs/GameClow/shareBox");
