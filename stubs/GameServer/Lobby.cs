@@ -50,7 +50,7 @@ public static class Lobby
     static readonly Dictionary<string, object>[] activities = {
         activity("A001", 1, 1, "", "banner/store.png"),
         activity("A002", 1, 5, "R01", "banner/room.png"),
-        activity("A003", 1, 6, "/web/event", "banner/event.png"),
+        activity("A003", 1, 6, "/event", "banner/event.png"),
         activity("A004", 0, 2, "", "notice/bag.png"),
         activity("A005", 1, 2, "", "banner/bag.png"),
         activity("A006", 1, 3, "", "banner/exchange.png"),
