@@ -21,7 +21,7 @@ public class LanguageFilter
 		this.dataSet = dataSet;
 		this.optionText = optionText;
 
-		for(byte index = 0; index < dataSet.Count; index++)
+		foreach(byte index in dataSet.Keys)
 		{
 			if(index == Preferences.language)
 			{
