@@ -82,7 +82,7 @@ public static class Notice
                 break;
             case "version":
                 requiredVersion = arg == "" ? null : arg;
-                foreach (var p in Accounts.players.Values.Where(p => arg != "" && p.appVersion != null && p.appVersion != arg)) invalidVersion(p);
+                foreach (var p in Accounts.players.Values) checkVersion(p);
                 break;
             case "expire":
                 Cart.expire(arg);
@@ -109,13 +109,15 @@ public static class Notice
     {
         var p = c.player;
         p.appVersion = c.http.Request.Headers["AppVersion"].ToString();
-        if (requiredVersion != null && p.appVersion != requiredVersion) invalidVersion(p);
+        checkVersion(p);
         newDay(p);
     }
 
-    static void invalidVersion(Player p)
+    // A client that has called with another version than the required one is told to update.
+    static void checkVersion(Player p)
     {
-        LobbySocket.Push(p.accountId, (byte)SC2TYPE.INVALID_VERSION, new byte[0]);
+        if (requiredVersion != null && p.appVersion != null && p.appVersion != requiredVersion)
+            LobbySocket.Push(p.accountId, (byte)SC2TYPE.INVALID_VERSION, new byte[0]);
     }
 
     // A marquee message: the kind (uint32) and its strings.
