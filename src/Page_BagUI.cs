@@ -58,6 +58,7 @@ public class Page_BagUI : MonoBehaviour
         bagList = new List<CartProductInfo>();
         bagFilterList = new List<CartProductInfo>();
         productIdChoose = new List<string>();
+        productNameChoose = new List<string>();
         bagList.Clear();
         bagFilterList.Clear();
         productIdChoose.Clear();
@@ -249,7 +250,7 @@ public class Page_BagUI : MonoBehaviour
                 }
             }
             else if (bagSort == BAG_SORT.AREA) {
-                if (left[0].address == right[0].address) {
+                if (string.CompareOrdinal(left[0].address, right[0].address) < 0) {
                     result.Add(left[0]);
                     left.RemoveAt(0);
                 }

@@ -246,6 +246,10 @@ public class ShopUI : MonoBehaviour
 			}
 			ChooseCount.text = cartList.Count.ToString() + "/400";
 			cartFilterList = mergeSort(cartFilterList);
+			if (timeSort == 3)
+			{
+				cartFilterList.Reverse();
+			}
 
 			scrollRect.totalCount = cartFilterList.Count;
 			scrollRect.RefillCells();
@@ -484,7 +488,7 @@ public class ShopUI : MonoBehaviour
 			else if (timeSort == 1)
 			{
 
-				if (left[0].address == right[0].address)
+				if (string.CompareOrdinal(left[0].address, right[0].address) < 0)
 				{
 					newList.Add(left[0]);
 					left.RemoveAt(0);

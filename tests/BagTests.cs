@@ -1,9 +1,10 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The bag, shipping, the address and the exchange: a new player's cart holds Pink Rabbit, Yellow Duck and the gift Key Ring.
+// The bag, shipping, the address and the exchange: a new player's cart holds Pink Rabbit (from Shanghai), Yellow Duck and the gift Key Ring (from Guangzhou).
 public class BagTests
 {
     /// <summary>A player signed in with WeChat (bound, as shipping needs), on the page that my page's button opens.</summary>
@@ -23,6 +24,18 @@ public class BagTests
         app.click("page_usermenu(Clone)/" + button);
         app.until(() => Finger.find(page + "(Clone)") != null, page);
         Player.run(0.5f);
+    }
+
+    /// <summary>Takes the reward of the i-th reward mail (0: 200 coins; 1: 50 points and a Blue Bear).</summary>
+    static void takeMail(App app, int i)
+    {
+        open(app, "buttonMail", "page_mail");
+        app.until(() => app.shows("Welcome gift"), "the reward mails");
+        int taken = GameServer.log.Count(l => l.StartsWith("mail take "));
+        app.click("mailButton#" + i);
+        app.click("getMailButton");
+        app.until(() => GameServer.log.Count(l => l.StartsWith("mail take ")) > taken, "the reward taken");
+        app.click("closeUIButton");
     }
 
     static void editAddress(App app, string phone)
@@ -51,9 +64,26 @@ public class BagTests
     }
 
     [Fact]
-    public void ShippingAPrizeTakesItOutOfTheBagForItsPriceToTheEditedAddress()
+    public void SortingBySamePlaceGroupsThePrizesByWhereTheyShipFrom()
     {
-        var app = boundOn("buttonBag", "page_bag");
+        var app = new App();
+        app.weChatLogin();
+        takeMail(app, 1);   // a Blue Bear from Shanghai after Key Ring, both after Yellow Duck from Guangzhou
+        open(app, "buttonBag", "page_bag");
+        app.until(() => app.shows("totalProductText \"4/400\""), "the count");
+
+        app.click("filterOption(Clone)#1");   // same place
+        app.until(() => string.Join(",", Regex.Matches(Finger.show(), "productNameText \"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value))
+            == "Key Ring,Yellow Duck,Blue Bear,Pink Rabbit", "Guangzhou's prizes, then Shanghai's");
+    }
+
+    [Fact]
+    public void ShippingAPrizeTakesItOutOfTheBagForItsPriceToTheEditedAddressAndTheNextChoiceShipsUnderItsOwnName()
+    {
+        var app = new App();
+        app.weChatLogin();
+        takeMail(app, 0);   // coins for a second shipment
+        open(app, "buttonBag", "page_bag");
         app.until(() => app.shows("Pink Rabbit"), "the bag");
         app.click("selectButton#0");
         app.until(() => app.shows("shipPriceText \"80\""), "the shipping price");
@@ -67,6 +97,13 @@ public class BagTests
         app.until(() => app.shows("totalProductText \"2/400\""), "the bag reloaded");
         Assert.Equal(coins - 80, DataStore.player.coin);
         Assert.Contains(GameServer.log, l => l.StartsWith("ship ") && l.Contains("李雷 广东省深圳市南山区科技园1号 cost 80"));
+
+        app.click("selectButton#0");   // now Yellow Duck
+        app.until(() => app.shows("shipPriceText \"80\""), "the next shipping price");
+        app.click("page_bag(Clone)/sendButton");
+        app.until(() => Finger.find("pop_deliver(Clone)") != null, "the shipping box");
+        Assert.True(app.shows("sendProductNameText \"Yellow Duck\""));
+        Assert.False(app.shows("Pink Rabbit"));
     }
 
     [Fact]

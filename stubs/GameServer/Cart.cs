@@ -105,12 +105,14 @@ public static class Cart
         return all.ToArray();
     }
 
-    // A new player's cart: a few prizes, one of them a gift.
+    // A new player's cart: a few prizes, one of them a gift; the second and the gift ship from another place.
     public static List<CartItem> seed()
     {
         var gift = make("P000004", null, null);
+        var duck = make("P000002", null, null);
         gift.type = 1;
-        return new List<CartItem> { make("P000001", null, null), make("P000002", null, null), gift };
+        gift.address = duck.address = "Guangzhou";
+        return new List<CartItem> { make("P000001", null, null), duck, gift };
     }
 
     // A prize of the given kind, valued as the known prizes are.
