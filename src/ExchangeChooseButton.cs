@@ -100,7 +100,7 @@ public class ExchangeChooseButton : MonoBehaviour
                     }
                 }
             }
-            conditionTagImg.sprite = conditionTagSprite[0];
+            conditionTagImg.sprite = complete ? conditionTagSprite[1] : conditionTagSprite[0];
             conditionLittleImg.sprite = conditionLittleSprite[2];
             conditionNameText.text = Util.trimNewLine(conditionInfo.name) + "(" + countrNum + "/" + conditionInfo.num + ")";
         }

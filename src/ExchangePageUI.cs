@@ -114,11 +114,13 @@ public class ExchangePageUI : MonoBehaviour {
 
                     if (resultTuple.Item1[i].expireTime == 0 || resultTuple.Item1[i].expireTime / 1000 > DataStore.serverTime) {
                         exchangeProduct.Add (resultTuple.Item1[i]);
-                        filterExchangeProduct.Add (resultTuple.Item1[i]);
                         exchangeConditionInfo.Add (resultTuple.Item2[i]);
-                        filterExchangeConditionInfo.Add (resultTuple.Item2[i]);
-                        if (resultTuple.Item1[i].tag) {
-                            activityExchangeCount++;
+                        if (exchangeType == EXCHANGE_TYPE.ALL || resultTuple.Item1[i].changeType == (int) exchangeType) {
+                            filterExchangeProduct.Add (resultTuple.Item1[i]);
+                            filterExchangeConditionInfo.Add (resultTuple.Item2[i]);
+                            if (resultTuple.Item1[i].tag) {
+                                activityExchangeCount++;
+                            }
                         }
                     }
                 }
@@ -159,7 +161,17 @@ public class ExchangePageUI : MonoBehaviour {
         Destroy (gameObject);
     }
 
+    void OnDestroy () {
+        mainCts.Cancel ();
+        bagCts.Cancel ();
+    }
+
     public void refreshExchangeProductList () {
+        // A reload still under way is dropped, so its answers do not add to the new lists.
+        mainCts.Cancel ();
+        bagCts.Cancel ();
+        mainCts = new CancellationTokenSource ();
+        bagCts = new CancellationTokenSource ();
         setUIInit ();
         requestBagList ();
     }

@@ -40,6 +40,7 @@ public class ExchangeProductInfoUI : MonoBehaviour {
         setUIInit();
         setButtons();
         setRewardRemain();
+        setExchangeTime();
         setConditions();
         if (!allowExchange) {
             cover.SetActive(true);

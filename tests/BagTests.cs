@@ -142,7 +142,9 @@ public class BagTests
     public void AnExchangeTakesItsConditionsAndPutsTheRewardInTheBag()
     {
         var app = boundOn("buttonExchange", "page_exchange");
-        app.until(() => app.shows("Blue Bear"), "the offers");
+        app.until(() => app.shows("Blue Bear") && app.shows("抓抓币x500"), "the offers");
+        app.click("filterOption(Clone)#1");   // dolls
+        app.until(() => !app.shows("抓抓币x500"), "the dolls alone");
         int coins = DataStore.player.coin;
         app.click("exchangeRewardInfoButton#0");   // Blue Bear: 100 coins and a Yellow Duck
         app.until(() => app.shows("Yellow Duck(1/1)"), "the conditions met");
@@ -150,6 +152,21 @@ public class BagTests
         app.until(() => app.shows("奖品已寄送至购物车"), "the reward message");
         Assert.Equal(coins - 100, DataStore.player.coin);
         Assert.Contains(GameServer.log, l => l.StartsWith("exchange X1 took 1 prizes, 100 coins"));
+
+        app.click("msgBox/cancelButton");   // stays on the exchange, which loads its list again
+        app.until(() => app.shows("Yellow Duck(0/1)"), "the list loaded again");
+        Assert.False(app.shows("抓抓币x500"));
+    }
+
+    [Fact]
+    public void AnOfferNotOpenYetShowsItsStartAndCannotBeExchanged()
+    {
+        var app = boundOn("buttonExchange", "page_exchange");
+        app.until(() => app.shows("Gift card 50"), "the offers");
+        app.click("exchangeRewardInfoButton#4");
+        app.until(() => app.shows("即将开始"), "the start to come");
+        Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d开始$", Finger.find("exchangeTimeText").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.NotNull(Finger.find("exchangeButtonImg"));
     }
 
     [Fact]

@@ -22,7 +22,8 @@ public class CartItem
 
 // An exchange offer, in ExchangeProductInfo's field names (need: ExchangeConditionInfo's). changeType
 // 1 a prize for the bag, 2/3 a card sent to the mailbox, 4 currency (productId "0" coins, "1"
-// points); quantity is how many/much it gives, over how many are left (-1 unlimited).
+// points); quantity is how many/much it gives, over how many are left (-1 unlimited); startTime
+// (ms) when it opens.
 public class Offer
 {
     public string id;
@@ -33,6 +34,7 @@ public class Offer
     public bool tag;
     public int changeType;
     public int isBlack = 1;
+    public double startTime = Server.nowTick;
     public double expireTime;
     public int quantity = 1;
     public int over = -1;
@@ -94,6 +96,8 @@ public static class Cart
         new Offer { id = "X3", productId = "1", name = "300 points", changeType = 4, quantity = 300, tag = true,
             need = three(new Need { product = "0", num = 150, name = "coin" }) },
         new Offer { id = "X4", productId = "C000001", name = "Phone card 10", changeType = 2, over = 20,
+            need = three(new Need { product = "1", num = 100, name = "point" }) },
+        new Offer { id = "X5", productId = "C000002", name = "Gift card 50", changeType = 3, startTime = Server.nowTick + 24 * 3600 * 1000L,
             need = three(new Need { product = "1", num = 100, name = "point" }) },
     };
 
