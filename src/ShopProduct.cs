@@ -285,7 +285,7 @@ public class ShopProduct : MonoBehaviour
     public void confirmChoose()
     {
         ProductBg.color = new Color(255 / 255f, 238 / 255f, 143 / 255f);
-        TickIcon.gameObject.SetActive(true);
+        TickIcon.enabled = true;
         productInfo.isSelect = true;
         productInfo.selectBy = chosenBy;
         swop.conditionInfo[chosenBy].conditionChoose.Add(this);

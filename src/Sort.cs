@@ -83,8 +83,10 @@ public class Sort
 		foreach(KeyValuePair<byte, string> data in dataSet)
 		{
 			SortOption b = createOption(optionPrefab, data.Key, data.Value);
-			if(null == uiButtonBase)
+			// The send way starts at the shop's own; other lists at their first entry.
+			if(null == uiButtonBase || (filterText == "SendWayText" && data.Key == root.GetComponent<ShopUI>().sendWay))
 			{
+				if(null != uiButtonBase) uiButtonBase.CheckMark.SetActive(false);
 				uiButtonBase = b;
 				b.CheckMark.SetActive(true);
 			}

@@ -359,6 +359,7 @@ public class SwopProduct : MonoBehaviour
         {
             cantSwopImage.SetActive(false);
             canSwopButton.gameObject.SetActive(true);
+            canSwopButton.clickHandler = sendSwopRequest;
 
             if (swopProductInfo.over == -1)
             {
@@ -372,7 +373,6 @@ public class SwopProduct : MonoBehaviour
                 swopText1.gameObject.SetActive(true);
                 swopRemainText.gameObject.SetActive(false);
                 swopRemainCount.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + string.Format("{0:N0}", swopProductInfo.over);
-                canSwopButton.clickHandler = sendSwopRequest;
             }
         }
         else
@@ -690,6 +690,7 @@ public class SwopProduct : MonoBehaviour
         {
             cantSwopImage.SetActive(false);
             canSwopButton.gameObject.SetActive(true);
+            canSwopButton.clickHandler = sendSwopRequest;
 
             if (resultInfo.over == -1)
             {
@@ -703,7 +704,6 @@ public class SwopProduct : MonoBehaviour
                 swopText1.gameObject.SetActive(true);
                 swopRemainText.gameObject.SetActive(false);
                 swopRemainCount.text = string.Format("{0:N0}", resultInfo.over);
-                canSwopButton.clickHandler = sendSwopRequest;
             }
         }
         else

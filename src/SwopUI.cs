@@ -222,10 +222,9 @@ public class SwopUI : MonoBehaviour {
     }
 
     void sortFilter(int typeSort, int valueSort) {
-        swopFilterProduct.Clear();
-        swopFilterCondition.Clear();
-
         if(lastTypeSort != typeSort && lastValueSort == valueSort) {
+            swopFilterProduct.Clear();
+            swopFilterCondition.Clear();
             if(typeSort == 0) {
                 swopFilterProduct.AddRange(swopProduct);
                 swopFilterCondition.AddRange(swopConditionList);

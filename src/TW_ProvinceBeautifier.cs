@@ -82,11 +82,11 @@ public class TW_ProvinceBeautifier
         return id;
     }
 
-    private static Province crateProvince(string name, string parentName)
+    private static Province crateProvince(string name, ProvinceRowData data, int parentIdx)
     {
         
         int genId = generateId();
-        Province parent = findByName(parentName);
+        Province parent = parentIdx >= 0 ? findByName(data, parentIdx) : null;
         int parentId = parent == null ?  -1 : parent.id;
         return new Province(genId, name, parentId);
     }
@@ -99,11 +99,10 @@ public class TW_ProvinceBeautifier
             ProvinceRowData data = rowDataList[i];
             string item = data.items[columnIdx];
 
-            Province province = findByName(item);
+            Province province = findByName(data, columnIdx);
             if (!compare(data, columnIdx , province))
             {
-                string parentName = columnIdx - 1 >= 0 ? data.items[columnIdx - 1] : string.Empty;
-                outProvinceData.Add(crateProvince(item, parentName) );
+                outProvinceData.Add(crateProvince(item, data, columnIdx - 1) );
             }
         }
     }
@@ -123,9 +122,10 @@ public class TW_ProvinceBeautifier
         return list[0];
     }
 
-    private static Province findByName(string name)
+    // The row's item at idx whose parents are the row's items before it (a name alone may stand under several parents).
+    private static Province findByName(ProvinceRowData data, int idx)
     {
-        List<Province> list = Enumerable.Where(outProvinceData, (province)=> province.name == name).ToList();
+        List<Province> list = Enumerable.Where(outProvinceData, (province)=> compare(data, idx, province)).ToList();
         if (list.Count == 0)
         {
             return null;
