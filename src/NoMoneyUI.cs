@@ -60,7 +60,9 @@ public class NoMoneyUI : MonoBehaviour
         }
 
         giftBtn.gameObject.SetActive(false);
-        if(await CheckGift())
+        bool hasGift = await CheckGift();
+        if (this == null) return;   // closed while the gifts were asked for
+        if(hasGift)
         {
             giftBtn.gameObject.SetActive(true);
         }
@@ -147,7 +149,7 @@ public class NoMoneyUI : MonoBehaviour
         int showID = 0;
         for (int i = 0; i < DataStore.cache.storeStuffInfo.Length; i++)
         {
-            if (i > 0 && DataStore.cache.storeStuffInfo[i].expireTime < DataStore.cache.storeStuffInfo[i - 1].expireTime)
+            if (i > 0 && DataStore.cache.storeStuffInfo[i].expireTime < DataStore.cache.storeStuffInfo[showID].expireTime)
             {
                 showID = i;
             }

@@ -81,7 +81,10 @@ public class PaymentUI : MonoBehaviour {
                 }
             }
 
-            storeStuffInfos[maxIdx].firstMaxPay = true;
+            if (storeStuffInfos.Length > 0)
+            {
+                storeStuffInfos[maxIdx].firstMaxPay = true;
+            }
 
             for (int i = 0; i < storeStuffInfos.Length; i++)
             {

@@ -45,9 +45,13 @@ public class StoreStuffUI : MonoBehaviour
 
     public void SetStuffInfo(StoreStuffInfo info, PaymentUI ui)
     {
-        // 初始化
+        // 初始化 (a recycled cell may still hold a card's click and look)
         this.parentUI = ui;
         this.stuffInfo = info;
+        this.buyButton.clickHandler = this.onBuyClick;
+        this.cardTitleGroup.SetActive(false);
+        this.msgCard.SetActive(false);
+        this.objPointCardImage.SetActive(false);
 
         // 設定商品圖片
         StuffPic.setUrl(stuffInfo.icon, true).forget();
