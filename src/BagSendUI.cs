@@ -94,6 +94,7 @@ public class BagSendUI : MonoBehaviour {
 			return;
 		}
 		var result = await ServerProxy.getShippingPrice (Util.toArray (productIdList), cityId);
+		if (this == null) return;	// closed before the price came
 		if (result.Item1 != -1) {
 			if (result.Item3 == 1) {
 				shipActivity = true;
@@ -134,7 +135,7 @@ public class BagSendUI : MonoBehaviour {
 
 	void closeInfo(){
 		// 点击的对象是否位于UI组件上
-		Vector2 pos = Input.GetTouch(0).position;
+		Vector2 pos = Input.touchCount > 0 ? Input.GetTouch(0).position : (Vector2)Input.mousePosition;
 		PointerEventData eventPosition = new PointerEventData(EventSystem.current);
 		eventPosition.position = pos;
 		List<RaycastResult> results = new List<RaycastResult>();

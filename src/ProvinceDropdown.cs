@@ -7,8 +7,9 @@ public class ProvinceDropdown : Dropdown
     public ProvinceDropdown childDropdown;
     private Dictionary<int, Province> map = new Dictionary<int, Province>();
 
-    private void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         int siblingIndex = transform.GetSiblingIndex() + 1;
         if (siblingIndex < transform.parent.childCount)
         {
@@ -19,6 +20,7 @@ public class ProvinceDropdown : Dropdown
             }
         }
 
+        onValueChanged.RemoveListener(onValueChange);   // enabled again after clear() hid it
         onValueChanged.AddListener(onValueChange);
     }
 
