@@ -61,14 +61,14 @@ public class BonusSpinResult : MonoBehaviour {
             case BONUS_SPIN_ITEM_KIND.FREE_COIN:
                 coinImage.SetActive(true);
                 integralImage.SetActive(false);
+                productImage.gameObject.SetActive(false);
                 resultText.text = string.Format("{0} x {1}", LanguageService.Instance.getFromFile("COIN_NAME", "抓抓币"), data.quantity);
                 break;
             case BONUS_SPIN_ITEM_KIND.PRODUCT:
             case BONUS_SPIN_ITEM_KIND.PRODUCT_NO_PIC:
                 coinImage.SetActive(false);
                 integralImage.SetActive(false);
-                // Only this branch touches productImage; the coin and point branches leave it as
-                // it is.
+                // Only this branch shows productImage; the coin and point branches hide it.
                 productImage.gameObject.SetActive(true);
                 productImage.setUrl(data.icon, true).forget();
                 resultText.text = string.Format("{0} x {1}", Util.trimNewLine(data.name), data.quantity);
@@ -76,6 +76,7 @@ public class BonusSpinResult : MonoBehaviour {
             case BONUS_SPIN_ITEM_KIND.FREE_INTEGRAL:
                 coinImage.SetActive(false);
                 integralImage.SetActive(true);
+                productImage.gameObject.SetActive(false);
                 resultText.text = string.Format("{0} x {1}", LanguageService.Instance.getFromFile("INTEGRAL_NAME", "积分"), data.quantity);
                 break;
         }
