@@ -25,7 +25,7 @@ public class SensitiveManager : MonoBehaviour
 		string[] textArray = text.Split('\n');
 		if (textArray.Length > 0) {
 			for (int i = 0; i < textArray.Length; i++) {
-				if (!sensitiveString.Contains(textArray[i].Trim())) {
+				if (textArray[i].Trim().Length > 0 && !sensitiveString.Contains(textArray[i].Trim())) {
 					sensitiveString.Add(textArray[i].Trim());
 				}
 			}
