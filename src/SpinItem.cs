@@ -134,6 +134,7 @@ public class SpinItem : MonoBehaviour {
 		deactiveCurrentObj();
 		currentActiveObject = objGiftIcon;
 		Image imgGiftIcon = objGiftIcon.transform.Find("image").GetComponent<Image>();
+		imgGiftIcon.sprite = sprite;
 		currentActiveObject.SetActive(true);
 	} 
 
