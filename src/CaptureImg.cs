@@ -24,6 +24,10 @@ public class CaptureImg : MonoBehaviour {
 
 		SceneManager.sceneLoaded += OnSceneLoaded;
 	}
+
+	void OnDestroy() {
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+	}
 		
 	async void OnSceneLoaded (Scene scene, LoadSceneMode mode) {
 		await Task.Delay (System.TimeSpan.FromSeconds (0.5));

@@ -33,6 +33,7 @@ public class CatchImg : MonoBehaviour {
 
 	void OnDestroy() {
 		Instance = null;
+		SceneManager.sceneLoaded -= OnSceneLoaded;
 	}
 
 	public async Task getCatchImg() {
