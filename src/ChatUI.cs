@@ -31,7 +31,7 @@ public class ChatUI : MonoBehaviour {
 
     public void sendChatMsg()
     {
-        if (messageCoolDownTime > Time.time)
+        if (messageSend)
         {
             return;
         }
@@ -40,7 +40,7 @@ public class ChatUI : MonoBehaviour {
 		chatMessage = SensitiveManager.Instance.replaceInvalidWord(chatMessage);
 		if (chatMessage.Length > 0)
 		{
-            messageCoolDownTime += 2;
+            messageCoolDownTime = 0;
 			ServerProxy.chat(DataStore.player.currentArcadeId, chatMessage);
 			messageSend = true;
 			inputFieldPlayerChatMsg.text = string.Empty;
