@@ -67,8 +67,8 @@ public class ChangeArcadeUI : MonoBehaviour {
         scrollRect.RefillCells(0);
 
         TaskExtensions.forget(requestArcadeList());
-        scrollRect.onReachTopThreshold += refreshAllArcade;
-        scrollRect.onReachBottomThreshold += requestMoreArcade;
+        scrollRect.onReachTopThreshold = refreshAllArcade;
+        scrollRect.onReachBottomThreshold = requestMoreArcade;
     }
 
     void refreshAllArcade() {
