@@ -30,7 +30,7 @@ public class ReplayObj : MonoBehaviour {
 		playerName.text = info.playerName;
 		productName.text = info.productName;
 		replayImgUrl = info.imgUrl;
-		replayeUrl = info.imgUrl;
+		replayeUrl = info.replayUrl;
 		// The gotcha icon is visible only for replays whose isCatch is set.
 		if (info.isCatch) {
 			gotchaIcon.SetActive (true);
