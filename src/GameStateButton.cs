@@ -72,11 +72,11 @@ public class GameStateButton : ButtonBase
         stateClickAction = action;
     }
 
-    void clickAction()
+    async void clickAction()
     {
         if (null != stateClickAction)
         {
-            stateClickAction();
+            await stateClickAction();
         }
     }
 
