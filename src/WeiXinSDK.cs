@@ -172,6 +172,7 @@ public class WeiXinSDK : MonoBehaviour
 
 		} catch(Exception e) {
 			Debug.LogException(e);
+			Preferences.weixinLogin = string.Empty;
 			if(bindSuccessCallBack != null) {
 				bindSuccessCallBack(LoginType.Fast,null,null,null);
 			}

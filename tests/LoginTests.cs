@@ -59,4 +59,17 @@ public class LoginTests
         app.until(() => app.shows("猫儿登录出错啦"), "the login-failed message");
         Assert.Equal(GameDefine.SCENE_LOGIN, app.scene);
     }
+
+    [Fact]
+    public void AWeChatSignInWithAnExpiredSavedTokenFailsOnceThenAsksWeChatAgain()
+    {
+        var app = new App();
+        app.weChatLogin();
+        Preferences.weixinLogin = Preferences.weixinRefresh = "expired";
+
+        app.start();   // the saved token signs in by itself
+        app.until(() => app.shows("猫儿登录出错啦"), "the login-failed message");
+        app.click("otherLogin");
+        app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
+    }
 }
