@@ -210,6 +210,7 @@ public class LoginManager : MonoBehaviour
     private void onLoginFailed()
     {
         SysInfoManager.Instance.showMsgBox(LanguageService.Instance.getFromFile("SYSINFO_LOGIN_FAILED", "猫儿登录出错啦\n请再试一次吧"), 10f).forget();
+        showResourcesLoadingBox(false);
         updateFastLogin();
         updateOtherLogin();
     }

@@ -58,6 +58,7 @@ public class LoginTests
         app.click("FastLogin");
         app.until(() => app.shows("猫儿登录出错啦"), "the login-failed message");
         Assert.Equal(GameDefine.SCENE_LOGIN, app.scene);
+        Assert.Null(Finger.find("Login/resourcesLoadingBox"));   // the loading box over the buttons
     }
 
     [Fact]
