@@ -78,7 +78,7 @@ public class AppManager : MonoBehaviour {
         userAgent = new StringBuilder().Append("WWG/").Append(releaseVersion).Append(" (").Append(SystemInfo.operatingSystem).Append(") ").ToString()
             .Replace("(", "&#40").Replace(")", "&#41");
         releaseVersion = Application.version;
-        int appNumVersion = 0;
+        long appNumVersion = 0;
         var versions = releaseVersion.Split(new char[] { ' ', '-', '_' })[0].Split(new char[] { '.' });
         foreach (var v in versions)
         {

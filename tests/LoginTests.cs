@@ -48,6 +48,21 @@ public class LoginTests
     }
 
     [Fact]
+    public void AVersionFromThreeOnIsSentAsItsWholeNumber()
+    {
+        Application.version = "3.1.0";
+        try
+        {
+            new App().start();
+            Assert.Equal("3001000000", AppManager.appVersion);   // the AppVersion of each call
+        }
+        finally
+        {
+            Application.version = "1.0.0";
+        }
+    }
+
+    [Fact]
     public void LoginFailsWithAMessageWhenNoServerAnswers()
     {
         var app = new App();
