@@ -210,7 +210,7 @@ public class HttpDownloadHelper : MonoBehaviour
 
             lock (this.m_objLock)
             {
-                this.m_iTotalSize = response.ContentLength;//获得文件总大小
+                this.m_iTotalSize = Math.Max(response.ContentLength, 0);//获得文件总大小，未知(-1)时为0，读完再定
                 this.m_iDownLoadSize = 0;
             }
             
@@ -249,6 +249,13 @@ public class HttpDownloadHelper : MonoBehaviour
             } while (iReadCount > 0);
             rs1.m_sFileStream.Close();
             rs1.m_sOrginalStream.Close();
+            if (rs1.WebResponse.ContentLength == -1)
+            {
+                lock (m_objLock)
+                {
+                    m_iTotalSize = m_iDownLoadSize;
+                }
+            }
             rs1.WebResponse.Close();
 
             Debug.Log(m_strPath + ":::: success");

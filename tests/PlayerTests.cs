@@ -131,12 +131,14 @@ public class PlayerTests
 
     static string downloadHost { get { return GameServer.log.First(l => l.StartsWith("download host ")).Substring("download host ".Length).Replace("/apk/wwg.apk", ""); } }
 
-    [Fact]
-    public void TheUpdateDownloadsTheServedFileAndHandsItToTheInstaller()
+    [Theory]
+    [InlineData("/apk/wwg.apk")]
+    [InlineData("/apk/wwg.apk?chunked")]   // no length given
+    public void TheUpdateDownloadsTheServedFileAndHandsItToTheInstaller(string path)
     {
         var app = lobby();
         int installs = Phone.calls.Count(c => c.StartsWith("com.finger.wwg.AndroidApi.InstallApp("));
-        ApkUpdateUI.setUiInfo("A new version", downloadHost + "/apk/wwg.apk", false);
+        ApkUpdateUI.setUiInfo("A new version", downloadHost + path, false);
         ApkUpdateUI.createUI();
         app.click("m_pBtnUpdate");
         app.until(() => Phone.calls.Count(c => c.StartsWith("com.finger.wwg.AndroidApi.InstallApp(")) > installs, "the install");

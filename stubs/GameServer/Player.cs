@@ -219,6 +219,7 @@ public static class WeiXin
 
 // The download host of the APK update: plain HTTP (the client's downloader accepts no self-signed
 // certificate) on GAME_DOWNLOAD_PORT or a free port, logged at start; /apk/wwg.apk, any other path is not found.
+// With the query ?chunked the file comes in chunks, without a length.
 public static class Download
 {
     public static readonly byte[] apk = System.Text.Encoding.ASCII.GetBytes("PK\u0003\u0004 update package stand-in " + new string('x', 64 * 1024));
@@ -243,7 +244,7 @@ public static class Download
                 ctx.Response.StatusCode = found ? 200 : 404;
                 if (found)
                 {
-                    ctx.Response.ContentLength64 = apk.Length;
+                    if (ctx.Request.Url.Query != "?chunked") ctx.Response.ContentLength64 = apk.Length;
                     ctx.Response.OutputStream.Write(apk, 0, apk.Length);
                 }
                 ctx.Response.Close();
