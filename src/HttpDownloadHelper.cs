@@ -138,13 +138,16 @@ public class HttpDownloadHelper : MonoBehaviour
         Debug.Log(url);
         try
         {
-            lock(this.m_objLock)
-            {
-                this.m_bConnect = false;
-            }
             this.AbortDownload();
                 
             m_httpRequest = WebRequest.Create(url) as HttpWebRequest;
+            // 新请求已是当前请求：之前请求的大小与其失败不再算数
+            lock(this.m_objLock)
+            {
+                this.m_bConnect = false;
+                this.m_iTotalSize = 0;
+                this.m_iDownLoadSize = 0;
+            }
             IAsyncResult res = m_httpRequest.BeginGetResponse(new AsyncCallback(responseCallback),
                 m_httpRequest);
             ThreadPool.RegisterWaitForSingleObject(res.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), 
@@ -224,7 +227,8 @@ public class HttpDownloadHelper : MonoBehaviour
             Debug.Log("responseCallback: "+e.Message);
             lock (this.m_objLock)
             {
-                this.m_iTotalSize = -1;
+                if (ar.AsyncState == this.m_httpRequest)
+                    this.m_iTotalSize = -1;
             }
         }
     }
@@ -247,8 +251,6 @@ public class HttpDownloadHelper : MonoBehaviour
                     }
                 }
             } while (iReadCount > 0);
-            rs1.m_sFileStream.Close();
-            rs1.m_sOrginalStream.Close();
             if (rs1.WebResponse.ContentLength == -1)
             {
                 lock (m_objLock)
@@ -256,7 +258,6 @@ public class HttpDownloadHelper : MonoBehaviour
                     m_iTotalSize = m_iDownLoadSize;
                 }
             }
-            rs1.WebResponse.Close();
 
             Debug.Log(m_strPath + ":::: success");
         }
@@ -267,6 +268,12 @@ public class HttpDownloadHelper : MonoBehaviour
             {
                 this.m_iTotalSize = -1;
             }
+        }
+        finally
+        {
+            rs1.m_sFileStream.Close();
+            rs1.m_sOrginalStream.Close();
+            rs1.WebResponse.Close();
         }
     }
 
