@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -25,7 +26,7 @@ public class WebSocketManager : MonoBehaviour
     static Action onTimeOut;
     static Action onConnected;
 
-    Queue<MemoryStream> packetQueue = new Queue<MemoryStream>();
+    ConcurrentQueue<MemoryStream> packetQueue = new ConcurrentQueue<MemoryStream>();
     Dictionary<SC2TYPE, Action<BinaryReader>> packetHandler = new Dictionary<SC2TYPE, Action<BinaryReader>>();
 
     float connectingTimeout = 0;
@@ -35,6 +36,7 @@ public class WebSocketManager : MonoBehaviour
 
     Thread pingLoopThread;
     bool doPing = true;
+    ManualResetEvent pingStopped = new ManualResetEvent(false);
     #endregion
 
     #region properties
@@ -154,6 +156,7 @@ public class WebSocketManager : MonoBehaviour
     public void closeSocket()
     {
         doPing = false;
+        pingStopped.Set();
         pingLoopThread.Join();
         DestroyImmediate(_instance.gameObject);
     }
@@ -207,7 +210,7 @@ public class WebSocketManager : MonoBehaviour
         {
             pingAlert = webSocket.Ping();
 
-            Thread.Sleep(4000);
+            pingStopped.WaitOne(4000);
         }
     }
 
@@ -225,9 +228,9 @@ public class WebSocketManager : MonoBehaviour
     {   
         if (hang) // 因為 pause , 心跳停掉了...
              return;
-        while (packetQueue.Count > 0)
+        MemoryStream stream;
+        while (packetQueue.TryDequeue(out stream))
         {
-            MemoryStream stream = packetQueue.Dequeue();
             using (BinaryReader reader = new BinaryReader(stream))
             {
                 byte type = reader.ReadByte();
