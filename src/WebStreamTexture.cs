@@ -127,7 +127,6 @@ public class WebStreamTexture : MonoBehaviour
 			ret = initDecoder(GameDefine.webCamWidth, GameDefine.webCamHeight, tex.GetNativeTexturePtr(), GameDefine.webCamWidth, GameDefine.webCamHeight);
 		} else if ( streamIdx == 1 ) {
 			ret = initDecoder_1(GameDefine.webCamWidth, GameDefine.webCamHeight, tex.GetNativeTexturePtr(), GameDefine.webCamWidth, GameDefine.webCamHeight);
-			ret=1;
 		}
 		// A negative result shows an error and returns to the lobby without starting the decode
 		// loop.
