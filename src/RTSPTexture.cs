@@ -67,6 +67,8 @@ public class RTSPTexture : MonoBehaviour
 	bool interruptOpenSource = false;
 	Thread openSourceThread = null;
 	Thread decodeThread = null;
+	Coroutine openRoutine = null;
+	Coroutine renderRoutine = null;
 	bool keepDecode = false;
 	int retryCount = 0;
 
@@ -86,7 +88,7 @@ public class RTSPTexture : MonoBehaviour
 
 	void closeAllTask()
 	{
-		this.StopCoroutine(this.waitSourceOpen());
+		if (null != openRoutine) this.StopCoroutine(openRoutine);
 		StopRender();
 		interruptOpenSource = true;
 		interruptStream();
@@ -171,7 +173,7 @@ public class RTSPTexture : MonoBehaviour
 		finishFlag = false;
 		retryFailed = false;
 		openSuccess = false;
-		this.StartCoroutine(waitSourceOpen());
+		openRoutine = this.StartCoroutine(waitSourceOpen());
 		openSourceThread = new Thread(threadOpenSource);
 		openSourceThread.IsBackground = true;
 		openSourceThread.Start();
@@ -197,7 +199,7 @@ public class RTSPTexture : MonoBehaviour
 					// 開始解封包
 					doDecode ();
 					// 開始轉換成材質
-					this.StartCoroutine (CallPluginAtEndOfFrames ());
+					renderRoutine = this.StartCoroutine (CallPluginAtEndOfFrames ());
 				}
 				break;            
 			}
@@ -272,13 +274,12 @@ public class RTSPTexture : MonoBehaviour
 	public void openStreamThenDecode()
 	{
 		readFrameYet = true;
-		fireFirstFrameEvent ();
 		openSource();
 	}
 
 	public void StopRender()
 	{
-		StopCoroutine(CallPluginAtEndOfFrames());
+		if (null != renderRoutine) StopCoroutine(renderRoutine);
 	}
 
 	public void ChangeSourceUrl(string url)
