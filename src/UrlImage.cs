@@ -108,6 +108,7 @@ public class UrlImage : MonoBehaviour
             setSprite(cachedSprite);
             return;
         }
+        stopGetTextureTask();
         cts = new CancellationTokenSource();
         var t = cts.Token;
 
@@ -135,7 +136,11 @@ public class UrlImage : MonoBehaviour
             }
         }
 
-        if (t.IsCancellationRequested) return;
+        if (t.IsCancellationRequested)
+        {
+            if (null != imgToSave) DestroyImmediate(imgToSave);
+            return;
+        }
 
 
         if (null != imgToSave)
