@@ -126,11 +126,13 @@ public class UrlImage : MonoBehaviour
             {
                 Debug.Log("www.isNetworkError: " + www.isNetworkError + " www.isHttpError: " + www.isHttpError);
                 Debug.Log(www.error);
+                www.Dispose();
                 await Task.Delay(TimeSpan.FromSeconds(0.5));
             }
             else
             {
                 imgToSave = ((DownloadHandlerTexture)www.downloadHandler).texture;
+                www.Dispose();
                 bUseCache = true;
                 break;
             }
