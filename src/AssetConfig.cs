@@ -87,7 +87,7 @@ public class AssetConfig
         bool IsSuccess = configData.TryGetValue(key, out val);
         if (IsSuccess)
         {
-            IsSuccess = float.TryParse(val, out defaultValue);
+            IsSuccess = float.TryParse(val, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out defaultValue);
         }
         return IsSuccess ? defaultValue : dfValue;
     }
