@@ -202,6 +202,7 @@ public class HttpClient : IDisposable
     public static async Task<HttpClient> post(string host, string path, byte[] data, Dictionary<string, string> headers, CancellationToken ct,float timeout = defaultTimeoutSeconds)
     {
         var httpClient = new HttpClient(host, path);
+        httpClient.timeoutSeconds = timeout;
         // When ct is cancelled, cancel runs and the polling loop throws OperationCanceledException
         // on its next pass.
         ct.Register(httpClient.cancel);
@@ -229,6 +230,7 @@ public class HttpClient : IDisposable
             // copy of the token, so it still sees the cancellation.
             cancellationTokenSource.Cancel();
             cancellationTokenSource = null;
+            canceled = true;
         }
     }
     #endregion
