@@ -109,9 +109,9 @@ public class TCPSocketManager : MonoBehaviour {
 			if(clientSocket.Connected)
 			{
 				clientSocket.Shutdown(SocketShutdown.Both);
-				clientSocket.Close();
-				clientSocket = null;
 			}
+			clientSocket.Close();
+			clientSocket = null;
 		}
 		if(null != s2cPacketManager)
 		{
@@ -138,7 +138,12 @@ public class TCPSocketManager : MonoBehaviour {
 		byte[] recvBytes = new byte[1024];
 		while(true)
 		{   
-			int readBytes = clientSocket.Receive(recvBytes, recvBytes.Length, 0);
+			int readBytes = 0;
+			try
+			{
+				readBytes = clientSocket.Receive(recvBytes, recvBytes.Length, 0);
+			}
+			catch (SocketException) { } // 連線重置或出錯：同對方已關閉連線
 
 			if(readBytes > 0)
 			{
