@@ -13,7 +13,6 @@ namespace UnityEngine
         /// <summary>Every plugin call, as "class.method(args)", for the log and for tests.</summary>
         public static readonly List<string> calls = new List<string>();
         public static string clipboard = "";
-        static int codes;
 
         static void sendToUnity(string objectName, string method, string arg)
         {
@@ -33,8 +32,8 @@ namespace UnityEngine
             {
                 case "com.finger.wwg.wxapi.WeiXinController.isWXInstalled": return true;
                 case "com.finger.wwg.wxapi.WeiXinController.loginWX":
-                    // The user agrees in WeChat; the plugin hands the authorization code back.
-                    sendToUnity("PluginReceiveManager", "weixinLoginTokenCallback", "code" + Interlocked.Increment(ref codes) + "-" + SystemInfo.deviceUniqueIdentifier);
+                    // The user agrees in WeChat; the plugin hands back an authorization code, new at each login, also across app starts.
+                    sendToUnity("PluginReceiveManager", "weixinLoginTokenCallback", "code" + Guid.NewGuid().ToString("N") + "-" + SystemInfo.deviceUniqueIdentifier);
                     return null;
                 case "com.finger.wwg.wxapi.WeiXinController.WXShare":
                     sendToUnity("PluginReceiveManager", "WeiXinShareCallBack", "OK");
