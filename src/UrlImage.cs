@@ -108,6 +108,7 @@ public class UrlImage : MonoBehaviour
             setSprite(cachedSprite);
             return;
         }
+        stopGetTextureTask();
         cts = new CancellationTokenSource();
         var t = cts.Token;
 
@@ -125,17 +126,23 @@ public class UrlImage : MonoBehaviour
             {
                 Debug.Log("www.isNetworkError: " + www.isNetworkError + " www.isHttpError: " + www.isHttpError);
                 Debug.Log(www.error);
+                www.Dispose();
                 await Task.Delay(TimeSpan.FromSeconds(0.5));
             }
             else
             {
                 imgToSave = ((DownloadHandlerTexture)www.downloadHandler).texture;
+                www.Dispose();
                 bUseCache = true;
                 break;
             }
         }
 
-        if (t.IsCancellationRequested) return;
+        if (t.IsCancellationRequested)
+        {
+            if (null != imgToSave) DestroyImmediate(imgToSave);
+            return;
+        }
 
 
         if (null != imgToSave)

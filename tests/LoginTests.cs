@@ -48,6 +48,21 @@ public class LoginTests
     }
 
     [Fact]
+    public void AVersionFromThreeOnIsSentAsItsWholeNumber()
+    {
+        Application.version = "3.1.0";
+        try
+        {
+            new App().start();
+            Assert.Equal("3001000000", AppManager.appVersion);   // the AppVersion of each call
+        }
+        finally
+        {
+            Application.version = "1.0.0";
+        }
+    }
+
+    [Fact]
     public void LoginFailsWithAMessageWhenNoServerAnswers()
     {
         var app = new App();
@@ -58,5 +73,19 @@ public class LoginTests
         app.click("FastLogin");
         app.until(() => app.shows("猫儿登录出错啦"), "the login-failed message");
         Assert.Equal(GameDefine.SCENE_LOGIN, app.scene);
+        Assert.Null(Finger.find("Login/resourcesLoadingBox"));   // the loading box over the buttons
+    }
+
+    [Fact]
+    public void AWeChatSignInWithAnExpiredSavedTokenFailsOnceThenAsksWeChatAgain()
+    {
+        var app = new App();
+        app.weChatLogin();
+        Preferences.weixinLogin = Preferences.weixinRefresh = "expired";
+
+        app.start();   // the saved token signs in by itself
+        app.until(() => app.shows("猫儿登录出错啦"), "the login-failed message");
+        app.click("otherLogin");
+        app.until(() => app.scene == GameDefine.SCENE_ROOM_CLOW, "the Lobby scene");
     }
 }
