@@ -254,9 +254,12 @@ public class LobbyMessage : MonoBehaviour {
 				} else {
 					LobbyMessage.nextMessage();
 				}
+			} else {
+				LobbyMessage.nextMessage();
 			}
 		}catch{
 			Debug.LogWarning ("syncTaskData interrupt");
+			LobbyMessage.nextMessage();
 		}
 	}
 

@@ -66,18 +66,20 @@ public class NoticeTests
         Assert.Equal(140, DataStore.player.coin);
     }
 
-    [Fact]
-    public void AnEmptyMissionListMovesTheNoticesOn()
+    [Theory]
+    [InlineData("off")]    // an empty list
+    [InlineData("fail")]   // the list's call fails
+    public void AnEmptyOrFailedMissionListMovesTheNoticesOn(string missions)
     {
         var app = lobby();
-        GameServer.command("missions off");   // before the notices reach the missions
+        GameServer.command("missions " + missions);   // before the notices reach the missions
         try
         {
             app.click("pop_dailysignin(Clone)/closeButton");
             closeActivities(app);
             app.click("LevelUpHintUI(Clone)/buttonConfirm");
             app.until(() => Finger.find("LevelUpHintUI(Clone)") == null, "the level-up closed");
-            Player.run(2f);
+            app.until(() => app.shows("giftMessageDetail/moneyText \"¥1/购买\""), "the gift offer, the last notice");
             Assert.False(app.shows("活跃值足够领取新奖励球啦"));
             Assert.Equal(0, Preferences.missionChest);
         }

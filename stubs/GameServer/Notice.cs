@@ -40,6 +40,7 @@ public static class Notice
     static readonly int[] chestPoints = { 20, 50, 100 };
     static readonly int[] chestCoins = { 10, 30, 60 };
     public static bool missionsOn = true;     // the command "missions off" empties the list
+    public static bool missionsFail;          // the command "missions fail" makes the list's call fail
     public static string requiredVersion;     // the command "version X": older clients are told to update
 
     static Dictionary<string, object> day(int kind, string name, int quantity)
@@ -51,7 +52,7 @@ public static class Notice
     {
         app.api("/sign", sign);
         app.api("/player/checkLevel_new", checkLevel);
-        app.api("/mission", c => { seen(c); return missionList(c.player); });
+        app.api("/mission", c => { seen(c); return missionsFail ? Server.fail(Result.ERR_UNKNOWN) : missionList(c.player); });
         app.api("/mission/getChest", getChest);
         // The operator's commands, one a line: on the server's standard input or POSTed here.
         app.MapPost("/admin", async (HttpContext http) => {
@@ -66,7 +67,7 @@ public static class Notice
         reader.Start();
     }
 
-    // maintenance TEXT | marquee TEXT | version X (none: no check) | missions on|off | drop ACCOUNT | expire ACCOUNT
+    // maintenance TEXT | marquee TEXT | version X (none: no check) | missions on|off|fail | drop ACCOUNT | expire ACCOUNT
     // | service ROOM on|off (off: the room's machines out of service)
     public static void command(string line)
     {
@@ -92,6 +93,7 @@ public static class Notice
                 break;
             case "missions":
                 missionsOn = arg != "off";
+                missionsFail = arg == "fail";
                 break;
             case "service":
                 var words = arg.Split(' ');
