@@ -165,7 +165,7 @@ public class CoinFly : MonoBehaviour
 
 	void Update () {
 		if (run && finishCount < amount) {
-			for (int i = finishCount; i < amount; ++i) 
+			for (int i = 0; i < amount; ++i) 
 			{
 				FlyObj flyObj = flyList [i];
 				if (Vector3.Distance (flyObj.pos, flyObj.fromPos) < flyObj.maxDistance - ignoreDist) {
@@ -192,7 +192,8 @@ public class CoinFly : MonoBehaviour
 						flyObj.goRT.anchoredPosition3D = flyObj.pos;
 						flyObj.vectorSpeed = Vector3.RotateTowards (flyObj.vectorSpeed, flyObj.targetPos - flyObj.pos, rotateSpeed * Time.deltaTime, 0);
 					}
-				} else {
+				} else if (flyObj.phase != 3) {
+					flyObj.phase = 3;
 					flyObj.go.SetActive (false);
 					if (onOneFinish != null) {
 						onOneFinish (this, finishCount);
@@ -218,6 +219,7 @@ public class CoinFly : MonoBehaviour
 						run = false;
 						Reset();
 						Destroy (gameObject);
+						return;
 					}
 				}
 			}

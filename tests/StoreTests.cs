@@ -59,6 +59,9 @@ public class StoreTests
         Assert.Equal(coins + 580, DataStore.player.coin);
 
         app.click("GetItemUI(Clone)/buttonConfirm");
+        var fly = UnityEngine.Object.FindObjectOfType<CoinFly>();   // a coin is counted once, as it lands, whatever their order
+        app.until(() => fly == null || fly.finishCount != fly.transform.Cast<Transform>().Count(c => c.name == "flyObj(Clone)" && !c.gameObject.activeSelf), "the coins flown");
+        Assert.True(fly == null, "the coins counted as they land");
         app.until(() => Finger.find("GetItemUI(Clone)") == null, "the coins flown to the top bar");
         Finger.type("inputPassword", "CARD-5000-0001");
         app.click("pop_Payment_card(Clone)/buttonConfirm");
