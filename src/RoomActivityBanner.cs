@@ -220,7 +220,10 @@ public class RoomActivityBanner : MonoBehaviour , IBeginDragHandler, IEndDragHan
     //--------------------------------------------------
     public void OnEndDrag(PointerEventData eventData)
     {
-        StartCoroutine(lerpToPosition(lerpToNext));
+        if (activityElements.Length > 1)
+        {
+            StartCoroutine(lerpToPosition(lerpToNext));
+        }
         dragging = false;
     }
     //--------------------------------------------------

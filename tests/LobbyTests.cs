@@ -71,6 +71,20 @@ public class LobbyTests
     public void ARoomBannerEntersItsRoom()
     {
         var app = lobby();
+        var exceptions = new System.Collections.Generic.List<string>();
+        var log = Debug.sink;
+        Debug.sink = (type, message) => { if (type == LogType.Exception) exceptions.Add(message); log(type, message); };
+        try
+        {
+            Finger.drag("page_lobby(Clone)", -100, 0);   // before the banners have come: nothing to move
+            Player.run(0.5f);
+        }
+        finally
+        {
+            Debug.sink = log;
+        }
+        Assert.DoesNotContain(exceptions, e => e.Contains("RoomActivityBanner"));
+
         RoomActivityBanner.Instance.requestActivityInfo().forget();   // as the lobby's notice queue asks
         app.until(() => Finger.find("activity(Clone)#5") != null, "six banners");
         Assert.Equal(7, DataStore.cache.activityInfoList.Count);
