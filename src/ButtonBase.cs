@@ -79,9 +79,13 @@ public class ButtonBase : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
                 return;
             }
             mutualLock = true;
-            var task = this.blockingHandler();
-            await task;
-            mutualLock = false;
+            try {
+                var task = this.blockingHandler();
+                await task;
+            }
+            finally {
+                mutualLock = false;
+            }
         }
         else if (this.clickHandler != null) {
             this.clickHandler();
