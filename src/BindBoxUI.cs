@@ -18,6 +18,7 @@ public class BindBoxUI : MonoBehaviour {
     {
         if (instance != null)
         {
+            instance.gameObject.SetActive(true);
             instance.OpenAccountBinding();
             return instance;
         }
