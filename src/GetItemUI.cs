@@ -67,6 +67,7 @@ public class GetItemUI : MonoBehaviour
         if (product == "0" || product == "1")
         {
             currencyImageObj.gameObject.SetActive(true);
+            urlItemImage.gameObject.SetActive(false);
             if (product == "0")
             {
                 currencyImageObj.sprite = currencySprite[0];
