@@ -60,6 +60,7 @@ public class TaskChestUI : ButtonBase
         else
         {
             imgButtonClickArea.raycastTarget = openable;
+            clickHandler = requestOpenChest;
             var anim = objChestOpenable.GetComponent<Animator>();
             anim.enabled = openable;
         }
