@@ -66,10 +66,9 @@ public class DragSpeedApplier : MonoBehaviour, IInitializePotentialDragHandler, 
     /// <summary>
     /// 横スクロールに変換する
     /// </summary>
-    private void findHorizontalScrollRect()
+    private void findHorizontalScrollRect(Vector2 touchPos)
     {
         horizontalScrollObj = null;
-        Vector2 touchPos = Input.GetTouch(0).position;
         PointerEventData ped = new PointerEventData(EventSystem.current);
         ped.position = touchPos;
         List<RaycastResult> rrList = new List<RaycastResult>();
@@ -103,7 +102,7 @@ public class DragSpeedApplier : MonoBehaviour, IInitializePotentialDragHandler, 
 
         if (!isVertical)
         {
-            findHorizontalScrollRect();
+            findHorizontalScrollRect(eventData.position);
             routeToHorizontal((IBeginDragHandler other) =>
             {
                 other.OnBeginDrag(eventData);
@@ -145,7 +144,7 @@ public class DragSpeedApplier : MonoBehaviour, IInitializePotentialDragHandler, 
             return;
         }
 
-        Vector2 touchPos = Input.GetTouch(0).position;
+        Vector2 touchPos = data.position;
         PointerEventData ped = new PointerEventData(EventSystem.current);
         ped.position = touchPos;
         List<RaycastResult> rrList = new List<RaycastResult>();
