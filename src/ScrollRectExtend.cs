@@ -185,7 +185,7 @@ public class ScrollRectExtend : ScrollRect, IDragHandler, IBeginDragHandler, IEn
             if (anchored)
             {
                 //初回よりも後
-                if (velocity.y < 0 && childScrollRect.isAtBegin)
+                if (velocity.y < 0 && (null == childScrollRect || childScrollRect.isAtBegin))
                 {
                     //LoopScrollRectで停止する位置まで来た時、childScrollRectの座標計算の邪魔しない処理
                     base.LateUpdate();
@@ -202,7 +202,10 @@ public class ScrollRectExtend : ScrollRect, IDragHandler, IBeginDragHandler, IEn
                 anchored = true;
                 decelerate(deltaTime);
             }
-            childScrollRect.velocity = velocity;
+            if (null != childScrollRect)
+            {
+                childScrollRect.velocity = velocity;
+            }
         }
     }
 }
