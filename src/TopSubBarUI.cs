@@ -73,9 +73,12 @@ public class TopSubBarUI : MonoBehaviour
 	void Start()
 	{
 		if (AppManager.isSimplify) {
-			buttonMenu.gameObject.SetActive(false);
-			redPoint.gameObject.SetActive(false);
-			buttonPayment.gameObject.SetActive(false);
+			if (null != buttonMenu)
+				buttonMenu.gameObject.SetActive(false);
+			if (null != redPoint)
+				redPoint.gameObject.SetActive(false);
+			if (null != buttonPayment)
+				buttonPayment.gameObject.SetActive(false);
 		} else if (null != redPoint) {
 			// This assignment replaces any earlier handler, so only the bar that started last
 			// receives red dot changes.
