@@ -20,6 +20,10 @@ public class testAudio : MonoBehaviour
 	
 	void Awake()
 	{
+		if (instance != null && instance != this) {
+			Destroy(gameObject);
+			return;
+		}
 		instance = this;
 		DontDestroyOnLoad(this);
 		
