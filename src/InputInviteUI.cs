@@ -68,10 +68,7 @@ public class InputInviteUI : MonoBehaviour
 
     private void inputValueChange(ref string sendString, string txt)
     {
-        if (txt != string.Empty)
-        {
-            sendString = txt;
-        }
+        sendString = txt;
     }
     private void updateInvitedButtons()
     {
