@@ -379,6 +379,7 @@ public class UserMenuUI : MonoBehaviour
 	}
 	public void closeInputInviteScreen() {
 		inputInviteCodeField.text = string.Empty;
+		inputInviteCode = string.Empty;
 		inputInviteScreen.GetComponent<PopUpEffect>().closeUI(false);
 	}
 
@@ -480,7 +481,7 @@ public class UserMenuUI : MonoBehaviour
 	}
 
 	private void inputValueChange(ref string sendString, string txt) {
-		if(txt != string.Empty) sendString = txt;
+		sendString = txt;
 	}
 	
 	// System
