@@ -156,7 +156,7 @@ public class RoomClowManager : MonoBehaviour
 		try {
 			var roomList = await ServerProxy.getTagRoomList(roomTag, mainCts.Token);
 			if (roomList != null) {
-				int beforeFloat = (int)scrollRect.verticalNormalizedPosition * filteredRoom.Count;
+				int beforeFloat = (int)(scrollRect.verticalNormalizedPosition * filteredRoom.Count);
 				filteredRoom = new List<RoomInfo>();
 				filteredRoom.Clear();
 				for (int i = 0; i < roomList.Length; i++) {
