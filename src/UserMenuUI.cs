@@ -699,9 +699,14 @@ public class UserMenuUI : MonoBehaviour
 		}
 	}
 	
+	// The latest change of a pair of checkmarks; an earlier one still scaling them stops.
+	private Dictionary<GameObject, object> checkMarkChange = new Dictionary<GameObject, object>();
+
 	public IEnumerator changeCheckMarkSize(GameObject becomeBig, GameObject becomeSmall) {
+		var change = new object();
+		checkMarkChange[becomeBig] = checkMarkChange[becomeSmall] = change;
 		becomeBig.transform.localScale = Vector3.zero;
-		while(becomeBig.transform.localScale != Vector3.one || becomeSmall.transform.localScale != Vector3.zero) {
+		while(checkMarkChange[becomeBig] == change && (becomeBig.transform.localScale != Vector3.one || becomeSmall.transform.localScale != Vector3.zero)) {
 			becomeBig.transform.localScale = Vector3.MoveTowards(becomeBig.transform.localScale,Vector3.one,0.2f);
 			becomeSmall.transform.localScale = Vector3.MoveTowards(becomeSmall.transform.localScale,Vector3.zero,0.2f);
 			yield return new WaitForEndOfFrame();
