@@ -263,7 +263,7 @@ public class GameString
 
 	public static string MAIL_BOX_WARNING_INFO = 
 		"您的信件中可能有獎勵未領取\n"+
-			"<color =#FF0000FF>"+
+			"<color=#FF0000FF>"+
 				"信件有可能已讀但實際獎勵未領取"+
 			"</color>"+
 			"\n請務必確認清楚避免誤刪\n"+
