@@ -36,12 +36,12 @@ public class InitLocalNotify : MonoBehaviour
         if (System.DateTime.Now.Hour >= 10 +  System.TimeZoneInfo.Local.BaseUtcOffset.Hours)
         {
             System.DateTime d = System.DateTime.Now.AddDays(4);
-            d = new System.DateTime(d.Year, d.Month, d.Day, 10 + System.TimeZoneInfo.Local.BaseUtcOffset.Hours, 00, 00);
+            d = d.Date.AddHours(10 + System.TimeZoneInfo.Local.BaseUtcOffset.Hours);
             time = (int)(d - System.DateTime.Now).TotalSeconds;
         }
         else {
             System.DateTime d = System.DateTime.Now.AddDays(3);
-            d = new System.DateTime(d.Year, d.Month, d.Day, 10 + System.TimeZoneInfo.Local.BaseUtcOffset.Hours , 00, 00);
+            d = d.Date.AddHours(10 + System.TimeZoneInfo.Local.BaseUtcOffset.Hours);
             time = (int)(d - System.DateTime.Now).TotalSeconds;
         }
         localNotify.Call("Add", time, title, text, 100);
