@@ -115,6 +115,7 @@ public class PageManager : MonoBehaviour {
 		if (null == currentPage) {	//初始開啟
 			targetInViewPage.correction ();
 			currentPage = targetInViewPage;
+			currentPageName = targetInViewPage.name;
 			layerIdx = 0;
 			return;
 		}
