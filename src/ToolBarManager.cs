@@ -92,6 +92,10 @@ public class ToolBarManager : MonoBehaviour
 	                                 ,Action ShopButtonAction, Action MailButtonAction, Action SettingButtonAction, Action ActivityButtonAction)
 	{
 		uiRoot = root;
+		filterGroup = new FilterManager();
+		filterGroup.addGroup(0, initModelFilter());
+		filterGroup.addGroup(1, initKindFilter());
+		filterGroup.notifyFilterChanged += onFilterValueChanged;
 
 		StoreButton.clickHandler = StoreButtonAction;
 		StoreButton.gameObject.SetActive(!( null == StoreButtonAction ));
