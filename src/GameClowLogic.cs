@@ -129,7 +129,7 @@ public class GameClowLogic : MonoBehaviour {
         syncArcadeInfo(true);
     }
 
-    private async void syncArcadeInfo(bool firstFlag = false)
+    private async void syncArcadeInfo(bool firstSync = false)
     {
         syncTimeAccum = 0;
 
@@ -171,7 +171,7 @@ public class GameClowLogic : MonoBehaviour {
             // 留言檢查
             if (res.Item6 != null)
             {
-                if (firstFlag)
+                if (firstSync)
                 {
                     DanmakuManager.Instance.setNameListData(res.Item6);
                     DanmakuManager.Instance.addMessage(string.Format("{0} : {1}", DataStore.player.name, LanguageService.Instance.getFromFile("GAME_CLOW_PLAYER_ENTER", "进入房间")));
@@ -292,7 +292,7 @@ public class GameClowLogic : MonoBehaviour {
 
     private async Task askCancelPreorder()
     {
-        SysInfoManager.Instance.showMsgBox(LanguageService.Instance.getFromFile("GAME_CLOW_ASK_CANCEL_PREORDER", "确定取消预约"), -1f, null, abi, () => { }).forget(); 
+        SysInfoManager.Instance.showMsgBox(LanguageService.Instance.getFromFile("GAME_CLOW_ASK_CANCEL_PREORDER", "确定取消预约"), -1f, null, onCancelPreorderConfirmed, () => { }).forget(); 
     }
 
     public async Task reqCancelPreorder()
@@ -518,7 +518,7 @@ public class GameClowLogic : MonoBehaviour {
         SysInfoManager.Instance.loadingEnd().forget();
     }
 
-    private void abi()
+    private void onCancelPreorderConfirmed()
     {
         reqCancelPreorder().forget();
     }
