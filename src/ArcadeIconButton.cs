@@ -34,33 +34,33 @@ public class ArcadeIconButton : ButtonBase
         this.arcadeId = info.id;
         
         bool isClickAble = true;
-        Sprite nAccSprite;
+        Sprite statusSprite;
         switch (info.status)
         {
             case ROOM_STATUS.AVAILABLE:
                 goPlaying.SetActive(false);
                 goOccupied.SetActive(true);
                 goSelf.SetActive(false);
-                nAccSprite = arcadeStatusSprites[0];
+                statusSprite = arcadeStatusSprites[0];
                 break;
             case ROOM_STATUS.PLAYING:
                 goPlaying.SetActive(true);
                 goOccupied.SetActive(false);
                 goSelf.SetActive(false);
-                nAccSprite = arcadeStatusSprites[1];
+                statusSprite = arcadeStatusSprites[1];
                 break;
             case ROOM_STATUS.OCCUPIED:
                 goPlaying.SetActive(true);
                 goOccupied.SetActive(false);
                 goSelf.SetActive(false);
-                nAccSprite = arcadeStatusSprites[1];
+                statusSprite = arcadeStatusSprites[1];
                 break;
             default:
                 goPlaying.SetActive(true);
                 goOccupied.SetActive(false);
                 goSelf.SetActive(false);
                 isClickAble = false;
-                nAccSprite = arcadeStatusSprites[1];
+                statusSprite = arcadeStatusSprites[1];
                 break;
         }
 
@@ -70,10 +70,10 @@ public class ArcadeIconButton : ButtonBase
             goOccupied.SetActive(false);
             goSelf.SetActive(true);
             isClickAble = false;
-            nAccSprite = arcadeStatusSprites[2];
+            statusSprite = arcadeStatusSprites[2];
         }
 
-        arcadeStatus.sprite = nAccSprite;
+        arcadeStatus.sprite = statusSprite;
 
         this.enabled = isClickAble;
     }
@@ -88,7 +88,7 @@ public class ArcadeIconButton : ButtonBase
     private void onRoomButtonRelease()
     {
         RectTransform rt = gameObject.GetComponent<RectTransform>();
-        rt.localScale = new Vector3((float)originScale.x, (float)originScale.y, (float)originScale.z);
+        rt.localScale = new Vector3(originScale.x, originScale.y, originScale.z);
     }
 
     async private Task onRoomButtonClick()
@@ -97,11 +97,11 @@ public class ArcadeIconButton : ButtonBase
 
         if(DataStore.player.currentArcadeId != arcadeId )
         {
-            Result result1 = await ServerProxy.leaveArcade(DataStore.player.currentArcadeId);
-            if(result1 == Result.OK)
+            Result leaveResult = await ServerProxy.leaveArcade(DataStore.player.currentArcadeId);
+            if(leaveResult == Result.OK)
             {
-                Result result2 = await ServerProxy.enterArcade(arcadeId);
-                if (result2 == Result.OK)
+                Result enterResult = await ServerProxy.enterArcade(arcadeId);
+                if (enterResult == Result.OK)
                 {
                     DanmakuManager.Instance.destroyAllMessage();
                     await GameClowLogic.Instance.changeArcade();
