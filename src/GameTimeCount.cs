@@ -12,18 +12,18 @@ public class GameTimeCount : MonoBehaviour
 
     private void Update()
     {
-        float update = effectEndTime - Time.time;
-        if (update >= 0 && currentTime != 0)
+        float remaining = effectEndTime - Time.time;
+        if (remaining >= 0 && currentTime != 0)
         {
-            if(update > 0.3f)
+            if(remaining > 0.3f)
             {
                 return;
             }
-            if(update < 0.25f)
+            if(remaining < 0.25f)
             {
-                update = 0;
+                remaining = 0;
             }
-            textCountTime.transform.localScale = new Vector3(1, update, 1);
+            textCountTime.transform.localScale = new Vector3(1, remaining, 1);
         }
     }
 

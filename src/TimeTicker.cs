@@ -17,8 +17,7 @@ public class TimeTicker : MonoBehaviour
 	{
 		GameObject go = new GameObject();
 		go.name = objName;
-		TimeTicker tt = go.AddComponent<TimeTicker>();
-		return tt;
+		return go.AddComponent<TimeTicker>();
 	}
 
 	public void count(int timeInSeconds)
@@ -42,11 +41,11 @@ public class TimeTicker : MonoBehaviour
 	void Update()
 	{
 		TimeSpan timeSpan = endTime - DateTime.Now;
-		var totolSeconds = timeSpan.TotalSeconds;
-		if(totolSeconds > 0)
+		var totalSeconds = timeSpan.TotalSeconds;
+		if(totalSeconds > 0)
 		{
 			// The cast truncates, so 2.9 seconds left reports 2.
-			Util.trigger(onTick, (int)totolSeconds);
+			Util.trigger(onTick, (int)totalSeconds);
 		}
 		else if(onTimeUp != null)
 		{
