@@ -13,18 +13,18 @@ public class BonusGameLogic : MonoBehaviour {
 
 		int rand = UnityEngine.Random.Range(1, 101);
 
-		int temp = 0;
+		int lowerBound = 0;
 
 		for (int i = 0; i < bonusValueType.Length; i++)
 		{
-			if (rand > temp && rand <= temp + (bonusValueType[i] * bonusValueTypePercent[i]))
+			if (rand > lowerBound && rand <= lowerBound + (bonusValueType[i] * bonusValueTypePercent[i]))
 			{
 				finalChoose = i;
 				break;
 			}
 			else
 			{
-				temp += bonusValueType[i] * bonusValueTypePercent[i];
+				lowerBound += bonusValueType[i] * bonusValueTypePercent[i];
 			}
 		}
 

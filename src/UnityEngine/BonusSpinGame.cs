@@ -191,9 +191,9 @@ public class BonusSpinGame : MonoBehaviour {
         float slowdownDegree = getSlowdownDegree(targetDegree);
         // The window is one top-speed tick rounded up, 11°, and steps of 10.8° cannot jump over a
         // ±11° window.
-        float minodlDegree = Mathf.Ceil(maxSpeed * loopInterval);
+        float snapWindow = Mathf.Ceil(maxSpeed * loopInterval);
 
-        while (getDegreeDistance(table.eulerAngles.z, slowdownDegree) > minodlDegree) {
+        while (getDegreeDistance(table.eulerAngles.z, slowdownDegree) > snapWindow) {
             rollTable();
             time += loopInterval;
             await Task.Delay(14);
