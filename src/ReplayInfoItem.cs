@@ -48,12 +48,12 @@ public class ReplayInfoItem : MonoBehaviour
     {
         if (0 < DataStore.player.preorderArcadeId)
         {
-            string tmp = LanguageService.Instance.getFromFile("GAME_CLOW_WARNING_CANCEL_PREORDER", "亲, 离开后您的预约将被取消\n是否确定离开 ? ");
+            string warning = LanguageService.Instance.getFromFile("GAME_CLOW_WARNING_CANCEL_PREORDER", "亲, 离开后您的预约将被取消\n是否确定离开 ? ");
 
-            tmp = Util.toNewLine(tmp);
+            warning = Util.toNewLine(warning);
 
             TaskExtensions.forget(SysInfoManager.Instance.showMsgBox(
-                tmp,
+                warning,
                 -1,
                 null,
                 //確定

@@ -17,7 +17,7 @@ public class ReplayObj : MonoBehaviour {
 	public ReplayUI ui;
 
 	void Start () {
-		playButton.clickHandler = new Action(openPlayingScreen);
+		playButton.clickHandler = openPlayingScreen;
 	}
 	
 	public void setReplayInfo(ReplayInfo info)

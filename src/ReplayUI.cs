@@ -24,10 +24,10 @@ public class ReplayUI : MonoBehaviour {
 
     void Start()
     {
-        closeReplayButton.clickHandler = new System.Action(onReplayClose);
-        closeReplay.clickHandler = new System.Action(onReplayClose);
+        closeReplayButton.clickHandler = onReplayClose;
+        closeReplay.clickHandler = onReplayClose;
 
-        closeReplayScreenButton.clickHandler = new System.Action(onPlayingScreenClose);
+        closeReplayScreenButton.clickHandler = onPlayingScreenClose;
 
         replayList.Clear();
         replayScreen.SetActive(false);
