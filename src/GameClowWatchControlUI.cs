@@ -413,9 +413,9 @@ public class GameClowWatchControlUI : MonoBehaviour
     {
 
     }
-    public void currentPlayerViewStatus(bool flag)
+    public void currentPlayerViewStatus(bool show)
     {
-        if (flag)
+        if (show)
         {
             currentPlayerGroup.SetActive(true);
             textGameStartTitle.text = $"{string.Format(LanguageService.Instance.getFromFile("GAME_CLOW_PREORDER", "預約"))}";

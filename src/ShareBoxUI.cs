@@ -191,7 +191,7 @@ public class ShareBoxUI : MonoBehaviour
 		
 		// The reward shows only if lastShareTime, divided by 1000, is not today and shareCoinGet
 		// is positive.
-		if(!Util.equalDate((long)DataStore.player.lastShareTime/1000) && DataStore.player.shareCoinGet > 0) {
+		if(!Util.equalDate(DataStore.player.lastShareTime/1000) && DataStore.player.shareCoinGet > 0) {
 			dailyFlag = true;
 			firstShareObj.SetActive(true);
 			firstShareText.text = DataStore.player.shareCoinGet + string.Empty;

@@ -74,7 +74,7 @@ public class TCPSocketManager : MonoBehaviour {
 		}
 	}
 
-	public bool checkCheckConnected()
+	public bool checkConnected()
 	{
 		var ret = this.isConnected;
 		if(!this.isConnected)
