@@ -66,12 +66,12 @@ public class C2SPacketManager : MonoBehaviour
     {
         using (MemoryStream memStream = new MemoryStream())
         {
-            using (BinaryWriter reader = new BinaryWriter(memStream))
+            using (BinaryWriter writer = new BinaryWriter(memStream))
             {
-                reader.Write((Int32)id.Length + 2);     // size
-                reader.Write((byte)C2SPROTOCAL.P_IDENTIFY);     // protocal
-                reader.Write(id);
-                reader.Flush();
+                writer.Write(id.Length + 2);     // size
+                writer.Write((byte)C2SPROTOCAL.P_IDENTIFY);     // protocal
+                writer.Write(id);
+                writer.Flush();
                 byte[] data = memStream.ToArray();
                 return data;
             }

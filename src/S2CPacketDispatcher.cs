@@ -36,9 +36,9 @@ public class S2CPacketDispatcher
         }
         var index = framePacket[0];
         var packetId = BitConverter.ToInt32(framePacket,1);
-        var frameBuffer = BitConverter.ToInt32(framePacket, 5);
+        var frameLength = BitConverter.ToInt32(framePacket, 5);
 
-        if (frameBuffer < 0 || frameBuffer > framePacket.Length - 9)
+        if (frameLength < 0 || frameLength > framePacket.Length - 9)
         {
             return;
         }
@@ -46,8 +46,8 @@ public class S2CPacketDispatcher
         FPSCounter.setFramePacketId(packetId);
 
         // clone frame
-        var frameData = new byte[frameBuffer];
-        System.Buffer.BlockCopy(framePacket, 9, frameData, 0, frameBuffer);
+        var frameData = new byte[frameLength];
+        System.Buffer.BlockCopy(framePacket, 9, frameData, 0, frameLength);
 
 
         StreamDataManager.Instance.addFrameData(index, frameData);

@@ -83,10 +83,10 @@ public class S2CPacketManager : MonoBehaviour
 
     public void handlePacket(byte[] packetFragment)
     {        
-        var accunBuffer = new byte[packetAccumBuffer.Length + packetFragment.Length];
-        Buffer.BlockCopy(packetAccumBuffer, 0, accunBuffer, 0, packetAccumBuffer.Length);
-        Buffer.BlockCopy(packetFragment, 0, accunBuffer, packetAccumBuffer.Length, packetFragment.Length);
-        packetAccumBuffer = accunBuffer;                    // 此動作為必要，因為累積緩衝會被改變
+        var accumBuffer = new byte[packetAccumBuffer.Length + packetFragment.Length];
+        Buffer.BlockCopy(packetAccumBuffer, 0, accumBuffer, 0, packetAccumBuffer.Length);
+        Buffer.BlockCopy(packetFragment, 0, accumBuffer, packetAccumBuffer.Length, packetFragment.Length);
+        packetAccumBuffer = accumBuffer;                    // 此動作為必要，因為累積緩衝會被改變
 
         if (packetAccumBuffer.Length >= msgHeaderSize)
         {

@@ -68,7 +68,7 @@ public class WebSocketManager : MonoBehaviour
     #region Packet Handler
     void initHandler()
     {
-        packetHandler.Add(SC2TYPE.ARCADE_INFO, ArcadeInfo);
+        packetHandler.Add(SC2TYPE.ARCADE_INFO, arcadeInfo);
         packetHandler.Add(SC2TYPE.CHAT_MESSAGE, chatInfo);
         packetHandler.Add(SC2TYPE.MARQUEE_MESSAGE, marqueeInfo);
         packetHandler.Add(SC2TYPE.PURCHASE_DONE, weiXinPrePayRes);
@@ -270,10 +270,10 @@ public class WebSocketManager : MonoBehaviour
     }
 
     /// <summary>
-    /// ArcadeInfo
+    /// Arcade info: the address of the machine to play on.
     /// </summary>
     /// <param name="reader">Reader.</param>
-    void ArcadeInfo(BinaryReader reader)
+    void arcadeInfo(BinaryReader reader)
     {
         if (!PageManager.Instance.isInPage(PageName.main))
         {
@@ -282,10 +282,10 @@ public class WebSocketManager : MonoBehaviour
 
         byte stringLen = reader.ReadByte();
         byte[] arcadeBytes = reader.ReadBytes(stringLen);
-        string arcade = System.Text.Encoding.Default.GetString(arcadeBytes);
+        string arcadeIp = System.Text.Encoding.Default.GetString(arcadeBytes);
         int arcadePort = reader.ReadInt32();
 
-        Debug.Log("StringLen:" + stringLen + ",ip:" + arcade + ",port:" + arcadePort);
+        Debug.Log("StringLen:" + stringLen + ",ip:" + arcadeIp + ",port:" + arcadePort);
         Debug.Log("AppManager.Instance.PL: " + AppManager.PL);
 
         DataStore.player.waitingCount = 0;
@@ -293,7 +293,7 @@ public class WebSocketManager : MonoBehaviour
         {
             // call game server
 
-            C2SPacketManager.Instance.setGameServer(arcade, arcadePort);
+            C2SPacketManager.Instance.setGameServer(arcadeIp, arcadePort);
 
             GameClowLogic.Instance.connectToGame();
         }
@@ -312,7 +312,7 @@ public class WebSocketManager : MonoBehaviour
         string nickname = readString(reader);
         string message = readString(reader);
 
-        if ((UnityEngine.Object)ChatUI.Instance != (UnityEngine.Object)null)
+        if (ChatUI.Instance != null)
         {
             var chatData = new PlayerMsgInfo();
 
@@ -378,9 +378,9 @@ public class WebSocketManager : MonoBehaviour
             string showText = LanguageService.Instance.getFromFile("MARQUEE_PRODUCT", "夾中") + Util.trimNewLine(productName);
             if (showNickname != String.Empty)// add the data to catch share badge
             {
-                var tmpData = new CatchShareData(showNickname, showText
+                var shareData = new CatchShareData(showNickname, showText
                     , eggtype);
-                CatchShareManager.Instance.AddMessage(tmpData);
+                CatchShareManager.Instance.AddMessage(shareData);
             }   
         }
     }
@@ -512,17 +512,15 @@ public class WebSocketManager : MonoBehaviour
         List<byte> strByte = new List<byte>();
         while (true)
         {
-            byte byteTmp = reader.ReadByte();
-            if (byteTmp != 0)
+            byte next = reader.ReadByte();
+            if (next != 0)
             {
-                strByte.Add(byteTmp);
+                strByte.Add(next);
             }
             else break;
         }
 
-        var tmp = Util.toArray(strByte);
-        string returnValue = UTF8Encoding.UTF8.GetString(tmp);
-        return returnValue;
+        return UTF8Encoding.UTF8.GetString(Util.toArray(strByte));
     }
     #endregion
 
