@@ -56,7 +56,7 @@ public class FPSCounter : MonoBehaviour {
 
 	private void updateStreammingInfo()
     {
-        float totalBytes = (float)TCPSocketManager.Instance.getTotalReceivedBytes();
+        float totalBytes = TCPSocketManager.Instance.getTotalReceivedBytes();
         
         if (totalBytes>0)
         {

@@ -264,11 +264,11 @@ public class RTSPTexture : MonoBehaviour
 	Texture2D createSatisfyTexture(int width, int height)
 	{
 		Debug.Log("new rtsp texture");
-		Texture2D CachedTexture = new Texture2D(width, height, TextureFormat.ARGB32, false);
-		CachedTexture.filterMode = FilterMode.Bilinear;
-		CachedTexture.wrapMode = TextureWrapMode.Clamp;
-		CachedTexture.Apply();
-		return CachedTexture;
+		Texture2D texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
+		texture.filterMode = FilterMode.Bilinear;
+		texture.wrapMode = TextureWrapMode.Clamp;
+		texture.Apply();
+		return texture;
 	}
 
 	public void openStreamThenDecode()

@@ -18,7 +18,7 @@ public class StreamTextureManager : MonoBehaviour
 	public int currentStreamId;
 
 	static RectTransform currentTextureTransform;
-	static RectTransform nextTransformTransform;
+	static RectTransform nextTextureTransform;
 
 	private static StreamTextureManager instance;
 	public static StreamTextureManager Instance { get { return instance; } }
@@ -98,14 +98,13 @@ public class StreamTextureManager : MonoBehaviour
 	private string getAudienceUrl(int arcadeId, int channel)
 	{
         string rtmpHost = "zldr";
-        rtmpHost = "zldr";
 		return string.Format("{0}/{1}/{2}_{3}.flv", DataStore.streamHost, rtmpHost, arcadeId, channel);
 	}
 	private void prepareToSwap (RectTransform current, RectTransform next)
 	{
 		currentTextureTransform = current;
-		nextTransformTransform = next;
-		nextTransformTransform.localPosition = new Vector3(showPos.x + shiftAmount, showPos.y, showPos.z);
+		nextTextureTransform = next;
+		nextTextureTransform.localPosition = new Vector3(showPos.x + shiftAmount, showPos.y, showPos.z);
         if (next.gameObject.activeSelf) {
             next.gameObject.SetActive(false);
         }
@@ -118,10 +117,10 @@ public class StreamTextureManager : MonoBehaviour
 		currentTextureTransform.localPosition = new Vector3(showPos.x + shiftAmount, showPos.y, showPos.z);
 		currentTextureTransform.gameObject.SetActive(false);
 
-		if (nextTransformTransform.gameObject.name == "urlStreamTexture") {
-			nextTransformTransform.localPosition = new Vector3(showPos.x, showPos.y, showPos.z);
+		if (nextTextureTransform.gameObject.name == "urlStreamTexture") {
+			nextTextureTransform.localPosition = new Vector3(showPos.x, showPos.y, showPos.z);
 		} else {
-			nextTransformTransform.localPosition = new Vector3(showPos.x, showPos.y, showPos.z);
+			nextTextureTransform.localPosition = new Vector3(showPos.x, showPos.y, showPos.z);
 		} 
 	}
 }

@@ -24,7 +24,7 @@ public class WebStreamTexture : MonoBehaviour
 
 	private const string libName = "RTSPUnityPlugin";
 
-	[DllImport ("RTSPUnityPlugin")]
+	[DllImport (libName)]
 	private static extern void DecodeLogEnable();
 
 	[DllImport (libName)]
