@@ -218,11 +218,11 @@ public class LoginManager : MonoBehaviour
     private async Task doLogin(LoginType type, string name = null, string[] playerInfo = null, string unionId = null)
     {
         showResourcesLoadingBox(true);
-        var routeResult = await ServerProxy.loginNew(type: type, token: Preferences.token, name: name, playerInfo: playerInfo, unionId: unionId);
-        if (routeResult.Item1 == Result.SUCCESS)
+        var loginResult = await ServerProxy.loginNew(type: type, token: Preferences.token, name: name, playerInfo: playerInfo, unionId: unionId);
+        if (loginResult.Item1 == Result.SUCCESS)
         {
             SysInfoManager.Instance.showConnectingBox(false);
-            if (routeResult.Item2)
+            if (loginResult.Item2)
             {
                 Debug.Log("create new key for server");
                 if (aliYun != null)
@@ -262,9 +262,9 @@ public class LoginManager : MonoBehaviour
                 await AppManager.changeScene("Lobby");
             }
         }
-        else if (routeResult.Item1 != Result.ERR_HANDLED)
+        else if (loginResult.Item1 != Result.ERR_HANDLED)
         {
-            Debug.Log("login failed: " + routeResult.Item1);
+            Debug.Log("login failed: " + loginResult.Item1);
             onLoginFailed();
         }
         SysInfoManager.Instance.showConnectingBox(false);

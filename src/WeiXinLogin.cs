@@ -26,8 +26,7 @@ public class WeiXinLogin : MonoBehaviour
     {
 
         Debug.Log("執行WeiXinCallBack");
-        WeiXinInfo myInfo = new WeiXinInfo();
-        myInfo = JsonUtility.FromJson<WeiXinInfo>(response);
+        WeiXinInfo myInfo = JsonUtility.FromJson<WeiXinInfo>(response);
         Debug.Log("名稱: " + myInfo.nickname);
         Debug.Log("unionId: " + myInfo.unionid);
         Debug.LogWarning("headImg url: " + myInfo.headimgurl);

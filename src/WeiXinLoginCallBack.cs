@@ -16,8 +16,7 @@ public class WeiXinLoginCallBack : MonoBehaviour
     {
         Debug.Log("執行WeiXinCallBack");
         Debug.Log("resp: " + response);
-        WeiXinInfo myInfo = new WeiXinInfo();
-        myInfo = JsonUtility.FromJson<WeiXinInfo>(response);
+        WeiXinInfo myInfo = JsonUtility.FromJson<WeiXinInfo>(response);
         Debug.Log("名稱: " + myInfo.nickname);
         Debug.Log("unionId: " + myInfo.unionid);
         Debug.LogWarning("headImg url: " + myInfo.headimgurl);
@@ -37,12 +36,12 @@ public class WeiXinLoginCallBack : MonoBehaviour
             -1, null, () => {
 
                 //bypass遊客邏輯 不然切換場景會重設token
-                var temp = Preferences.token;
+                var savedToken = Preferences.token;
                 // Clearing runs before the two assignments so that the saved token and the new
                 // bindId survive it. Swapping the order would wipe them.
                 Preferences.clearAccountPref();
                 Preferences.bindId = myInfo.unionid;
-                Preferences.token = temp;
+                Preferences.token = savedToken;
                 AppManager.changeScene("Login").forget();
 
             });

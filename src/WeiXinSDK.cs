@@ -93,13 +93,13 @@ public class WeiXinSDK : MonoBehaviour
 	public void WeiXinCallBack(string response)
 	{
 		Debug.Log("執行WeiXinCallBack");
-		var res = JsonUtility.FromJson<WeiXinUserInfoResponse>(response);
+		var userInfo = JsonUtility.FromJson<WeiXinUserInfoResponse>(response);
 		
-		Debug.Log("名稱: " + res.nickname);
-		Debug.Log("unionId: " + res.unionid);
-		Debug.LogWarning("headImg url: " + res.headimgurl);
+		Debug.Log("名稱: " + userInfo.nickname);
+		Debug.Log("unionId: " + userInfo.unionid);
+		Debug.LogWarning("headImg url: " + userInfo.headimgurl);
 
-		loginWithWeiXinUser(res);
+		loginWithWeiXinUser(userInfo);
 	}
 
 	private async void loginWithWeiXinUser(WeiXinUserInfoResponse userInfo)
@@ -107,7 +107,6 @@ public class WeiXinSDK : MonoBehaviour
 		DataStore.player.weiXinHeadUrl = userInfo.headimgurl;
 
 		List<string> userInfoList = new List<string>();
-		userInfoList.Clear();
 
 		userInfoList.Add(userInfo.sex.ToString());
 		userInfoList.Add(userInfo.city);
@@ -153,17 +152,17 @@ public class WeiXinSDK : MonoBehaviour
 		}
 		try {
 			if(Preferences.weixinLogin == string.Empty) {
-				var response1 = await getAccessToken(code);
-				Preferences.weixinOpenId = response1.openid;
-				Preferences.weixinLogin = response1.access_token;
-				Preferences.weixinRefresh = response1.refresh_token;
+				var tokenResponse = await getAccessToken(code);
+				Preferences.weixinOpenId = tokenResponse.openid;
+				Preferences.weixinLogin = tokenResponse.access_token;
+				Preferences.weixinRefresh = tokenResponse.refresh_token;
 			}
 
 			if(await isExpireAccessToken(Preferences.weixinLogin, Preferences.weixinOpenId)) {
-				var response1 = await refreshAccessToken(Preferences.weixinRefresh);
-				Preferences.weixinOpenId = response1.openid;
-				Preferences.weixinLogin = response1.access_token;
-				Preferences.weixinRefresh = response1.refresh_token;
+				var tokenResponse = await refreshAccessToken(Preferences.weixinRefresh);
+				Preferences.weixinOpenId = tokenResponse.openid;
+				Preferences.weixinLogin = tokenResponse.access_token;
+				Preferences.weixinRefresh = tokenResponse.refresh_token;
 			}
 
 			var userInfoResponse = await getUserInfo(Preferences.weixinLogin, Preferences.weixinOpenId);
