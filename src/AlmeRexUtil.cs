@@ -72,7 +72,7 @@ public class AlmeRexUtil {
     public static List<string> supportTexture {
         get {
             if (_supportTexture == null) {
-                TextureFormat[] texType = new[] {
+                TextureFormat[] formats = new[] {
                     TextureFormat.ETC2_RGB,
                     TextureFormat.ETC2_RGBA1,
                     TextureFormat.ETC2_RGBA8,
@@ -84,9 +84,9 @@ public class AlmeRexUtil {
                     TextureFormat.ASTC_RGBA_6x6,
                 };
                 _supportTexture = new List<string>();
-                foreach (TextureFormat texIndex in texType) {
-                    if (SystemInfo.SupportsTextureFormat(texIndex)) {
-                        _supportTexture.Add(texIndex.ToString());
+                foreach (TextureFormat format in formats) {
+                    if (SystemInfo.SupportsTextureFormat(format)) {
+                        _supportTexture.Add(format.ToString());
                     }
                 }
             }

@@ -98,7 +98,6 @@ public class AppManager : MonoBehaviour {
         userAgent = string.Format("{0};{1}", platform, AgentConfig.Instance.AgentId);
 
         string host = "api.gameserver.example";
-        host = "api.gameserver.example";
         ServerProxy.provider = new ServerProvider(host);
 
         Screen.sleepTimeout = SleepTimeout.NeverSleep;

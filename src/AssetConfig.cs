@@ -22,10 +22,10 @@ public class AssetConfig
 
     public void readJsonFiles(string text)
     {
-        SimpleJSON.JSONNode o = SimpleJSON.JSONNode.Parse(text);
+        SimpleJSON.JSONNode root = SimpleJSON.JSONNode.Parse(text);
         // Only top-level keys are stored, each value converted to its string form. The as-cast
         // gives null when the root is not a JSON object, and enumerating null throws.
-        foreach (KeyValuePair<string, SimpleJSON.JSONNode> kvp in o as SimpleJSON.JSONClass)
+        foreach (KeyValuePair<string, SimpleJSON.JSONNode> kvp in root as SimpleJSON.JSONClass)
         {
             // Dictionary.Add throws on a key that is already present, so calling load twice on one
             // instance fails at the first repeated key.
@@ -40,10 +40,10 @@ public class AssetConfig
         Debug.Log("path: " + path);
         // Resources.Load takes a path without a file extension. A missing asset returns null, and
         // load then returns before readVariable runs.
-        TextAsset t = Resources.Load(path) as TextAsset;
-        if (null != t)
+        TextAsset asset = Resources.Load(path) as TextAsset;
+        if (null != asset)
         {
-            string streamText = t.text;
+            string streamText = asset.text;
             readJsonFiles(streamText);
         }
         else
@@ -69,27 +69,27 @@ public class AssetConfig
     public int getInt(string key, int dfValue)
     {
         string val = string.Empty;
-        int defaultValue = dfValue;
+        int parsedValue = dfValue;
         bool IsSuccess = configData.TryGetValue(key, out val);
         if (IsSuccess)
         {
             // For example, "12" gives 12. "abc" fails TryParse, which writes 0 into the out value,
             // so the check returns dfValue instead of that 0.
-            IsSuccess = int.TryParse(val, out defaultValue);
+            IsSuccess = int.TryParse(val, out parsedValue);
         }
-        return IsSuccess ? defaultValue : dfValue;
+        return IsSuccess ? parsedValue : dfValue;
     }
 
     public float getFloat(string key, float dfValue)
     {
         string val = string.Empty;
-        float defaultValue = dfValue;
+        float parsedValue = dfValue;
         bool IsSuccess = configData.TryGetValue(key, out val);
         if (IsSuccess)
         {
-            IsSuccess = float.TryParse(val, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out defaultValue);
+            IsSuccess = float.TryParse(val, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out parsedValue);
         }
-        return IsSuccess ? defaultValue : dfValue;
+        return IsSuccess ? parsedValue : dfValue;
     }
 #endregion
 }

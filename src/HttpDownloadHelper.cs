@@ -54,11 +54,11 @@ public class HttpDownloadHelper : MonoBehaviour
 
     public static HttpDownloadHelper createHelper()
     {
-        GameObject obj = new GameObject("HttpDownloadHelper_"+g_iIndex++);
-        HttpDownloadHelper temp = obj.AddComponent<HttpDownloadHelper>();
+        GameObject helperObject = new GameObject("HttpDownloadHelper_"+g_iIndex++);
+        HttpDownloadHelper helper = helperObject.AddComponent<HttpDownloadHelper>();
         ServicePointManager.ServerCertificateValidationCallback +=
             (o, certificate, chain, errors) => errors == SslPolicyErrors.None;
-        return temp;
+        return helper;
     }
 
     void Awake()
@@ -148,9 +148,9 @@ public class HttpDownloadHelper : MonoBehaviour
                 this.m_iTotalSize = 0;
                 this.m_iDownLoadSize = 0;
             }
-            IAsyncResult res = m_httpRequest.BeginGetResponse(new AsyncCallback(responseCallback),
+            IAsyncResult asyncResult = m_httpRequest.BeginGetResponse(new AsyncCallback(responseCallback),
                 m_httpRequest);
-            ThreadPool.RegisterWaitForSingleObject(res.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), 
+            ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), 
                 m_httpRequest, 5000,true);
            
         }
@@ -164,7 +164,7 @@ public class HttpDownloadHelper : MonoBehaviour
         }
     }
 
-    private void TimeoutCallback(object obj, bool timeout)
+    private void TimeoutCallback(object state, bool timeout)
     {
         bool bConnect = false;
         lock(this.m_objLock)
@@ -173,7 +173,7 @@ public class HttpDownloadHelper : MonoBehaviour
         }
         if (timeout && !bConnect)
         { //如果超时，强行终止此次请求.  
-            HttpWebRequest request = (HttpWebRequest)obj;
+            HttpWebRequest request = (HttpWebRequest)state;
             request.Abort();
         } 
     }
@@ -208,8 +208,8 @@ public class HttpDownloadHelper : MonoBehaviour
                 this.m_bConnect = true;
             }
             Debug.Log(this.m_strPath+" status: " + response.StatusCode);
-            WebReqState rs1 = new WebReqState(m_strPath);
-            rs1.WebResponse = response;
+            WebReqState state = new WebReqState(m_strPath);
+            state.WebResponse = response;
 
             lock (this.m_objLock)
             {
@@ -219,8 +219,8 @@ public class HttpDownloadHelper : MonoBehaviour
             
             Debug.Log("file_size:" + response.ContentLength);
             Stream receiveStream = response.GetResponseStream();  //得到回应流  
-            rs1.m_sOrginalStream = receiveStream;
-            readDataCallback(rs1);
+            state.m_sOrginalStream = receiveStream;
+            readDataCallback(state);
         }
         catch(System.Exception e)
         {
@@ -233,25 +233,25 @@ public class HttpDownloadHelper : MonoBehaviour
         }
     }
 
-    private void readDataCallback(WebReqState rs1)
+    private void readDataCallback(WebReqState state)
     {
         try
         {
             int iReadCount = 0;
             do
             {
-                iReadCount=rs1.m_sOrginalStream.Read(rs1.m_pBuffer, 0, WebReqState.BufferSize);
+                iReadCount=state.m_sOrginalStream.Read(state.m_pBuffer, 0, WebReqState.BufferSize);
                 if (iReadCount > 0)
                 {
-                    rs1.m_sFileStream.Write(rs1.m_pBuffer, 0, iReadCount);
-                    rs1.m_sFileStream.Flush();
+                    state.m_sFileStream.Write(state.m_pBuffer, 0, iReadCount);
+                    state.m_sFileStream.Flush();
                     lock (m_objLock)
                     {
                         m_iDownLoadSize += iReadCount;
                     }
                 }
             } while (iReadCount > 0);
-            if (rs1.WebResponse.ContentLength == -1)
+            if (state.WebResponse.ContentLength == -1)
             {
                 lock (m_objLock)
                 {
@@ -271,9 +271,9 @@ public class HttpDownloadHelper : MonoBehaviour
         }
         finally
         {
-            rs1.m_sFileStream.Close();
-            rs1.m_sOrginalStream.Close();
-            rs1.WebResponse.Close();
+            state.m_sFileStream.Close();
+            state.m_sOrginalStream.Close();
+            state.WebResponse.Close();
         }
     }
 
@@ -282,8 +282,8 @@ public class HttpDownloadHelper : MonoBehaviour
         try
         {
 
-            WebReqState rs = ar.AsyncState as WebReqState;
-            int iReadCount = rs.m_sOrginalStream.EndRead(ar);
+            WebReqState state = ar.AsyncState as WebReqState;
+            int iReadCount = state.m_sOrginalStream.EndRead(ar);
             if (iReadCount > 0)
             {
                 lock (m_objLock)
@@ -292,16 +292,16 @@ public class HttpDownloadHelper : MonoBehaviour
                 }
 
                 //写入本地文件
-                rs.m_sFileStream.Write(rs.m_pBuffer, 0, iReadCount);
-                rs.m_sFileStream.Flush();
+                state.m_sFileStream.Write(state.m_pBuffer, 0, iReadCount);
+                state.m_sFileStream.Flush();
 
-                rs.m_sOrginalStream.BeginRead(rs.m_pBuffer, 0, WebReqState.BufferSize, new AsyncCallback(readDataCallback), rs);
+                state.m_sOrginalStream.BeginRead(state.m_pBuffer, 0, WebReqState.BufferSize, new AsyncCallback(readDataCallback), state);
             }
             else
             {
-                rs.m_sFileStream.Close();
-                rs.m_sOrginalStream.Close();
-                rs.WebResponse.Close();
+                state.m_sFileStream.Close();
+                state.m_sOrginalStream.Close();
+                state.WebResponse.Close();
                 Debug.Log(m_strPath + ":::: success");
             }
         }

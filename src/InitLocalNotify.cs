@@ -13,23 +13,23 @@ public class InitLocalNotify : MonoBehaviour
     }
 
     private void setLocalNotify() {
-        int ra = UnityEngine.Random.Range(1, 101);
+        int roll = UnityEngine.Random.Range(1, 101);
         string title;
         string text;
-        if (ra <= 40)
+        if (roll <= 40)
         {
             title = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_TITLE_ONE", "孤单猫咪的思念");
-            text = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_CONTENT_ONE", "宝宝想念主人，但是宝宝不说(☍﹏⁰。)"); ;
+            text = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_CONTENT_ONE", "宝宝想念主人，但是宝宝不说(☍﹏⁰。)");
         }
-        else if (ra > 40 && ra <= 70)
+        else if (roll > 40 && roll <= 70)
         {
             title = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_TITLE_TWO", "关于挑战这回事");
-            text = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_CONTENT_TWO", "不去尝试，谁能知晓下回有没可能？"); ;
+            text = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_CONTENT_TWO", "不去尝试，谁能知晓下回有没可能？");
         }
         else
         {
             title = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_TITLE_THREE", "所谓夹娃娃这回事");
-            text = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_CONTENT_THREE", "如果投一次币不能解决，那就投两次！"); ;
+            text = LanguageService.Instance.getFromFile("NOTIFY_THREE_DAY_OUT_CONTENT_THREE", "如果投一次币不能解决，那就投两次！");
         }
         
         int time;

@@ -96,9 +96,9 @@ public class Preferences {
         { loginTypeKey, new IntPrefItem(loginTypeKey, -1) },
         { tokenKey, new StringPrefItem(tokenKey, string.Empty) },
         { twBindIdKey, new StringPrefItem(twBindIdKey, string.Empty) },
-        { canChangeName, new BoolPrefItem(canChangeName,true) },
+        { changeNameKey, new BoolPrefItem(changeNameKey,true) },
         { notShowExchangeOverKey, new BoolPrefItem(notShowExchangeOverKey, false) },
-        { loginTime, new StringPrefItem(loginTime, "0") },
+        { loginTimeKey, new StringPrefItem(loginTimeKey, "0") },
 
         /// Inventory
         { bagCountKey, new IntPrefItem(bagCountKey, 0) },
@@ -143,9 +143,9 @@ public class Preferences {
     private const string loginTypeKey = "loginType";
     private const string tokenKey = "token";
     private const string twBindIdKey = "twBindId";
-    private const string canChangeName = "changeName";
+    private const string changeNameKey = "changeName";
     private const string notShowExchangeOverKey = "notShowExchangeOver";
-    private const string loginTime = "loginTime";
+    private const string loginTimeKey = "loginTime";
 
     public static bool termsOfUseAgreed {
         get { return BoolPrefItem.get(prefItems[termsOfUseAgreedKey]); }
@@ -170,8 +170,8 @@ public class Preferences {
     }
 
     public static bool changeName {
-        get { return BoolPrefItem.get(prefItems[canChangeName]); }
-        set { BoolPrefItem.set(prefItems[canChangeName], value); }
+        get { return BoolPrefItem.get(prefItems[changeNameKey]); }
+        set { BoolPrefItem.set(prefItems[changeNameKey], value); }
     }
 
     public static bool notShowExchangeOver {
@@ -180,8 +180,8 @@ public class Preferences {
     }
 
     public static string LoginTime {
-        get { return StringPrefItem.get(prefItems[loginTime]); }
-        set { StringPrefItem.set(prefItems[loginTime], value); }
+        get { return StringPrefItem.get(prefItems[loginTimeKey]); }
+        set { StringPrefItem.set(prefItems[loginTimeKey], value); }
     }
 
 

@@ -320,11 +320,11 @@ public class ServerProvider
         {
             Debug.Log(err);
 
-            var tempResponse = new ServerProxy.ServerResponse();
-            tempResponse.res = Result.ERR_UNKNOWN;
+            var errorResponse = new ServerProxy.ServerResponse();
+            errorResponse.res = Result.ERR_UNKNOWN;
 
             var stream = new System.IO.MemoryStream();
-            MessagePackSerializer.Serialize(stream, tempResponse);
+            MessagePackSerializer.Serialize(stream, errorResponse);
 
             result = stream.ToArray();
         }
@@ -473,7 +473,7 @@ public class ServerProvider
         return await callApi("/player/shareget", null);
     }
 
-    public async Task<byte[]> notifyShareInfo(string agen, string platform, string type)
+    public async Task<byte[]> notifyShareInfo(string agent, string platform, string type)
     {
         var msg = new NotifyShareMessage {
                 agent = AgentConfig.Instance.AgentId,
@@ -742,11 +742,11 @@ public class ServerProvider
 
     public async Task<byte[]> chat(int arcadeId, string msg)
     {
-        var obj = new ChatMessage {
+        var chatMessage = new ChatMessage {
                 msg = msg
             };
 
-        var pack = this.pack(obj);
+        var pack = this.pack(chatMessage);
 
         string chatApi = string.Format("/arcade/chat/{0}", arcadeId);
 

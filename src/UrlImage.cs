@@ -91,9 +91,9 @@ public class UrlImage : MonoBehaviour
    
 
 
-    async static Task<byte[]> openImageAsync(string pilePath)
+    async static Task<byte[]> openImageAsync(string filePath)
     {
-        using (FileStream stream = new FileStream(pilePath, FileMode.OpenOrCreate))
+        using (FileStream stream = new FileStream(filePath, FileMode.OpenOrCreate))
         {
             byte[] buffer = new byte[stream.Length];
             await stream.ReadAsync(buffer, 0, buffer.Length);
@@ -110,10 +110,10 @@ public class UrlImage : MonoBehaviour
         }
         stopGetTextureTask();
         cts = new CancellationTokenSource();
-        var t = cts.Token;
+        var ct = cts.Token;
 
         Texture2D imgToSave = null;
-        bool bUseCache = false;
+        bool bDownloaded = false;
         string path = getImagePathByUrl(url);
 
         showLoadingImg(true);
@@ -133,12 +133,12 @@ public class UrlImage : MonoBehaviour
             {
                 imgToSave = ((DownloadHandlerTexture)www.downloadHandler).texture;
                 www.Dispose();
-                bUseCache = true;
+                bDownloaded = true;
                 break;
             }
         }
 
-        if (t.IsCancellationRequested)
+        if (ct.IsCancellationRequested)
         {
             if (null != imgToSave) DestroyImmediate(imgToSave);
             return;
@@ -147,8 +147,8 @@ public class UrlImage : MonoBehaviour
 
         if (null != imgToSave)
         {
-            Rect r = new Rect(0, 0, imgToSave.width, imgToSave.height);
-            Sprite sp = Sprite.Create(imgToSave, r, new Vector2(0.5f, 0.5f), 100);
+            Rect rect = new Rect(0, 0, imgToSave.width, imgToSave.height);
+            Sprite sp = Sprite.Create(imgToSave, rect, new Vector2(0.5f, 0.5f), 100);
             setSprite(sp);
             cachedSprite = sp;
             cachedUrl = url;
