@@ -27,8 +27,8 @@ public class StreamDataManager : MonoBehaviour
 
 	public void init()
 	{
-		streamArray = new Queue<byte[]>[2];
-		for (int i = 0; i < 2; i++){
+		streamArray = new Queue<byte[]>[GameDefine.streamNum];
+		for (int i = 0; i < GameDefine.streamNum; i++){
 			streamArray[i] = new Queue<byte[]>();
 		}
 	}
@@ -38,7 +38,7 @@ public class StreamDataManager : MonoBehaviour
 		if (streamIdx >= 0) {
 			streamArray[streamIdx].Clear();
 		} else {
-			for (int i = 0; i < 2; ++i) {
+			for (int i = 0; i < GameDefine.streamNum; ++i) {
 				streamArray[i].Clear();
 			}
 		}
