@@ -254,7 +254,7 @@ public class WebSocketManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Send JWT to game server.
+    /// Sends the player's account id as the socket's first message (type 0).
     /// </summary>
     public void OutAuthenticated(string ticket)
     {
@@ -300,7 +300,7 @@ public class WebSocketManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Chats the info.
+    /// A chat line of the room: it runs across the video while the chat window exists.
     /// </summary>
     /// <param name="reader">Reader.</param>
     public void chatInfo(BinaryReader reader)
@@ -334,7 +334,7 @@ public class WebSocketManager : MonoBehaviour
 
 
     /// <summary>
-    /// Marquees the info.
+    /// A marquee line: types 2 and 3 for everyone, 4 for one room, 5 a catch to share.
     /// </summary>
     /// <param name="reader">Reader.</param>
     public void marqueeInfo(BinaryReader reader)
@@ -458,7 +458,7 @@ public class WebSocketManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Versions the error.
+    /// The server refuses this app version: a message box that goes back to the login.
     /// </summary>
     /// <param name="reader">Reader.</param>
     public void invalidVersionHandler(BinaryReader reader)
