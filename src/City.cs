@@ -45,7 +45,7 @@ public class City {
 	
 	private void loadAndInstantiate()
 	{
-		ui = GameObject.Instantiate(uiPrefab) as GameObject;
+		ui = GameObject.Instantiate(uiPrefab);
 		ui.transform.SetParent(root, false);
 
 		optionRoot = ui.transform.Find("CityBody/CityGridBg/CityScrollRect/CityGrid");
@@ -83,7 +83,7 @@ public class City {
 
 	private CityOption createOption(GameObject prefab,byte option,string name)
 	{
-		GameObject newObj = GameObject.Instantiate(prefab) as GameObject;
+		GameObject newObj = GameObject.Instantiate(prefab);
 		newObj.transform.SetParent(optionRoot, false);
 		
 		CityOption optionButton = newObj.GetComponent<CityOption>();
@@ -100,7 +100,6 @@ public class City {
 		if (currentOption.option != optionButton.option)
 		{
 			currentOption.CheckMark.SetActive(false);
-			int lastOption = currentOption.option;
 			currentOption = optionButton;
 			currentOption.CheckMark.SetActive(true);
 			optionText.text = currentOption.optionName;

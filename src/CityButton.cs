@@ -6,15 +6,15 @@ public class CityButton : ButtonBase
 	
 	void Awake () 
 	{
-		clickHandler = onSortButtonClick;
+		clickHandler = onCityButtonClick;
 	}
 	
-	public void bindSort(City city)
+	public void bindCity(City city)
 	{
 		this.city = city ;
 	}
 	
-	void onSortButtonClick()
+	void onCityButtonClick()
 	{
 		city.show ();
 	}

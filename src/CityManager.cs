@@ -7,7 +7,7 @@ public class CityManager {
 
 	public event Action<Dictionary<byte, byte> > notifyFilterChanged;
 
-	public void addGroup(byte groupKind, City filter)
+	public void addGroup(byte groupKind, City city)
 	{
 		if (groupValue.ContainsKey(groupKind))
 		{
@@ -17,7 +17,7 @@ public class CityManager {
 		
 		groupValue.Add(groupKind, 0);
 
-		filter.notifyOptionChanged += (byte option) =>
+		city.notifyOptionChanged += (byte option) =>
 		{
 			groupValue[groupKind] = option;
 			if (null != notifyFilterChanged)

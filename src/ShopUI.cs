@@ -307,7 +307,7 @@ public class ShopUI : MonoBehaviour
 		if (null != button)
 		{
 			City c = new City(cityUiPrefab, cityOptionPrefab);
-			button.bindSort(c);
+			button.bindCity(c);
 			c.setup(this.gameObject.transform, optionTxtName, dataSet);
 			return c;
 		}

@@ -35,8 +35,8 @@ public class Sort
 		this.optionText = optionText;
 		if(optionText.name == "SendWayText")
 		{
-			ShopUI tmpShopUI = this.root.GetComponent<ShopUI>();
-			optionText.text = dataSet[(byte)tmpShopUI.sendWay];
+			ShopUI shopUI = this.root.GetComponent<ShopUI>();
+			optionText.text = dataSet[(byte)shopUI.sendWay];
 			filterText = optionText.name;
 		}
 		else if(optionText.name == "TimeSortButtonTxt")
@@ -57,7 +57,7 @@ public class Sort
 
 	private void loadAndInstantiate()
 	{
-		ui = GameObject.Instantiate(uiPrefab) as GameObject;
+		ui = GameObject.Instantiate(uiPrefab);
 		ui.transform.SetParent(root, false);
 		optionRoot = ui.transform.Find("SortBody/sortGrid");
 		cancelButton = ui.transform.Find("SortBody/cancelButton").GetComponent<ButtonBase>();
@@ -79,23 +79,23 @@ public class Sort
 			sortTitle.text = LanguageService.Instance.getFromFile("SWOP_FILTER_TITLE", "选择寄送方式");
 		}
 
-		SortOption uiButtonBase = null;
+		SortOption checkedOption = null;
 		foreach(KeyValuePair<byte, string> data in dataSet)
 		{
-			SortOption b = createOption(optionPrefab, data.Key, data.Value);
+			SortOption newOption = createOption(optionPrefab, data.Key, data.Value);
 			// The send way starts at the shop's own; other lists at their first entry.
-			if(null == uiButtonBase || (filterText == "SendWayText" && data.Key == root.GetComponent<ShopUI>().sendWay))
+			if(null == checkedOption || (filterText == "SendWayText" && data.Key == root.GetComponent<ShopUI>().sendWay))
 			{
-				if(null != uiButtonBase) uiButtonBase.CheckMark.SetActive(false);
-				uiButtonBase = b;
-				b.CheckMark.SetActive(true);
+				if(null != checkedOption) checkedOption.CheckMark.SetActive(false);
+				checkedOption = newOption;
+				newOption.CheckMark.SetActive(true);
 			}
 			else 
 			{
-				b.CheckMark.SetActive(false);
+				newOption.CheckMark.SetActive(false);
 			}
 		}
-		currentOption = uiButtonBase;
+		currentOption = checkedOption;
 		
 		UnityEngine.Canvas.ForceUpdateCanvases();
 		FilterUiBg = ui.transform.Find("SortBody/SortUIBg").GetComponent<RectTransform>();
@@ -109,9 +109,9 @@ public class Sort
 
 	private SortOption createOption(GameObject prefab, byte option, string name)
 	{
-		GameObject ins = GameObject.Instantiate(prefab) as GameObject;
-		ins.transform.SetParent(optionRoot, false);
-		SortOption optionButton = ins.GetComponent<SortOption>();
+		GameObject newObj = GameObject.Instantiate(prefab);
+		newObj.transform.SetParent(optionRoot, false);
+		SortOption optionButton = newObj.GetComponent<SortOption>();
 		optionButton.option = option;
 		optionButton.optionName = name;
 		optionButton.clickHandler = () => {onOptionSelected(optionButton);};
