@@ -148,12 +148,12 @@ public class ShopProduct : MonoBehaviour
             productInfo.isSelect = true;
         }
         Canvas.ForceUpdateCanvases();
-        var sp = await ServerProxy.getShippingPrice(Util.toArray<string>(shop.cartId), shop.city);
+        var shipping = await ServerProxy.getShippingPrice(Util.toArray<string>(shop.cartId), shop.city);
         //显示运费，紧急通讯费
 
-        if (sp.Item1 != -1) {
+        if (shipping.Item1 != -1) {
             //紧急通讯费开启后 运费并没有显示，只显示紧急通讯费
-            if (sp.Item3 == 1) {
+            if (shipping.Item3 == 1) {
                 shop.moneyText.gameObject.SetActive (true);
                 shop.monetTextInSend.gameObject.SetActive (true);
                 shop.shippingPriceText.gameObject.SetActive (false);
@@ -168,11 +168,11 @@ public class ShopProduct : MonoBehaviour
                 shop.shippingPriceInSendText.gameObject.SetActive (true);
                 shop.coinImg.gameObject.SetActive (true);
                 shop.showSendCoinImg.gameObject.SetActive (true);
-                shop.shippingPriceText.text = string.Format ("{0:N0}", sp.Item1);
-                shop.shippingPriceInSendText.text = string.Format ("{0:N0}", sp.Item1);
+                shop.shippingPriceText.text = string.Format ("{0:N0}", shipping.Item1);
+                shop.shippingPriceInSendText.text = string.Format ("{0:N0}", shipping.Item1);
                 shop.moneyText.gameObject.SetActive (false);
                 shop.monetTextInSend.gameObject.SetActive (false);
-                if (DataStore.player.coin < sp.Item1)
+                if (DataStore.player.coin < shipping.Item1)
                 {
                     shop.shippingPriceText.color = new Color(255f/255,0,0);
                 }
@@ -182,13 +182,13 @@ public class ShopProduct : MonoBehaviour
                 }
                 shop.shopActivity.isOn = false;
                 shop.activeReason = 0;
-                shop.Frieght = sp.Item1;
+                shop.Frieght = shipping.Item1;
             }
         }
 
-        byte[] bytes=BitConverter.GetBytes(sp.Item2);
+        byte[] bytes=BitConverter.GetBytes(shipping.Item2);
         System.Collections.BitArray bitArray=new System.Collections.BitArray(bytes);
-        if (sp.Item2 == 0) {
+        if (shipping.Item2 == 0) {
             shop.needMoreBox.isOn = false;
         } else {
             shop.needMoreBox.isOn = true;

@@ -261,18 +261,16 @@ public class ShopUI : MonoBehaviour
 		SendInfo sendInfo = await ServerProxy.sendInfoGet();
 		if (null != sendInfo)
 		{
-			SendInfo temp = new SendInfo();
-			temp = sendInfo;
-			recipientNameToSend = temp.name;
-			phoneNumberToSend = temp.phone;
-			emailToSend = temp.email;
-			addressToSend = temp.address;
-			sendWay = temp.how;
-			city = temp.city;
-			RecipientName.text = temp.name;
-			PhoneNumber.text = temp.phone;
-			EmailText.text = temp.email;
-			AddressText.text = temp.address;
+			recipientNameToSend = sendInfo.name;
+			phoneNumberToSend = sendInfo.phone;
+			emailToSend = sendInfo.email;
+			addressToSend = sendInfo.address;
+			sendWay = sendInfo.how;
+			city = sendInfo.city;
+			RecipientName.text = sendInfo.name;
+			PhoneNumber.text = sendInfo.phone;
+			EmailText.text = sendInfo.email;
+			AddressText.text = sendInfo.address;
 		}
 		else
 		{
@@ -403,8 +401,8 @@ public class ShopUI : MonoBehaviour
 	private void onSortValueChanged(Dictionary<byte, byte> dataSet)
 	{
 		sortFilter(
-			dataSet[(byte)0],
-			dataSet[(byte)1]);
+			dataSet[0],
+			dataSet[1]);
 	}
 
 	private void sortFilter(int timeSort, int sendWay)
@@ -681,11 +679,11 @@ public class ShopUI : MonoBehaviour
 
 	public async void cityChange()
     {
-		var temp = await ServerProxy.getShippingPrice(Util.toArray(cartId), city);
+		var shipping = await ServerProxy.getShippingPrice(Util.toArray(cartId), city);
 
-		if (temp.Item1 != -1)
+		if (shipping.Item1 != -1)
 		{
-			if (temp.Item3 == 1)
+			if (shipping.Item3 == 1)
 			{
 				shippingPriceText.gameObject.SetActive(false);
 				shippingPriceInSendText.gameObject.SetActive(false);
@@ -709,12 +707,12 @@ public class ShopUI : MonoBehaviour
 				moneyText.gameObject.SetActive(false);
 				monetTextInSend.gameObject.SetActive(false);
 
-				shippingPriceText.text = string.Format("{0:N0}", temp.Item1);
-				shippingPriceInSendText.text = string.Format("{0:N0}", temp.Item1);
+				shippingPriceText.text = string.Format("{0:N0}", shipping.Item1);
+				shippingPriceInSendText.text = string.Format("{0:N0}", shipping.Item1);
 
 				activeReason = 0;
 
-				if (DataStore.player.coin < temp.Item1)
+				if (DataStore.player.coin < shipping.Item1)
 				{
 					shippingPriceText.color = new Color(1, 0, 0);
 					shippingPriceInSendText.color = new Color(1, 0, 0);
@@ -725,7 +723,7 @@ public class ShopUI : MonoBehaviour
 					shippingPriceInSendText.color = new Color(1, 1, 1);
 				}
 				
-				Frieght = temp.Item1;
+				Frieght = shipping.Item1;
 			}
 		}
 	}
