@@ -180,27 +180,27 @@ public class SwopProduct : MonoBehaviour
             //remain time
             if (swopProductInfo.expireTime != 0)
             {
-                var nowTicks = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                var remainTime = nowTicks.AddMilliseconds(swopProductInfo.expireTime);
-                remainTime = remainTime.ToLocalTime();
+                var expTicks = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                var expTime = expTicks.AddMilliseconds(swopProductInfo.expireTime);
+                expTime = expTime.ToLocalTime();
                 swopRemain.SetActive(true);
 
                 //計算倒數時間
-                if ((remainTime - nowEventTime).Days >= 1)
+                if ((expTime - nowEventTime).Days >= 1)
                 {
-                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (remainTime - nowEventTime).Days + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_DAY", "天");
+                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (expTime - nowEventTime).Days + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_DAY", "天");
                 }
-                else if ((remainTime - nowEventTime).Days <= 0 && (remainTime - nowEventTime).Hours >= 1)
+                else if ((expTime - nowEventTime).Days <= 0 && (expTime - nowEventTime).Hours >= 1)
                 {
-                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (remainTime - nowEventTime).Hours + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_HOUR", "小时");
+                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (expTime - nowEventTime).Hours + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_HOUR", "小时");
                 }
-                else if ((remainTime - nowEventTime).Hours <= 0 && (remainTime - nowEventTime).Minutes >= 1)
+                else if ((expTime - nowEventTime).Hours <= 0 && (expTime - nowEventTime).Minutes >= 1)
                 {
-                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (remainTime - nowEventTime).Minutes + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_MINUTE", "分钟");
+                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (expTime - nowEventTime).Minutes + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_MINUTE", "分钟");
                 }
-                else if ((remainTime - nowEventTime).Minutes <= 0 && (remainTime - nowEventTime).Seconds >= 0)
+                else if ((expTime - nowEventTime).Minutes <= 0 && (expTime - nowEventTime).Seconds >= 0)
                 {
-                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (remainTime - nowEventTime).Seconds + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_SECOND", "秒");
+                    swopRemainTime.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + " " + (expTime - nowEventTime).Seconds + " " + LanguageService.Instance.getFromFile("SWOP_PRODUCT_SECOND", "秒");
                 }
 
 

@@ -198,10 +198,10 @@ public class SwopUI : MonoBehaviour {
         //要顯示在外頭的optionTitle
         
         var typeSortDataSet = new Dictionary<byte, string>();
-        typeSortDataSet.Add((byte)0, LanguageService.Instance.getFromFile("SWOP_FILTER_ALL_PRODUCT","全部奖品"));
-        typeSortDataSet.Add((byte)1, LanguageService.Instance.getFromFile("SWOP_FILTER_DOLL","限定玩偶"));
-        typeSortDataSet.Add((byte)2, LanguageService.Instance.getFromFile("SWOP_FILTER_PHONE_CARD","话费卡"));
-        typeSortDataSet.Add((byte)3, LanguageService.Instance.getFromFile("SWOP_FILTER_GIFT_CARD","电子礼券"));
+        typeSortDataSet.Add(0, LanguageService.Instance.getFromFile("SWOP_FILTER_ALL_PRODUCT","全部奖品"));
+        typeSortDataSet.Add(1, LanguageService.Instance.getFromFile("SWOP_FILTER_DOLL","限定玩偶"));
+        typeSortDataSet.Add(2, LanguageService.Instance.getFromFile("SWOP_FILTER_PHONE_CARD","话费卡"));
+        typeSortDataSet.Add(3, LanguageService.Instance.getFromFile("SWOP_FILTER_GIFT_CARD","电子礼券"));
         
         return createSort(sortButton, sortButtonText, typeSortDataSet);
         
@@ -209,10 +209,10 @@ public class SwopUI : MonoBehaviour {
 
     Sort initSwopValueScreen() {
         var valueSortDataSet = new Dictionary<byte, string>();
-        valueSortDataSet.Add((byte)0, LanguageService.Instance.getFromFile("SWOP_FILTER_ALL_PRICE","全部价值"));
-        valueSortDataSet.Add((byte)1, LanguageService.Instance.getFromFile("SWOP_FILTER_PRICE_OVER_THREE","价值>300"));
-        valueSortDataSet.Add((byte)2, LanguageService.Instance.getFromFile("SWOP_FILTER_PRICE_OVER_FIVE","价值>500"));
-        valueSortDataSet.Add((byte)3, LanguageService.Instance.getFromFile("SWOP_FILTER_PRICE_OVER_ONE","价值>1000"));
+        valueSortDataSet.Add(0, LanguageService.Instance.getFromFile("SWOP_FILTER_ALL_PRICE","全部价值"));
+        valueSortDataSet.Add(1, LanguageService.Instance.getFromFile("SWOP_FILTER_PRICE_OVER_THREE","价值>300"));
+        valueSortDataSet.Add(2, LanguageService.Instance.getFromFile("SWOP_FILTER_PRICE_OVER_FIVE","价值>500"));
+        valueSortDataSet.Add(3, LanguageService.Instance.getFromFile("SWOP_FILTER_PRICE_OVER_ONE","价值>1000"));
 
         return createSort(valueSortButton, valueSortText, valueSortDataSet);
     }
