@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,8 +27,6 @@ public class ExchangeChooseButton : MonoBehaviour
     private bool complete;
     public int conditionNO;
     public List<string> conditionProductChoose;
-    
-    private CancellationTokenSource mainCts;
 
     public Action<int, List<string>> renewChooseListAction;
     public Action<int, bool> successCheck;
@@ -90,11 +87,11 @@ public class ExchangeChooseButton : MonoBehaviour
         }
         else {
             // product
-            var countrNum = 0;
+            var ownedCount = 0;
             for (int i = 0; i < playerBagInfo.Count; i++) {
                 if (conditionInfo.product == playerBagInfo[i].productId.Substring(0, 7)) {
-                    countrNum += 1;
-                    if (countrNum == conditionInfo.num) {
+                    ownedCount += 1;
+                    if (ownedCount == conditionInfo.num) {
                         complete = true;
                         break;
                     }
@@ -102,7 +99,7 @@ public class ExchangeChooseButton : MonoBehaviour
             }
             conditionTagImg.sprite = complete ? conditionTagSprite[1] : conditionTagSprite[0];
             conditionLittleImg.sprite = conditionLittleSprite[2];
-            conditionNameText.text = Util.trimNewLine(conditionInfo.name) + "(" + countrNum + "/" + conditionInfo.num + ")";
+            conditionNameText.text = Util.trimNewLine(conditionInfo.name) + "(" + ownedCount + "/" + conditionInfo.num + ")";
         }
     }
     
@@ -123,10 +120,10 @@ public class ExchangeChooseButton : MonoBehaviour
             }
         }
 
-        var eeui = Util.createGameObjWithPrefab(exchangeElementUI, root).GetComponent<ExchangeElementUI>();
-        eeui.conditionsProductChoose = conditionsProductChoose;
-        eeui.checkCompleteAndSetUI = setComplete;
-        eeui.setUIInfo(conditionInfo, canChooseList, conditionNO);
+        var elementUI = Util.createGameObjWithPrefab(exchangeElementUI, root).GetComponent<ExchangeElementUI>();
+        elementUI.conditionsProductChoose = conditionsProductChoose;
+        elementUI.checkCompleteAndSetUI = setComplete;
+        elementUI.setUIInfo(conditionInfo, canChooseList, conditionNO);
     }
 
     void setComplete(List<string> newChooseIds, bool isComplete) {

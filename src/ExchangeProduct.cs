@@ -73,7 +73,7 @@ public class ExchangeProduct : MonoBehaviour {
     }
 
     void setUIInit () {
-        if (productInfo.changeType == 4) {
+        if (productInfo.changeType == Packet.ChangeType.CURRENCY) {
             currencyImg.gameObject.SetActive (true);
             exchangeRewardImg.gameObject.SetActive (false);
             if (productInfo.productId == "0") {
