@@ -97,7 +97,7 @@ public class MailObject : MonoBehaviour
 
     void setReadInfo()
     {
-        if (mailInfo.status == 1)
+        if (mailInfo.status == (int)MAIL_STATUS.MAIL_READ)
         {
             mailReadRibbonImg.gameObject.SetActive(true);
             if (mailInfo.type == MAIL_TYPE.MAIL)
@@ -142,7 +142,7 @@ public class MailObject : MonoBehaviour
 
     void changeUIColor()
     {
-        if (mailInfo.status == 1)
+        if (mailInfo.status == (int)MAIL_STATUS.MAIL_READ)
         {
             for (int i = 0; i < textGroup.Length; ++i)
             {
@@ -168,8 +168,8 @@ public class MailObject : MonoBehaviour
         {
             if (mailInfo.type == MAIL_TYPE.MAIL && mailInfo.contentCount == 0)
             {
-                if (mailInfo.status == 0) {
-                    mailInfo.status = 1;
+                if (mailInfo.status == (int)MAIL_STATUS.MAIL_NEW) {
+                    mailInfo.status = (int)MAIL_STATUS.MAIL_READ;
                     setReadInfo();
                     changeUIColor();
                     if (mailSetRead != null)
@@ -184,9 +184,9 @@ public class MailObject : MonoBehaviour
                 mailUI.refreshPreference();
             }
             else if (mailInfo.type == MAIL_TYPE.CARD_MAIL) {
-                if (mailInfo.status == 0)
+                if (mailInfo.status == (int)MAIL_STATUS.MAIL_NEW)
                 {
-                    mailInfo.status = 1;
+                    mailInfo.status = (int)MAIL_STATUS.MAIL_READ;
                     setReadInfo();
                     changeUIColor();
                     if (mailSetRead != null)

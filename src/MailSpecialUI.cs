@@ -60,24 +60,24 @@ public class MailSpecialUI : MonoBehaviour
 
     private void setTime()
     {
-        var ExpireTime = new DateTime(1970, 1, 1, 8, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(expireTime);
-        var nowPHTime = DateTime.UtcNow.AddHours(8);
+        var expireDate = new DateTime(1970, 1, 1, 8, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(expireTime);
+        var nowDate = DateTime.UtcNow.AddHours(8);
 
-        if ((ExpireTime - nowPHTime).Days >= 1)
+        if ((expireDate - nowDate).Days >= 1)
         {
-            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (ExpireTime - nowPHTime).Days.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_DAY", "天");
+            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (expireDate - nowDate).Days.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_DAY", "天");
         }
-        else if ((ExpireTime - nowPHTime).Days <= 0 && (ExpireTime - nowPHTime).Hours >= 1)
+        else if ((expireDate - nowDate).Days <= 0 && (expireDate - nowDate).Hours >= 1)
         {
-            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (ExpireTime - nowPHTime).Hours.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_HOUR", "小时");
+            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (expireDate - nowDate).Hours.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_HOUR", "小时");
         }
-        else if ((ExpireTime - nowPHTime).Hours <= 0 && (ExpireTime - nowPHTime).Minutes >= 1)
+        else if ((expireDate - nowDate).Hours <= 0 && (expireDate - nowDate).Minutes >= 1)
         {
-            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (ExpireTime - nowPHTime).Minutes.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_MINUTE", "分钟");
+            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (expireDate - nowDate).Minutes.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_MINUTE", "分钟");
         }
-        else if ((ExpireTime - nowPHTime).Minutes <= 0 && (ExpireTime - nowPHTime).Seconds >= 0)
+        else if ((expireDate - nowDate).Minutes <= 0 && (expireDate - nowDate).Seconds >= 0)
         {
-            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (ExpireTime - nowPHTime).Seconds.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_SECOND", "秒");
+            mailSendTimeText.text = LanguageService.Instance.getFromFile("SWOP_PRODUCT_REMAIN_TEXT", "剩余") + (expireDate - nowDate).Seconds.ToString() + LanguageService.Instance.getFromFile("SWOP_PRODUCT_SECOND", "秒");
         }
         else
         {
@@ -91,11 +91,11 @@ public class MailSpecialUI : MonoBehaviour
         {
             rewardItem[i].SetActive(true);
             rewardItemQuantity[i].text = "x" + mailInfo.mailContentInfo[i].quantity;
-            if (status == 1)
+            if (status == (int)MAIL_STATUS.MAIL_READ)
             {
                 hasRewardCovor[i].SetActive(true);
             }
-            else if (status == 0)
+            else if (status == (int)MAIL_STATUS.MAIL_NEW)
             {
                 hasRewardCovor[i].SetActive(false);
             }
@@ -122,13 +122,13 @@ public class MailSpecialUI : MonoBehaviour
 
     private void setButtons()
     {
-        if (status == 1)
+        if (status == (int)MAIL_STATUS.MAIL_READ)
         {
             deleteMailButton.gameObject.SetActive(true);
             getMailButton.gameObject.SetActive(false);
             getAndDeleteMailButton.gameObject.SetActive(false);
         }
-        else if (status == 0)
+        else if (status == (int)MAIL_STATUS.MAIL_NEW)
         {
             deleteMailButton.gameObject.SetActive(false);
             getMailButton.gameObject.SetActive(true);
@@ -160,7 +160,7 @@ public class MailSpecialUI : MonoBehaviour
                 }
                 else
                 {
-                    status = 1;
+                    status = (int)MAIL_STATUS.MAIL_READ;
                     for (int i = 0; i < hasRewardCovor.Length; i++)
                     {
                         hasRewardCovor[i].SetActive(true);

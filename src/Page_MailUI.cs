@@ -48,7 +48,7 @@ public class Page_MailUI : MonoBehaviour
         int mailCount = 0;
         for (int i = 0; i < mailList.Count; i++)
         {
-            if (mailList[i].status == 0)
+            if (mailList[i].status == (int)MAIL_STATUS.MAIL_NEW)
             {
                 mailCount++;
             }
@@ -202,7 +202,7 @@ public class Page_MailUI : MonoBehaviour
         {
             for (int i = 0; i < filterMailList.Count; i++)
             {
-                if (filterMailList[i].status == 0)
+                if (filterMailList[i].status == (int)MAIL_STATUS.MAIL_NEW)
                 {
                     mailId.Add(filterMailList[i].mailId);
                 }
@@ -241,7 +241,7 @@ public class Page_MailUI : MonoBehaviour
 
         for (int i = 0; i < filterMailList.Count; i++)
         {
-            if (filterMailList[i].status == 1)
+            if (filterMailList[i].status == (int)MAIL_STATUS.MAIL_READ)
             {
                 mailId.Add(filterMailList[i].mailId);
             }
@@ -276,7 +276,7 @@ public class Page_MailUI : MonoBehaviour
         {
             if (filterMailList[i].mailId == mailId)
             {
-                filterMailList[i].status = 1;
+                filterMailList[i].status = (int)MAIL_STATUS.MAIL_READ;
                 filterMailList.Remove(filterMailList[i]);
             }
         }
@@ -299,14 +299,14 @@ public class Page_MailUI : MonoBehaviour
         {
             if (mailList[i].mailId == mailId)
             {
-                mailList[i].status = 1;
+                mailList[i].status = (int)MAIL_STATUS.MAIL_READ;
             }
         }
         for (int i = 0; i < filterMailList.Count; i++)
         {
             if (filterMailList[i].mailId == mailId)
             {
-                filterMailList[i].status = 1;
+                filterMailList[i].status = (int)MAIL_STATUS.MAIL_READ;
             }
         }
         refreshPreference();
