@@ -60,9 +60,9 @@ public class BagProduct : MonoBehaviour {
 
 	void Update(){
 		if (setTime) {
-			DateTime startTime = new DateTime (1970, 1, 1, 8, 0, 0, DateTimeKind.Utc).AddMilliseconds (productInfo.expireTime);
-			DateTime endTime = DateTime.UtcNow.AddHours (8);
-			TimeSpan leftTime = startTime - endTime;
+			DateTime expireDate = new DateTime (1970, 1, 1, 8, 0, 0, DateTimeKind.Utc).AddMilliseconds (productInfo.expireTime);
+			DateTime nowDate = DateTime.UtcNow.AddHours (8);
+			TimeSpan leftTime = expireDate - nowDate;
 			if (leftTime.Days >= 1) {
 				limitTimeValueText.text = leftTime.Days.ToString () + LanguageService.Instance.getFromFile ("SWOP_PRODUCT_DAY", "天");
 			} else if (leftTime.Days <= 0 && leftTime.Hours >= 1) {

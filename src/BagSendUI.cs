@@ -117,8 +117,8 @@ public class BagSendUI : MonoBehaviour {
 			tooHeavy = false;
 		} else {
 			Debug.Log (result.Item2);
-			byte[] getBytes = BitConverter.GetBytes (result.Item2);
-			BitArray bitArray = new BitArray (getBytes);
+			byte[] bytes = BitConverter.GetBytes (result.Item2);
+			BitArray bitArray = new BitArray (bytes);
 			needMoreBox = true;
 			tooBig = bitArray [0];
 			tooHeavy = bitArray [1];

@@ -36,9 +36,9 @@ public class ExpireUI : MonoBehaviour {
     }
     private void setExpireItem(GameObject obj,int index)
     {
-        BagProduct sp = obj.GetComponent<BagProduct>();
-        sp.expireUI = this;
-        sp.setExpireProduct(expireList[index],isCoin);
+        BagProduct bagProduct = obj.GetComponent<BagProduct>();
+        bagProduct.expireUI = this;
+        bagProduct.setExpireProduct(expireList[index],isCoin);
     }
     private void closeUI()
     {

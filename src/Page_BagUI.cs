@@ -98,11 +98,11 @@ public class Page_BagUI : MonoBehaviour
     
     async void requestBagList() {
         try {
-            var tempCarItems = await ServerProxy.getShipperList(mainCts.Token);
-            if(tempCarItems != null) {
-                foreach (var carItem in tempCarItems) {
-                    bagList.Add(carItem);
-                    bagFilterList.Add(carItem);
+            var cartItems = await ServerProxy.getShipperList(mainCts.Token);
+            if(cartItems != null) {
+                foreach (var cartItem in cartItems) {
+                    bagList.Add(cartItem);
+                    bagFilterList.Add(cartItem);
                 }
 
                 if (bagList.Count == 0) {
@@ -142,21 +142,21 @@ public class Page_BagUI : MonoBehaviour
             SysInfoManager.Instance.showSystemNotAvailable();
         } else {
             if (selectProductNum == 0) {
-                var tempStr = LanguageService.Instance.getFromFile("SHOP_NOT_SELECT_INFO", "您尚未选择欲寄送的商品");
-                showSysMsg(tempStr);
+                var msg = LanguageService.Instance.getFromFile("SHOP_NOT_SELECT_INFO", "您尚未选择欲寄送的商品");
+                showSysMsg(msg);
                 return;
             }
             
             if (DataStore.player.coin < shipPrice) {
-                var tempStr = LanguageService.Instance.getFromFile("NO_ENOUGH_COIN", "抓抓币不足\n是否前往充值?");
+                var msg = LanguageService.Instance.getFromFile("NO_ENOUGH_COIN", "抓抓币不足\n是否前往充值?");
                 var okMsg = LanguageService.Instance.getFromFile("GO_TO_STORE", "前往充值");
-                showSysMsg(tempStr, okMsg, openStore);
+                showSysMsg(msg, okMsg, openStore);
                 return;
             }
             
             if (operationCount == productIdChoose.Count) {
-                var tempStr = LanguageService.Instance.getFromFile("SYSINFO_CANT_SEND_ONLY_AWARD", "赠品不能单独发货");
-                showSysMsg(tempStr);
+                var msg = LanguageService.Instance.getFromFile("SYSINFO_CANT_SEND_ONLY_AWARD", "赠品不能单独发货");
+                showSysMsg(msg);
                 return;
             }
 
