@@ -66,13 +66,13 @@ public class EditSendInfoUI : MonoBehaviour
         }
 
         //合わせて設定
-        var t = dropDownCity[0];
+        var provinceDropdown = dropDownCity[0];
         string oldCityName = SendInfo.getCityNameById(sendInfo.city);
-        for (int j = 0; j < t.options.Count; j++)
+        for (int j = 0; j < provinceDropdown.options.Count; j++)
         {
-            if (t.options[j].text.Equals(oldCityName))
+            if (provinceDropdown.options[j].text.Equals(oldCityName))
             {
-                t.setForceChange(j);
+                provinceDropdown.setForceChange(j);
                 break;
             }
         }

@@ -26,8 +26,7 @@ public class ProvinceDropdown : Dropdown
 
     private void onValueChange(int value)
     {
-        int idx = value;
-        Province parent = getProvinceData(idx);
+        Province parent = getProvinceData(value);
         if (null == parent)
         {
             return;

@@ -40,9 +40,7 @@ public class ProvinceManager : MonoBehaviour
 		var specifiedProvinceList = findById(id);
 		if (specifiedProvinceList.Count != 1) return null;
 
-		var targetProvince = specifiedProvinceList[0];
-
-		return targetProvince;
+		return specifiedProvinceList[0];
 	}
 
 	public static Province getProvinceDataByName(string name)
@@ -50,9 +48,7 @@ public class ProvinceManager : MonoBehaviour
 		var specifiedProvinceList = findByName(name);
 		if (specifiedProvinceList.Count != 1) return null;
 
-		var targetProvince = specifiedProvinceList[0];
-
-		return targetProvince;
+		return specifiedProvinceList[0];
 	}
 
 	private static List<Province> findByParentId(int parentId)

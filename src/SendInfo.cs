@@ -27,9 +27,9 @@ public class SendInfo
         }
 
         //手機號碼正規式
-        Regex PRa = new Regex("^((13[0-9])|(15[^4])|(18[0-9])|(17[0-8])|(147))+\\d{8}$");
+        Regex phoneRegex = new Regex("^((13[0-9])|(15[^4])|(18[0-9])|(17[0-8])|(147))+\\d{8}$");
 
-        if (!PRa.IsMatch(this.phone))
+        if (!phoneRegex.IsMatch(this.phone))
         {
             string phoneErrorMsg = LanguageService.Instance.getFromFile("SHOP_SEND_WRONG_PHONE", "手机号格式错误");
             SysInfoManager.Instance.showMsgBox(phoneErrorMsg).forget();
@@ -37,9 +37,9 @@ public class SendInfo
         }
 
         //Email正規式
-        Regex EMAILa = new Regex(@"^(?(\"")(\"".+?\""@)|(([0-9a-zA-Z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-zA-Z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,6}))$");
+        Regex emailRegex = new Regex(@"^(?(\"")(\"".+?\""@)|(([0-9a-zA-Z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-zA-Z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,6}))$");
 
-        if (!EMAILa.IsMatch(this.email))
+        if (!emailRegex.IsMatch(this.email))
         {
             string emailErrorMsg = LanguageService.Instance.getFromFile("SHOP_SEND_WRONG_EMAIL", "邮箱格式错误");
             SysInfoManager.Instance.showMsgBox(emailErrorMsg).forget();
