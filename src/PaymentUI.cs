@@ -41,8 +41,8 @@ public class PaymentUI : MonoBehaviour {
 
     void setStoreStuffInfo(GameObject obj, int idx)
     {
-        StoreStuffUI uiObj = obj.GetComponent<StoreStuffUI>();
-        uiObj.SetStuffInfo(stuffInfoList[idx], this);
+        StoreStuffUI stuffUI = obj.GetComponent<StoreStuffUI>();
+        stuffUI.SetStuffInfo(stuffInfoList[idx], this);
     }
 
     public async Task getStoreStuffInfo()

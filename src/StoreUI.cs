@@ -98,8 +98,6 @@ public class StoreUI : MonoBehaviour
 
         #region 支付组件的初始化
 
-        Dictionary<byte, string> allPayMethods = new Dictionary<byte, string>();
-
         // Only one payment way is defined, so exactly one button is created and it gets option 0.
         string[] payWays = { LanguageService.Instance.getFromFile("WEI_XIN", "微信") };
         selectPaymentUI.payButtons = new List<PayOption>();
@@ -271,8 +269,8 @@ public class StoreUI : MonoBehaviour
     /// </summary>
     void setStoreStuffInfo(GameObject obj, int idx)
     {
-        StoreStuffUI script = obj.GetComponent<StoreStuffUI>();
-        script.SetStuffInfo(stuffInfoList[idx], null);
+        StoreStuffUI stuffUI = obj.GetComponent<StoreStuffUI>();
+        stuffUI.SetStuffInfo(stuffInfoList[idx], null);
     }
 
     List<VIPPowerInfo> getVipPowerInfoList()
