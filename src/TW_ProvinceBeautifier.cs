@@ -82,7 +82,7 @@ public class TW_ProvinceBeautifier
         return id;
     }
 
-    private static Province crateProvince(string name, ProvinceRowData data, int parentIdx)
+    private static Province createProvince(string name, ProvinceRowData data, int parentIdx)
     {
         
         int genId = generateId();
@@ -102,7 +102,7 @@ public class TW_ProvinceBeautifier
             Province province = findByName(data, columnIdx);
             if (!compare(data, columnIdx , province))
             {
-                outProvinceData.Add(crateProvince(item, data, columnIdx - 1) );
+                outProvinceData.Add(createProvince(item, data, columnIdx - 1) );
             }
         }
     }
@@ -152,7 +152,6 @@ public class TW_ProvinceBeautifier
                 }
                 if (nextIdx >= 0)
                 {
-                    string nextItem = data.items[nextIdx];
                     return compare(data, mainIdx - 1, nextTarget);
                 }
             }
