@@ -31,7 +31,7 @@ public class MainFunctionSlide : MonoBehaviour
     void Start()
     {
         ButtonBase button = GetComponent<ButtonBase>();
-        button.clickHandler = new System.Action(onMainFunctionShowClick);
+        button.clickHandler = onMainFunctionShowClick;
         button.isSpecial = true;
     }
 

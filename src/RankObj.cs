@@ -55,7 +55,7 @@ public class RankObj : MonoBehaviour {
 
         // Needs a child named "UserButton" carrying a ButtonBase.
         RankPlayerInfoButton = transform.Find("UserButton").GetComponent<ButtonBase>();
-        RankPlayerInfoButton.clickHandler = new System.Action(onPlayerInfoClick);
+        RankPlayerInfoButton.clickHandler = onPlayerInfoClick;
     }
 
     private void onPlayerInfoClick()

@@ -63,16 +63,16 @@ public class RankUI : MonoBehaviour
     public void Start()
     {
 
-        CloseRankButton.clickHandler = new System.Action(onCloseRankButtonClick);
+        CloseRankButton.clickHandler = onCloseRankButtonClick;
         // The window's own ButtonBase also closes it, so a click on the backdrop acts like the
         // close button.
-        this.gameObject.GetComponent<ButtonBase>().clickHandler = new System.Action(onCloseRankButtonClick);
-        DayRankButton.clickHandler = new System.Action(onDayRankClick);
-        WeekRankButton.clickHandler = new System.Action(onWeekRankClick);
-        TotalRankButton.clickHandler = new System.Action(onTotalRankClick);
-        closePlayerInfo.clickHandler = new System.Action(onClosePlayerInfo);
-        closePlayerInfoButton.clickHandler = new System.Action(onClosePlayerInfo);
-        closePlayerInfoScreen.clickHandler = new System.Action(onClosePlayerInfo);
+        this.gameObject.GetComponent<ButtonBase>().clickHandler = onCloseRankButtonClick;
+        DayRankButton.clickHandler = onDayRankClick;
+        WeekRankButton.clickHandler = onWeekRankClick;
+        TotalRankButton.clickHandler = onTotalRankClick;
+        closePlayerInfo.clickHandler = onClosePlayerInfo;
+        closePlayerInfoButton.clickHandler = onClosePlayerInfo;
+        closePlayerInfoScreen.clickHandler = onClosePlayerInfo;
 
         // Must run before any row is clicked, since RankObj places NumLev relative to this value.
         numLevY = NumLev.GetComponent<RectTransform>().offsetMax.y;
