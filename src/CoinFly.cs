@@ -171,7 +171,7 @@ public class CoinFly : MonoBehaviour
 				if (Vector3.Distance (flyObj.pos, flyObj.fromPos) < flyObj.maxDistance - ignoreDist) {
 					if (Time.time >= flyObj.startTime) {
 						if (flyObj.go == null) {
-							GameObject go = GameObject.Instantiate (this.flyObj.gameObject, fromObj.gameObject.transform.position, Quaternion.identity) as GameObject;
+							GameObject go = GameObject.Instantiate (this.flyObj.gameObject, fromObj.gameObject.transform.position, Quaternion.identity);
 							go.transform.SetParent (gameObject.transform);
 							go.transform.localScale = this.flyObj.transform.localScale;
 							flyObj.go = go;

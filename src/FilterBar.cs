@@ -77,8 +77,8 @@ public class FilterBar : MonoBehaviour {
     IEnumerator changeSize(FilterOption originOption, FilterOption currentOption) {        
         targetOption = currentOption;
         targetLocalPos = currentOption.point.transform.localPosition;
-        float length = (float)dataset.Count;
-        float targetNormalized = (float)currentOption.option / length;
+        float length = dataset.Count;
+        float targetNormalized = currentOption.option / length;
         isFiltering = true;
         scrollRect.enabled = false;
         

@@ -68,7 +68,7 @@ public class LanguageFilter
 	
 	private LanguageFilterOption createOption(GameObject prefab, byte option, string name)
 	{
-		GameObject ins = GameObject.Instantiate(prefab) as GameObject;
+		GameObject ins = GameObject.Instantiate(prefab);
 		ins.transform.SetParent(optionRoot, false);
 		LanguageFilterOption optionButton = ins.GetComponent<LanguageFilterOption>();
 		optionButton.option = option;

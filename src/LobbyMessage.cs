@@ -150,8 +150,8 @@ public class LobbyMessage : MonoBehaviour {
 	}
 
 	async private void requestExchangeProduct(){
-		var ts = (System.Threading.CancellationTokenSource)null;
-		var list = (List<string>)null;
+		System.Threading.CancellationTokenSource ts = null;
+		List<string> list = null;
 		try{
 			// Set to false before the request, so the flag reflects only this fetch; an exception
 			// leaves it false.

@@ -21,7 +21,7 @@ public class Page : MonoBehaviour {
 
 	public void moveStep(){
 		float passTime = Time.time - beginTime;
-		float radio = passTime/(float)duration;
+		float radio = passTime/duration;
 		Mathf.Lerp(beginPos,target,radio);
 		rectTrans.localPosition = new Vector3(Mathf.Lerp(rectTrans.localPosition.x,target,radio),0,0);
 	}

@@ -15,7 +15,7 @@ public class PageManager : MonoBehaviour {
 	}
 
 	void Awake() {
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		instance = this;
 		cachedPrefabs = new Dictionary<string, GameObject> ();
 	}

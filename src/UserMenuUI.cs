@@ -388,7 +388,7 @@ public class UserMenuUI : MonoBehaviour
 			myInviteScreen.gameObject.SetActive(true);
 
 			var ret = await ServerProxy.refreshPlayerInvite();
-			if(ret == global::Result.SUCCESS) {
+			if(ret == Result.SUCCESS) {
 				invitePlayerNum.text = LanguageService.Instance.getFromFile("USER_MENU_INVITE_NUM","已邀请人数") + " " + DataStore.player.inviteNum  + "/" +  DataStore.player.inviteLimit;
 			}
 			else {
@@ -410,7 +410,7 @@ public class UserMenuUI : MonoBehaviour
 	public async void sendInviteCode() {
 		if(inputInviteCode != string.Empty) {
 			var ret = await ServerProxy.sendInvite(inputInviteCode);
-			if(ret == global::Result.SUCCESS) {
+			if(ret == Result.SUCCESS) {
 				inviteSuccessScreen.gameObject.SetActive(true);
 				DataStore.player.hasInvite = true;
 				openInputInvite.gameObject.SetActive(false);
@@ -418,12 +418,12 @@ public class UserMenuUI : MonoBehaviour
 					BarMessage.Instance.requestMailCount();
 				}
 			}
-			else if(ret == global::Result.ERR_INVALID_REQUEST) {
+			else if(ret == Result.ERR_INVALID_REQUEST) {
 				inputInviteCodeField.text = string.Empty;
 				inputInviteCode = string.Empty;
 				await SysInfoManager.Instance.showMsgBox(LanguageService.Instance.getFromFile("SYSINFO_INVITE_OVER","此邀请码已达邀请上限\n请换一个"));
 			}
-			else if(ret == global::Result.ERR_INVALID_RECEIPT) {
+			else if(ret == Result.ERR_INVALID_RECEIPT) {
 				inputInviteCodeField.text = string.Empty;
 				inputInviteCode = string.Empty;
 				await SysInfoManager.Instance.showMsgBox(LanguageService.Instance.getFromFile("SYSINFO_INVITE_WRONG","输入的邀请码为自身邀请码\n请换一个"));
