@@ -37,7 +37,7 @@ public class ScrollEventRouter : MonoBehaviour,
 
     public void OnDrag(PointerEventData eventData)
     {
-        eventData.delta *= 40;
+        eventData.delta *= GameDefine.SCROLL_EVENT_SENSITIVITY;
         routeToTarget((IDragHandler parent) =>
         {
             parent.OnDrag(eventData);
