@@ -151,7 +151,7 @@ public class Activity : MonoBehaviour
 			resultCode = await ServerProxy.enterArcade(DataStore.player.currentArcadeId);
 			if(resultCode == Result.OK) 
 			{
-				await AppManager.changeScene("GameClowWatch_NH");
+				await AppManager.changeScene(GameDefine.SCENE_GAME_CLOW_WATCH_NH);
 			}
 			else
 			{

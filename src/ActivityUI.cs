@@ -268,7 +268,7 @@ public class ActivityUI : MonoBehaviour
 			resultCode = await ServerProxy.enterArcade(DataStore.player.currentArcadeId);
 			if(resultCode == Result.OK) 
 			{
-				await AppManager.changeScene("GameClowWatch_NH");
+				await AppManager.changeScene(GameDefine.SCENE_GAME_CLOW_WATCH_NH);
 			}
 			else
 			{

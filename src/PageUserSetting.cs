@@ -37,7 +37,7 @@ public class PageUserSetting : MonoBehaviour
 		                                     Preferences.weixinRefresh = String.Empty;
 		                                     Preferences.weixinOpenId = String.Empty;
 		                                     Preferences.twBindId = String.Empty;
-		                                     UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
+		                                     UnityEngine.SceneManagement.SceneManager.LoadScene(GameDefine.SCENE_LOGIN);
 		                                     WebSocketManager.Instance.closeSocket();
 		                                   },
 		                                   () => {

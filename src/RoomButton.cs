@@ -122,7 +122,7 @@ public class RoomButton : ButtonBase
 
         // The room id is kept as the room type sent to ServerProxy.selectRoom when tapped.
         roomType = roomInfo._id;
-        setGameName("GameClowWatch_NH");
+        setGameName(GameDefine.SCENE_GAME_CLOW_WATCH_NH);
         // 域的時間轉毫秒，這邊轉相同單位做比較
         expireTime = (long)info.expired / 1000;  //限時機售後倒數方便閱讀，轉為秒為單位
     }

@@ -368,7 +368,7 @@ public class UserMenuUI : MonoBehaviour
 			WebSocketManager.Instance.closeSocket();	
 			Preferences.clearAccountPref();
 		}
-		await AppManager.changeScene("Login");
+		await AppManager.changeScene(GameDefine.SCENE_LOGIN);
 	}
 	public void CancelLogoutGame() {
 		LogoutAccount.GetComponent<PopUpEffect>().closeUI(false);
