@@ -80,8 +80,7 @@ public class ButtonBase : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
             }
             mutualLock = true;
             try {
-                var task = this.blockingHandler();
-                await task;
+                await this.blockingHandler();
             }
             finally {
                 mutualLock = false;

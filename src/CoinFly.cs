@@ -98,8 +98,6 @@ public class CoinFly : MonoBehaviour
 				flyObj.fromPos = fromObj.anchoredPosition3D;
 				flyObj.targetPos = toObj.anchoredPosition3D;
 
-				RectTransform fromRectTransform = fromObj.GetComponent<RectTransform>();
-
 				flyObj.maxDistance = Vector3.Distance(flyObj.fromPos, flyObj.targetPos);
 				flyObj.pos = flyObj.fromPos;
 

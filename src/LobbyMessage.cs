@@ -222,8 +222,7 @@ public class LobbyMessage : MonoBehaviour {
 		try{
 			var missionData = await ServerProxy.getMission(ts.Token);
 			if (missionData != null) {
-				int missionPoint = 0;
-				missionPoint = missionData.Item1;
+				int missionPoint = missionData.Item1;
 				updateCachedMissionPoint (missionPoint);
 
 				int chest = 0;
