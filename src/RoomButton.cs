@@ -56,8 +56,8 @@ public class RoomButton : ButtonBase
     /// Seconds until the next game-tag swap. It starts at 0, so the first Update with a positive
     /// deltaTime swaps at once.
     /// </summary>
-    private float i_update_time;
-    private float i_mpUpdate_time_buf;
+    private float gameTagSwapInterval;
+    private float gameTagSwapTimer;
 
     private void Awake()
     {
@@ -83,13 +83,13 @@ public class RoomButton : ButtonBase
             RemainingTime.gameObject.SetActive(false);
         }
 
-        i_mpUpdate_time_buf += Time.deltaTime;
-        if (i_mpUpdate_time_buf > i_update_time)
+        gameTagSwapTimer += Time.deltaTime;
+        if (gameTagSwapTimer > gameTagSwapInterval)
         {
             // The next interval is a whole number from 0 to 29 seconds and the sprite index is 0
             // or 1, because the int overloads of Random.Range exclude the maximum.
-            i_update_time = UnityEngine.Random.Range(0, 30);
-            i_mpUpdate_time_buf = 0;
+            gameTagSwapInterval = UnityEngine.Random.Range(0, 30);
+            gameTagSwapTimer = 0;
             gameTagImg.sprite = gameTagSprite[UnityEngine.Random.Range(0, 2)];
         }
     }

@@ -156,19 +156,19 @@ public class RoomClowManager : MonoBehaviour
 		try {
 			var roomList = await ServerProxy.getTagRoomList(roomTag, mainCts.Token);
 			if (roomList != null) {
-				int beforeFloat = (int)(scrollRect.verticalNormalizedPosition * filteredRoom.Count);
+				int previousIndex = (int)(scrollRect.verticalNormalizedPosition * filteredRoom.Count);
 				filteredRoom = new List<RoomInfo>();
 				filteredRoom.Clear();
 				for (int i = 0; i < roomList.Length; i++) {
 					filteredRoom.Add(roomList[i]);
 				}
 
-				float tmp = scrollRect.verticalNormalizedPosition;
+				float previousPosition = scrollRect.verticalNormalizedPosition;
 				scrollRect.totalCount = filteredRoom.Count;
 				scrollRect.RefillCells();
 
-				if (beforeFloat < filteredRoom.Count) {
-					scrollRect.verticalNormalizedPosition = tmp;
+				if (previousIndex < filteredRoom.Count) {
+					scrollRect.verticalNormalizedPosition = previousPosition;
 				} else {
 					scrollRect.verticalNormalizedPosition = 0;
 				}
