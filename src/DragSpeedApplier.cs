@@ -55,10 +55,10 @@ public class DragSpeedApplier : MonoBehaviour, IInitializePotentialDragHandler, 
     {
         if (null != horizontalScrollObj)
         {
-            T onBeginDragHorizontal = horizontalScrollObj.GetComponent<T>();
-            if (null != onBeginDragHorizontal)
+            T handler = horizontalScrollObj.GetComponent<T>();
+            if (null != handler)
             {
-                action(onBeginDragHorizontal);
+                action(handler);
             }
         }
     }

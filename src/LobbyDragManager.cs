@@ -143,8 +143,8 @@ public class LobbyDragManager : MonoBehaviour
 
     }
 
-    float rangeClamp(float value, float count)
+    float rangeClamp(float value, float max)
     {
-        return Mathf.Min(Mathf.Max(0, value), count);
+        return Mathf.Min(Mathf.Max(0, value), max);
     }
 }

@@ -19,10 +19,10 @@ public class ScrollEventRouter : MonoBehaviour,
         currentRouteTarget = isVertical ? verticalScrollObj : horizontalScrollObj;
         if (null != currentRouteTarget)
         {
-            T clickHandler = currentRouteTarget.GetComponent<T>();
-            if (null != clickHandler)
+            T handler = currentRouteTarget.GetComponent<T>();
+            if (null != handler)
             {
-                action(clickHandler);
+                action(handler);
             }
         }
     }
