@@ -204,9 +204,9 @@ public class CoinFly : MonoBehaviour
 
 					//count
 					coinBuf += coinCount;
-					int num =(Int32)coinBuf;
-					string number = (num > 0) ? num.ToString("#,#", CultureInfo.InvariantCulture) : "0";
-					TopBarManager.Instance.subLayBars [TopBarManager.Instance.currentLayerIndex].coin.text = number;
+					int shownCoin =(Int32)coinBuf;
+					string coinText = (shownCoin > 0) ? shownCoin.ToString("#,#", CultureInfo.InvariantCulture) : "0";
+					TopBarManager.Instance.subLayBars [TopBarManager.Instance.currentLayerIndex].coin.text = coinText;
 
 					finishCount++;
 					if (finishCount == amount) {

@@ -17,9 +17,9 @@ public class InvitePopUI : MonoBehaviour
         {
             if (null == instance)
             {
-                GameObject go = Resources.Load("NewUIPrefabs/Invitation/pop_invite") as GameObject;
-                var t = GameObject.Find("UIBound").transform;
-                GameObject uiObj = Util.createGameObjWithPrefab(go, t);
+                GameObject prefab = Resources.Load("NewUIPrefabs/Invitation/pop_invite") as GameObject;
+                var parent = GameObject.Find("UIBound").transform;
+                GameObject uiObj = Util.createGameObjWithPrefab(prefab, parent);
                 instance = uiObj.GetComponent<InvitePopUI>();
             }            
             return instance;

@@ -21,9 +21,9 @@ public class Page : MonoBehaviour {
 
 	public void moveStep(){
 		float passTime = Time.time - beginTime;
-		float radio = passTime/duration;
-		Mathf.Lerp(beginPos,target,radio);
-		rectTrans.localPosition = new Vector3(Mathf.Lerp(rectTrans.localPosition.x,target,radio),0,0);
+		float ratio = passTime/duration;
+		Mathf.Lerp(beginPos,target,ratio);
+		rectTrans.localPosition = new Vector3(Mathf.Lerp(rectTrans.localPosition.x,target,ratio),0,0);
 	}
 
 

@@ -22,28 +22,28 @@ public class RankObj : MonoBehaviour {
     public RankUI rankUI;
 
     /// <summary>
-    /// Shown rank is num+1 and score is 200 times that, with group separators; num 4 gives rank "5"
-    /// and score "1,000", while the name uses num as is, "玩家4號".
+    /// Shown rank is index+1 and score is 200 times that, with group separators; index 4 gives rank
+    /// "5" and score "1,000", while the name uses index as is, "玩家4號".
     /// </summary>
-    public void SetRankInfo(int num)
+    public void SetRankInfo(int index)
     {
-        RankLVText.text = (num + 1).ToString();
-        RankPlayerNameText.text = "玩家" + num + "號";
-        RankScoreText.text = string.Format("{0:N0}", (200*(num + 1)));
-        RankID = num;
+        RankLVText.text = (index + 1).ToString();
+        RankPlayerNameText.text = "玩家" + index + "號";
+        RankScoreText.text = string.Format("{0:N0}", (200*(index + 1)));
+        RankID = index;
         // Indices 0 to 2 get their own sprites, and the rank text's top edge is lowered by 15
         // units. Every later row uses LevelSprite[3], so the array needs at least four entries.
-        if (num == 0)
+        if (index == 0)
         {
             LevelImage.sprite = LevelSprite[0];
             RankLVText.GetComponent<RectTransform>().offsetMax = new Vector2(RankLVText.GetComponent<RectTransform>().offsetMax.x, RankLVText.GetComponent<RectTransform>().offsetMax.y-15);
         }
-        else if (num == 1)
+        else if (index == 1)
         {
             LevelImage.sprite = LevelSprite[1];            
             RankLVText.GetComponent<RectTransform>().offsetMax = new Vector2(RankLVText.GetComponent<RectTransform>().offsetMax.x, RankLVText.GetComponent<RectTransform>().offsetMax.y - 15);
         }
-        else if (num == 2)
+        else if (index == 2)
         {
             LevelImage.sprite = LevelSprite[2];            
             RankLVText.GetComponent<RectTransform>().offsetMax = new Vector2(RankLVText.GetComponent<RectTransform>().offsetMax.x, RankLVText.GetComponent<RectTransform>().offsetMax.y - 15);

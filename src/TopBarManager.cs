@@ -177,8 +177,8 @@ public class TopBarManager : MonoBehaviour
 		mainPageBar.textArcade.text = DataStore.player.currentArcadeId.ToString();
 	}
 	
-	public void setMask(bool flag)
+	public void setMask(bool show)
 	{
-		maskGO.SetActive(flag);
+		maskGO.SetActive(show);
 	}
 }
