@@ -95,7 +95,7 @@ public class FilterBar : MonoBehaviour {
         float originPosY =  currentOption.point.transform.position.y;
         float originPosZ = currentOption.point.transform.position.z;
         
-        Vector3 originImgPos = new Vector3(currentOption.point.transform.position.x, originPosY, originPosZ);
+        Vector3 targetImgPos = new Vector3(currentOption.point.transform.position.x, originPosY, originPosZ);
         Vector3 currentImgPos = new Vector3(originOption.point.transform.position.x, originPosY, originPosZ);
 
         currentOption.optionDashLine.transform.position = currentImgPos;
@@ -110,13 +110,13 @@ public class FilterBar : MonoBehaviour {
                 currentOption.optionDashLine.transform.position != currentImgPos) {
             originOption.optionText.color = Vector4.MoveTowards(originOption.optionText.color, currentColor, 0.3f);
             currentOption.optionText.color = Vector4.MoveTowards(currentOption.optionText.color, originColor, 0.3f);
-            originImgPos = new Vector3(currentOption.point.transform.position.x, currentOption.point.transform.position.y, currentOption.point.transform.position.z);
+            targetImgPos = new Vector3(currentOption.point.transform.position.x, currentOption.point.transform.position.y, currentOption.point.transform.position.z);
             currentImgPos = currentOption.optionDashLine.transform.position;
-            currentOption.optionDashLine.transform.position = Vector3.SmoothDamp(currentOption.optionDashLine.transform.position, originImgPos, ref velocity, 0.1f);
+            currentOption.optionDashLine.transform.position = Vector3.SmoothDamp(currentOption.optionDashLine.transform.position, targetImgPos, ref velocity, 0.1f);
             scrollRect.horizontalNormalizedPosition = Mathf.SmoothDamp(scrollRect.horizontalNormalizedPosition, targetNormalized, ref currentVelocity, 0.1f);
             yield return null;
         }
-        currentOption.optionDashLine.transform.position = originImgPos;
+        currentOption.optionDashLine.transform.position = targetImgPos;
         isFiltering = false;
         scrollRect.enabled = true;
     }
