@@ -38,28 +38,28 @@ public class LanguageFilter
 	private void loadAndInstantiate()
 	{
 		bool first = true;
-		LanguageFilterOption uiButtonBase = null;
+		LanguageFilterOption firstOption = null;
 		foreach(KeyValuePair<byte,string> data in dataSet)
 		{
-			LanguageFilterOption b = createOption(optionPrefab, data.Key, data.Value);
+			LanguageFilterOption option = createOption(optionPrefab, data.Key, data.Value);
 			if(first)
 			{
 				first = false;
-				uiButtonBase = b;
+				firstOption = option;
 			}
 			if(data.Key == Preferences.language)
 			{
-				currentOption = b;
+				currentOption = option;
 				currentOption.CheckMark.SetActive(true);
 			}
 			else
 			{
-				b.CheckMark.SetActive(false);
+				option.CheckMark.SetActive(false);
 			}
 		}
 		if(null == currentOption)
 		{
-			currentOption = uiButtonBase;
+			currentOption = firstOption;
 			currentOption.CheckMark.SetActive(true);
 		}
 		
