@@ -98,8 +98,6 @@ public class CoinFly : MonoBehaviour
 				flyObj.fromPos = fromObj.anchoredPosition3D;
 				flyObj.targetPos = toObj.anchoredPosition3D;
 
-				RectTransform fromRectTransform = fromObj.GetComponent<RectTransform>();
-
 				flyObj.maxDistance = Vector3.Distance(flyObj.fromPos, flyObj.targetPos);
 				flyObj.pos = flyObj.fromPos;
 
@@ -171,7 +169,7 @@ public class CoinFly : MonoBehaviour
 				if (Vector3.Distance (flyObj.pos, flyObj.fromPos) < flyObj.maxDistance - ignoreDist) {
 					if (Time.time >= flyObj.startTime) {
 						if (flyObj.go == null) {
-							GameObject go = GameObject.Instantiate (this.flyObj.gameObject, fromObj.gameObject.transform.position, Quaternion.identity) as GameObject;
+							GameObject go = GameObject.Instantiate (this.flyObj.gameObject, fromObj.gameObject.transform.position, Quaternion.identity);
 							go.transform.SetParent (gameObject.transform);
 							go.transform.localScale = this.flyObj.transform.localScale;
 							flyObj.go = go;
@@ -206,9 +204,9 @@ public class CoinFly : MonoBehaviour
 
 					//count
 					coinBuf += coinCount;
-					int num =(Int32)coinBuf;
-					string number = (num > 0) ? num.ToString("#,#", CultureInfo.InvariantCulture) : "0";
-					TopBarManager.Instance.subLayBars [TopBarManager.Instance.currentLayerIndex].coin.text = number;
+					int shownCoin =(Int32)coinBuf;
+					string coinText = (shownCoin > 0) ? shownCoin.ToString("#,#", CultureInfo.InvariantCulture) : "0";
+					TopBarManager.Instance.subLayBars [TopBarManager.Instance.currentLayerIndex].coin.text = coinText;
 
 					finishCount++;
 					if (finishCount == amount) {

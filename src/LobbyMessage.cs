@@ -150,8 +150,8 @@ public class LobbyMessage : MonoBehaviour {
 	}
 
 	async private void requestExchangeProduct(){
-		var ts = (System.Threading.CancellationTokenSource)null;
-		var list = (List<string>)null;
+		System.Threading.CancellationTokenSource ts = null;
+		List<string> list = null;
 		try{
 			// Set to false before the request, so the flag reflects only this fetch; an exception
 			// leaves it false.
@@ -222,8 +222,7 @@ public class LobbyMessage : MonoBehaviour {
 		try{
 			var missionData = await ServerProxy.getMission(ts.Token);
 			if (missionData != null) {
-				int missionPoint = 0;
-				missionPoint = missionData.Item1;
+				int missionPoint = missionData.Item1;
 				updateCachedMissionPoint (missionPoint);
 
 				int chest = 0;

@@ -19,10 +19,10 @@ public class ScrollEventRouter : MonoBehaviour,
         currentRouteTarget = isVertical ? verticalScrollObj : horizontalScrollObj;
         if (null != currentRouteTarget)
         {
-            T clickHandler = currentRouteTarget.GetComponent<T>();
-            if (null != clickHandler)
+            T handler = currentRouteTarget.GetComponent<T>();
+            if (null != handler)
             {
-                action(clickHandler);
+                action(handler);
             }
         }
     }
@@ -37,7 +37,7 @@ public class ScrollEventRouter : MonoBehaviour,
 
     public void OnDrag(PointerEventData eventData)
     {
-        eventData.delta *= 40;
+        eventData.delta *= GameDefine.SCROLL_EVENT_SENSITIVITY;
         routeToTarget((IDragHandler parent) =>
         {
             parent.OnDrag(eventData);
